@@ -1,0 +1,10 @@
+using Core.Interface;
+
+/// <summary>
+/// View info for the activity HUD; it carries no data.
+/// </summary>
+public class ActivityHudScreenViewInfo : IViewInfo
+{
+    
+
+}

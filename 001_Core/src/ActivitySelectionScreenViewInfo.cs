@@ -1,0 +1,9 @@
+using Core.Interface;
+
+using UnityEngine;
+
+/// <summary>
+/// Carries no data; its type alone lets the screen recognise its own view info.
+/// </summary>
+public class ActivitySelectionScreenViewInfo : IViewInfo {
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Core.DataTypes
+{
+	[Serializable]
+	public class StatModifierId : Id<StatModifierId>
+	{
+		public StatModifierId(string id) : base(id)
+		{
+		}
+	}
+}

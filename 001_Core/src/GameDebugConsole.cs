@@ -1,0 +1,48 @@
+using AlleTo.DebugConsole;
+
+using UnityEngine;
+
+public class GameDebugConsole : DebugConsole
+{
+    [SerializeField] private KeyCode key    = KeyCode.D;
+    [SerializeField] private KeyCode altKey = KeyCode.LeftShift;
+
+    private bool canBeActivated = true;
+
+    private void OnEnable()
+    {
+#if UNITY_IOS && !UNITY_EDITOR
+
+        bool isValidOs = UnityEngine.iOS.Device.systemVersion.StartsWith("10", System.StringComparison.Ordinal);
+
+        if(isValidOs)
+        {
+            Destroy(this.gameObject);
+        }
+#endif
+    }
+
+    private void Update()
+    {
+        if (canBeActivated)
+        {
+            if ((Input.GetKey(key) && Input.GetKey(altKey)) || Input.touches.Length >= 4)
+            {
+                ActivateConsole();
+            }
+        }
+    }
+
+    private void ResetCanBeActivated()
+    {
+        canBeActivated = true;
+    }
+
+    public void ActivateConsole()
+    {
+        canBeActivated = false;
+        HideStackTrace = true;
+        Invoke("ResetCanBeActivated", 1.0f);
+        Activate();
+    }
+}
