@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Core;
 using Core.DataTypes;
 using Core.Interface;
-using Core.Modules;
-using Core.Modules.Input;
 using RSG;
 
 using Modules.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Core.DataTypes;
 using Core.Interface;
-using Core.Modules;
 using Modules.UI;
 using UnityEngine;
 using ZenvaRio;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Core.Interface;
 using Modules.UI;
-using Core.Audio.Interface;
 
 /// <summary>
 /// Toolbar button whose icon mirrors the Bluetooth connection state and that opens the device

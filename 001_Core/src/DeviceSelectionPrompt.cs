@@ -7,8 +7,6 @@ using TMPro;
 using Modules.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Core.Communications.Events;
-using GameBrain;
 using Core.Interface;
 
 public class DeviceSelectionPromptViewInfo : IViewInfo

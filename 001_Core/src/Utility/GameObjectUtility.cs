@@ -2,13 +2,13 @@ using UnityEngine;
 
 namespace Utility
 {
-    public class GameObjectUtility
+    public static class GameObjectUtility
     {
         /// <summary>
         /// Stretches a RectTransform to fill its parent, or zeroes the position of a plain
         /// Transform; a null parent leaves the child untouched.
         /// </summary>
-        public static void SetParentAndAlign(GameObject child, GameObject parent)
+        public static void SetParentAndAlign(this GameObject child, GameObject parent)
         {
             if (parent == null)
                 return;

@@ -5,7 +5,6 @@ using System.Reflection;
 using UnityEngine;
 using SimpleJSON;
 using LEGO.SiCP.Logger;
-using LEGOPlatformUtils;
 
 namespace ZenvaRio {
     /// <summary>

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using App.Constants;
 using Torrotor.Unity.AssetBundle;
 using Core.Interface;
 using Modules.UI;
-using UI;
 using UnityEngine;
 
 namespace Modules.Cheat

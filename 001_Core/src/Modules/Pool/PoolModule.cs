@@ -52,7 +52,7 @@ namespace Modules.Pool
             // Parks the pool far from any scene content, so a pooled object left active stays out
             // of view.
             poolMainParent.position = new Vector3(-3000, -3000, -3000); // Just in case...
-            DontDestroyOnLoad(poolMainParent);
+            UnityEngine.Object.DontDestroyOnLoad(poolMainParent);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Modules.Pool
 
             for (int i = 0; i < config.quantity; i++)
             {
-                var go = Instantiate(groupParent.assetRequest.Asset, groupParent.groupParent, false);
+                var go = UnityEngine.Object.Instantiate(groupParent.assetRequest.Asset, groupParent.groupParent, false);
 
                 //Try get Poolable component, if it doesn't have then its just add an object with Disable method!
                 var poolable = go.GetComponent<PooledObject>();
@@ -186,7 +186,7 @@ namespace Modules.Pool
                 if (!createNewIfEmpty)
                     return true;
 
-                Instantiate(poolGroup[id].assetRequest.Asset, poolGroup[id].groupParent, false);
+                UnityEngine.Object.Instantiate(poolGroup[id].assetRequest.Asset, poolGroup[id].groupParent, false);
             }
             return false;
         }
@@ -249,13 +249,13 @@ namespace Modules.Pool
             // Walks backwards so indices stay valid while children are destroyed.
             for (int i = children - 1; i >= 0; --i)
             {
-                Destroy(poolGroup[id].groupParent.GetChild(i).gameObject);
+                UnityEngine.Object.Destroy(poolGroup[id].groupParent.GetChild(i).gameObject);
             }
 
             if (unloadAsset)
                 poolGroup[id].assetRequest.Unload();
 
-            Destroy(poolGroup[id].groupParent.gameObject);
+            UnityEngine.Object.Destroy(poolGroup[id].groupParent.gameObject);
             poolGroup.Remove(id);
         }
 
@@ -283,7 +283,7 @@ namespace Modules.Pool
                 keyValuePair.Value.assetRequest = null;
             }
 
-            Destroy(poolMainParent.gameObject);
+            UnityEngine.Object.Destroy(poolMainParent.gameObject);
             poolGroup.Clear();
             poolGroup = null;
             base.Dispose();

@@ -65,7 +65,7 @@ internal sealed class SoundModule : BaseModule, ISoundModule
     {
         // Base state setup
         container = new GameObject("SoundAssetContainer").transform;
-        DontDestroyOnLoad(container);
+        UnityEngine.Object.DontDestroyOnLoad(container);
 
         config = Resources.Load(moduleConfigPath) as SoundDatabase;
         ComputeDatabases();
@@ -292,14 +292,14 @@ internal sealed class SoundModule : BaseModule, ISoundModule
     
     public override void Dispose()
     {
-        Destroy(container.gameObject);
+        UnityEngine.Object.Destroy(container.gameObject);
         foreach (KeyValuePair<SoundId, SoundGroupEntry> keyValuePair in soundGroups)
         {
             for (int i = keyValuePair.Value.soundObjects.Count - 1; i >= 0; i--)
             {
                 // Destroys each sound directly instead of running its own removal callback; the
                 // groups are cleared below anyway.
-                Destroy(keyValuePair.Value.soundObjects[i].gameObject);
+                UnityEngine.Object.Destroy(keyValuePair.Value.soundObjects[i].gameObject);
                 keyValuePair.Value.soundCount--;
             }
         }

@@ -1,5 +1,4 @@
 using System;
-using Torrotor.Framework.Diagnostics;
 using Torrotor.Unity.AssetBundle;
 using Core.DataTypes;
 using Core.Interface;

@@ -1,6 +1,4 @@
-using Torrotor.Framework.Diagnostics;
 using Core.Interface;
-using GameEngine;
 using Modules;
 using System;
 using System.Collections;
@@ -135,13 +133,13 @@ namespace Modules.UI
         {
             if (innerTransitions.ContainsKey(type) && innerTransitions[type] != null)
             {
-                CoroutineStopper.Invoke(innerTransitions[type]);
+                GameEngine.CoroutineStopper.Invoke(innerTransitions[type]);
                 innerTransitions.Remove(type);
             }
 
             if (outerTransitions.ContainsKey(type) && outerTransitions[type] != null)
             {
-                CoroutineStopper.Invoke(outerTransitions[type]);
+                GameEngine.CoroutineStopper.Invoke(outerTransitions[type]);
                 outerTransitions.Remove(type);
             }
 

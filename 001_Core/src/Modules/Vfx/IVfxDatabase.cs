@@ -1,0 +1,9 @@
+namespace Modules.Vfx
+{
+    /// <summary>
+    /// Marker for effect databases.
+    /// </summary>
+    public interface IVfxDatabase
+    {
+    }
+}
