@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using System.Text;
+using Core.Config;
+using Core.DataTypes;
+using Xunit;
+
+public class CoreTests
+{
+    [Fact]
+    public void JsonSerializerParsesANativeDeviceMessage()
+    {
+        var message = "{\"CommandHandler\":\"LEGODevice\",\"CommandName\":\"DeviceDidChangeName\","
+            + "\"Message\":{\"DeviceID\":\"hub-1\",\"Name\":\"Train, blue\",\"PortID\":1,\"Voltage\":7.5,"
+            + "\"VirtualConnection\":false,\"Ports\":[0,32],\"Alert\":null}}";
+
+        var dict = JSONSerializer.ParseJSON(message).GetDictionary();
+        Assert.Equal("LEGODevice", dict["CommandHandler"].GetString());
+        Assert.Equal("DeviceDidChangeName", dict["CommandName"].GetString());
+
+        var body = dict["Message"].GetDictionary();
+        Assert.Equal("hub-1", body["DeviceID"].GetString());
+        Assert.Equal("Train, blue", body["Name"].GetString());
+        Assert.Equal(1, body["PortID"].GetInt());
+        Assert.Equal(7.5f, body["Voltage"].GetFloat());
+        Assert.False(body["VirtualConnection"].GetBool());
+        Assert.Equal(new[] { 0, 32 }, body["Ports"].GetArray().Select(n => n.GetInt()));
+        Assert.Equal("", body["Alert"].GetString());
+
+        Assert.Empty(JSONSerializer.ParseJSON("").GetArray());
+    }
+
+    [Fact]
+    public void AppConfigReadsKnownKeysAndThrowsOnAKnownKeyWithoutValue()
+    {
+        var config = new AppConfig("Environment=dev\nserverurl=http://localhost\ngameversion=1.0.3\nother=x\n");
+        Assert.Equal("dev", config.Environment);
+        Assert.Equal("1.0.3", config.GameVersion);
+        Assert.Equal("http://localhost", config.ServerUrl);
+
+        Assert.Throws<IndexOutOfRangeException>(() => new AppConfig("environment\ngameversion=1"));
+    }
+
+    [Fact]
+    public void UEventHandlerKeepsPlainListenersAndDropsOneShotOnesAfterInvoke()
+    {
+        var handler = new UEventHandler();
+        Assert.True(handler == null);
+        int plain = 0, once = 0;
+        UEventHandler.EventHandler onPlain = () => plain++;
+        handler.AddListener(onPlain);
+        handler.AddConsumableListener(() => once++);
+        Assert.True(handler != null);
+
+        handler.Invoke();
+        handler.Invoke();
+        Assert.Equal(2, plain);
+        Assert.Equal(1, once);
+
+        handler.RemoveListener(onPlain);
+        handler.Invoke();
+        Assert.Equal(2, plain);
+        Assert.True(handler == null);
+    }
+
+    [Fact]
+    public void Crc8ComputesAndChecksInReverseByteOrder()
+    {
+        var data = Encoding.ASCII.GetBytes("987654321");
+        byte crc = Crc8.CRC8_Cal(data);
+        Assert.Equal(0xFB, crc);
+        Assert.Equal(0, Crc8.CRC8_Chk(data, crc));
+        Assert.NotEqual(0, Crc8.CRC8_Chk(data, (byte)(crc ^ 1)));
+    }
+
+    [Fact]
+    public void IdsCompareByHash()
+    {
+        Assert.True(new SoundId("Music") == new SoundId("Music"));
+        Assert.True(new SoundId("Music") != new SoundId("Click"));
+        Assert.True(new Id<SoundId>("Music").Equals(new Id<SoundId>("Music".GetHashCode())));
+        Assert.False(new SoundId("Music") == null);
+        Assert.False(new GenericId("").IsValid);
+        Assert.True(new GenericId("vfx").IsValid);
+    }
+}
