@@ -27,6 +27,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
+            AssetLoader.ClearCache();
             Random.InitState(0);
             SceneManagement.SceneManager.Reset();
             OpenedUrls.Clear();
