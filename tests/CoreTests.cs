@@ -31,8 +31,10 @@ public class CoreTests
     }
 
     [Fact]
-    public void AppConfigReadsKnownKeysAndThrowsOnAKnownKeyWithoutValue()
+    public void ConfigFilesReadKeyValueLinesAndThrowOnAKnownKeyWithoutValue()
     {
+        Assert.Equal("1", VersionUtil.Revision);
+
         var config = new AppConfig("Environment=dev\nserverurl=http://localhost\ngameversion=1.0.3\nother=x\n");
         Assert.Equal("dev", config.Environment);
         Assert.Equal("1.0.3", config.GameVersion);
