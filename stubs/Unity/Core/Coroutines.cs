@@ -39,6 +39,7 @@ namespace UnityEngine
         internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Func<bool> waiting;
+        internal Coroutine waitingOn;
         internal bool endOfFrame, done;
         internal int stepFrame;
         internal Coroutine() { }
@@ -88,6 +89,7 @@ namespace UnityEngine
         {
             c.done = true;
             routines.Remove(c);
+            foreach (var w in routines.Where(w => w.waitingOn == c).ToList()) Step(w);
         }
 
         /// <summary>Resumes each routine whose wait is over (once per pass); the end-of-frame pass resumes WaitForEndOfFrame.</summary>
@@ -104,6 +106,7 @@ namespace UnityEngine
         static void Step(Coroutine c)
         {
             c.waiting = null;
+            c.waitingOn = null;
             c.endOfFrame = false;
             c.stepFrame = Time.frameCount;
             while (!c.done)
@@ -123,7 +126,7 @@ namespace UnityEngine
                     case null: c.waiting = null; return;
                     case WaitForSeconds w: var until = Time.time + w.seconds; c.waiting = () => Time.time < until - 1e-5f; return;
                     case WaitForEndOfFrame _: c.endOfFrame = true; return;
-                    case Coroutine inner: c.waiting = () => !inner.done; return;
+                    case Coroutine inner: c.waitingOn = inner; c.waiting = () => !inner.done; return;
                     case AsyncOperation op: c.waiting = () => !op.isDone; return;
                     case CustomYieldInstruction y: c.waiting = () => y.keepWaiting; return;
                     case IEnumerator nested: c.stack.Push(nested); continue;
