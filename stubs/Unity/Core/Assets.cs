@@ -92,6 +92,9 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
+    /// <summary>Form data for a web request; only named as a parameter type by the game.</summary>
+    public class WWWForm { }
+
     public struct Hash128 : IEquatable<Hash128>
     {
         readonly string hex;

@@ -10,7 +10,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         internal static bool loadingAsset;
-        internal static string activeScene = "Main";
+        internal static string activeScene = "Launch";
 
         /// <summary>A component comes alive on an active object: Awake, then OnEnable.</summary>
         internal static void Activate(Component c)
@@ -118,7 +118,7 @@ namespace UnityEngine
             foreach (var g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             objects.Clear();
             pendingDestroy.Clear();
-            activeScene = "Main";
+            activeScene = "Launch";
         }
     }
 }

@@ -248,6 +248,7 @@ namespace UnityEngine
             var ps = m.GetParameters();
             try { m.Invoke(target, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            catch (ArgumentException e) { Debug.LogException(e); }
             return true;
         }
     }

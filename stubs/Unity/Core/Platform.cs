@@ -164,6 +164,9 @@ namespace UnityEngine
         {
             previous.Clear();
             previous.UnionWith(current);
+            current.Clear();
+            down.Clear();
+            frameTouches = new Touch[0];
         }
 
         internal static void Reset() { held.Clear(); pressed.Clear(); down.Clear(); previous.Clear(); current.Clear(); pendingTouches = frameTouches = new Touch[0]; mousePosition = Vector3.zero; }

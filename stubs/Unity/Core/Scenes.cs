@@ -15,9 +15,9 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        internal static readonly List<string> loaded = new List<string> { "Main" };
+        internal static readonly List<string> loaded = new List<string> { "Launch" };
         /// <summary>Build indexes: the first scene is 0, others are numbered as they are first loaded.</summary>
-        static readonly List<string> buildOrder = new List<string> { "Main" };
+        static readonly List<string> buildOrder = new List<string> { "Launch" };
 
         public static Scene GetActiveScene() => new Scene { name = Engine.activeScene, buildIndex = buildOrder.IndexOf(Engine.activeScene) };
 
@@ -66,8 +66,8 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            loaded.Clear(); loaded.Add("Main");
-            buildOrder.Clear(); buildOrder.Add("Main");
+            loaded.Clear(); loaded.Add("Launch");
+            buildOrder.Clear(); buildOrder.Add("Launch");
         }
     }
 }

@@ -76,6 +76,7 @@ namespace UnityEngine
             var wasActive = gameObject.activeInHierarchy;
             Vector3 pos = position, scale = lossyScale;
             var rot = rotation;
+            var oldRoot = root.gameObject;
             parentField?.children.Remove(this);
             parentField = p;
             p?.children.Add(this);
@@ -86,7 +87,8 @@ namespace UnityEngine
                 var ps = p == null ? Vector3.one : p.lossyScale;
                 m_LocalScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
             }
-            if (p != null) gameObject.dontDestroyOnLoad = false;
+            gameObject.dontDestroyOnLoad = p == null && oldRoot.dontDestroyOnLoad;
+            if (p == null) gameObject.scene = oldRoot.scene;
             if (wasActive != gameObject.activeInHierarchy) Engine.HierarchyActiveChanged(gameObject, !wasActive);
         }
 
