@@ -78,8 +78,8 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => activeSelfField && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
-        [Obsolete] public void SetActiveRecursively(bool state) { foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SetActive(state); }
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public void SetActiveRecursively(bool state) { foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SetActive(state); }
 
         public void SetActive(bool value)
         {

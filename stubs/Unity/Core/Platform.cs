@@ -65,9 +65,9 @@ namespace UnityEngine
         public static void Quit() { PlayerPrefs.Save(); Host.QuitRequested = true; }
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Console.WriteLine("OpenURL: " + url); }
 
-        [Obsolete] public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
-        [Obsolete] public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
-        [Obsolete] public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
+        public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
+        public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
+        public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
     }
 
     public struct Resolution { public int width, height; }

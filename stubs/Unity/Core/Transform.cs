@@ -47,7 +47,7 @@ namespace UnityEngine
         public Transform parent { get => parentField; set => SetParent(value, true); }
         public Transform root => parentField == null ? this : parentField.root;
         public int childCount => children.Count;
-        [System.Obsolete] public int GetChildCount() => children.Count;
+        public int GetChildCount() => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public int GetSiblingIndex() => parentField?.children.IndexOf(this) ?? 0;
