@@ -130,7 +130,7 @@ namespace UnityEngine
             var received = false;
             if (activeInHierarchy)
                 foreach (var c in components.ToList())
-                    if (c is Behaviour && c) received |= Messages.Call(c, methodName, value, true);
+                    if (c is Behaviour && c) received |= Messages.Call(c, methodName, value, value != null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
