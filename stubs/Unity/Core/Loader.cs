@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset import and serialization: AssetLoader (asset files), Serialization (field rules, Instantiate's clone), JsonUtility.
+// Stand-in for Unity's asset import and serialization: AssetLoader (asset files), Serializer (field rules, Instantiate's clone), JsonUtility.
 /*
  * AssetLoader reads every asset the game loads, from one plain file per asset:
  *   Resources:  <UNITY_RESOURCES_PATH, default 001_Core/Resources>/<path>.json (typed asset) or <path>.<other> (TextAsset, e.g. .txt).
@@ -180,7 +180,7 @@ namespace UnityEngine
             var type = target.GetType();
             foreach (var p in j.Properties().Where(p => !p.Name.StartsWith("$")))
             {
-                var field = Serialization.Fields(type).FirstOrDefault(f => f.Name == p.Name);
+                var field = Serializer.Fields(type).FirstOrDefault(f => f.Name == p.Name);
                 if (field != null) { field.SetValue(target, Convert(p.Value, field.FieldType, ctx)); continue; }
                 var prop = type.GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (prop != null && prop.CanWrite) prop.SetValue(target, Convert(p.Value, prop.PropertyType, ctx));
@@ -245,7 +245,7 @@ namespace UnityEngine
     }
 
     /// <summary>Unity's serialization rules, and the deep copy that Instantiate makes with them.</summary>
-    static class Serialization
+    static class Serializer
     {
         static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
 
@@ -347,7 +347,7 @@ namespace UnityEngine
         /// <summary>Unity's field rules for Newtonsoft: serialized fields only, serialization callbacks called.</summary>
         class Contract : DefaultContractResolver
         {
-            protected override List<MemberInfo> GetSerializableMembers(Type t) => Serialization.Fields(t).Cast<MemberInfo>().ToList();
+            protected override List<MemberInfo> GetSerializableMembers(Type t) => Serializer.Fields(t).Cast<MemberInfo>().ToList();
             protected override JsonProperty CreateProperty(MemberInfo m, MemberSerialization ms)
             {
                 var p = base.CreateProperty(m, ms);

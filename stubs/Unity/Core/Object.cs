@@ -27,12 +27,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => Alive(o);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Serialization.Clone(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serialization.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Serialization.Clone(original, parent, worldPositionStays);
-        public static Object Instantiate(Object original) => Serialization.Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Serialization.Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Serialization.Clone(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original) where T : Object => (T)Serializer.Clone(original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serializer.Clone(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Serializer.Clone(original, parent, worldPositionStays);
+        public static Object Instantiate(Object original) => Serializer.Clone(original, null, false);
+        public static Object Instantiate(Object original, Transform parent) => Serializer.Clone(original, parent, false);
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Serializer.Clone(original, parent, worldPositionStays);
 
         /// <summary>Takes effect at the end of the current frame.</summary>
         public static void Destroy(Object obj) { if (obj && !obj.pendingDestroy) { obj.pendingDestroy = true; Engine.pendingDestroy.Add(obj); } }
