@@ -27,12 +27,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => Alive(o);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Serialization.Clone(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serialization.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Serialization.Clone(original, parent, worldPositionStays);
-        public static Object Instantiate(Object original) => Serialization.Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Serialization.Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Serialization.Clone(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original) where T : Object => (T)Serializer.Clone(original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serializer.Clone(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Serializer.Clone(original, parent, worldPositionStays);
+        public static Object Instantiate(Object original) => Serializer.Clone(original, null, false);
+        public static Object Instantiate(Object original, Transform parent) => Serializer.Clone(original, parent, false);
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Serializer.Clone(original, parent, worldPositionStays);
 
         /// <summary>Takes effect at the end of the current frame.</summary>
         public static void Destroy(Object obj) { if (obj && !obj.pendingDestroy) { obj.pendingDestroy = true; Engine.pendingDestroy.Add(obj); } }
@@ -78,8 +78,8 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => activeSelfField && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
-        [Obsolete] public void SetActiveRecursively(bool state) { foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SetActive(state); }
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public void SetActiveRecursively(bool state) { foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SetActive(state); }
 
         public void SetActive(bool value)
         {
@@ -130,7 +130,7 @@ namespace UnityEngine
             var received = false;
             if (activeInHierarchy)
                 foreach (var c in components.ToList())
-                    if (c is Behaviour && c) received |= Messages.Call(c, methodName, value, true);
+                    if (c is Behaviour && c) received |= Messages.Call(c, methodName, value, value != null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
@@ -248,6 +248,7 @@ namespace UnityEngine
             var ps = m.GetParameters();
             try { m.Invoke(target, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            catch (ArgumentException e) { Debug.LogException(e); }
             return true;
         }
     }
