@@ -1,0 +1,66 @@
+// Stand-in for Unity's ParticleSystem: emits nothing, but is alive for its duration (or while looping) on the game clock.
+namespace UnityEngine
+{
+    public struct MinMaxGradient
+    {
+        public Color color;
+
+        public MinMaxGradient(Color color) { this.color = color; }
+
+        public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+    }
+
+    /// <summary>
+    /// Serialized as <c>{"$type": "ParticleSystem", "duration": 1, "looping": false, "playOnAwake": true}</c>. It plays
+    /// when its object becomes active (playOnAwake) or on Play; Stop ends it.
+    /// </summary>
+    public class ParticleSystem : Behaviour
+    {
+        public float duration = 5f;
+        public bool looping = true;
+        public bool playOnAwake = true;
+        public Color startColor = Color.white;
+
+        bool playing;
+        float startedAt;
+
+        /// <summary>A handle that reads and writes the system's main settings, even when copied.</summary>
+        public struct MainModule
+        {
+            readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system) { this.system = system; }
+
+            public float duration { get => system.duration; set => system.duration = value; }
+            public bool loop { get => system.looping; set => system.looping = value; }
+            public MinMaxGradient startColor { get => system.startColor; set => system.startColor = value.color; }
+        }
+
+        public MainModule main => new MainModule(this);
+
+        public bool isPlaying => IsAlive();
+
+        public void Play(bool withChildren = true)
+        {
+            foreach (var p in Systems(withChildren)) { p.playing = true; p.startedAt = Time.time; }
+        }
+
+        public void Stop(bool withChildren = true)
+        {
+            foreach (var p in Systems(withChildren)) p.playing = false;
+        }
+
+        public bool IsAlive(bool withChildren = true)
+        {
+            foreach (var p in Systems(withChildren))
+                if (p.playing && (p.looping || Time.time - p.startedAt < p.duration)) return true;
+            return false;
+        }
+
+        ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+
+        void OnEnable() { if (playOnAwake) Play(false); }
+
+        void OnDisable() => playing = false;
+    }
+}
