@@ -165,14 +165,16 @@ namespace UnityEngine
             time += Time.deltaTime * speed * state.speed * multiplier;
             for (var guard = 0; guard < 16; guard++)
             {
+                // A little slack, so that a time reached in whole frames is not missed by float rounding.
                 var s = state;
-                foreach (var e in s.events.Where(e => e.time > eventsFrom && e.time <= time).ToList())
+                var now = time + 1e-4f;
+                foreach (var e in s.events.Where(e => e.time > eventsFrom && e.time <= now).ToList())
                     Fire(e);
-                eventsFrom = time;
-                if (s != state || s.length <= 0 || s.next == "" || time < s.length) break;
+                eventsFrom = now;
+                if (s != state || s.length <= 0 || s.next == "" || now < s.length) break;
                 var next = runtimeAnimatorController.states.FirstOrDefault(x => x.name == s.next);
                 if (next == null) break;
-                Enter(next, time - s.length);
+                Enter(next, Math.Max(0, time - s.length));
                 Transit();
             }
         }
