@@ -73,14 +73,10 @@ namespace UnityEngine.UI
         public List<OptionData> options = new List<OptionData>();
         public int value;
 
-        /// <summary>The caption shows the selected option's text (Host.Screen prints it).</summary>
-        internal string caption;
+        /// <summary>Keeps value within the options; the caption (printed by Host.Screen) is the selected option's text.</summary>
+        public void RefreshShownValue() => value = options.Count == 0 ? 0 : Math.Clamp(value, 0, options.Count - 1);
 
-        public void RefreshShownValue()
-        {
-            value = options.Count == 0 ? 0 : Math.Clamp(value, 0, options.Count - 1);
-            caption = options.Count == 0 ? "" : options[value].text;
-        }
+        internal string caption => value >= 0 && value < options.Count ? options[value].text : "";
     }
 
     public class ScrollRect : UIBehaviour
