@@ -83,11 +83,11 @@ public class AssetBundleTests
         module.Initialize();
         Host.Step();
 
-        var request = module.GetAsset<UnityEngine.Object>(new AssetPath("Music", "sounds"));
+        var request = module.GetAsset<AudioClip>(new AssetPath("Music", "sounds"));
         for (var i = 0; i < 10 && !request.Complete; i++) Host.Step();
         var clip = request.Asset;
         Assert.True(clip != null);
-        //LEN
+        Assert.Equal(30f, clip.length);
 
         request.Unload();
         Assert.Null(request.Asset);
