@@ -21,3 +21,51 @@ namespace LEGO.FriendsList.Models
 
     public class FriendsListModel { }
 }
+
+namespace LEGO.LEGOID.Models
+{
+    public class AuthenticationModel { }
+}
+
+namespace LEGO.Core.Network
+{
+    public class HTTPRequestConfig { }
+
+    public class HTTPResponse { }
+}
+
+namespace LEGO.Core.AppState
+{
+    public class AppStateModel { }
+}
+
+namespace LEGO.Core.GameEvents.Models
+{
+    public class GameEventModel { }
+}
+
+namespace LEGO.Core.Boost.Models
+{
+    public class ProjectsListModel { }
+
+    public class ProjectModel { }
+
+    public class FriendShareListModel { }
+}
+
+namespace LEGO.Core.ProductRegistration.Models
+{
+    public class ProductValidationModel { }
+}
+
+namespace LEGO.Core.RewardsService.Models
+{
+    public class RewardsResponse { }
+
+    public class RewardsTemplateResponse { }
+}
+
+namespace BrickLoader
+{
+    public class BrickloaderManager { }
+}

@@ -1,6 +1,7 @@
 // Stand-in for the vendor parental gate (prefab Resources/LEGO/ParentalGate): a random arithmetic question the user answers.
 using System;
 using RSG;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,7 +17,7 @@ namespace LEGO.Core.UI.ParentalGate
         private static readonly System.Random _random = new System.Random();
 
         [SerializeField]
-        private Text _questionText;
+        private TextMeshProUGUI _questionText;
         [SerializeField]
         private InputField _answerField;
         [SerializeField]
