@@ -42,6 +42,7 @@ namespace LEGO.Core.UI
         public override void Expand()
         {
             base.Expand();
+            ToggleLoader(true);
             _windowController.LeaderboardService.GetRange(ScoreType.Global, 1, 100)
                 .Then(highscores =>
                 {
@@ -52,9 +53,6 @@ namespace LEGO.Core.UI
                     Debug.LogError(ex);
                     ToggleLoader(false);
                 });
-            // Runs straight after the request starts, before any callback, so it cannot cover a
-            // hide from a call that already finished.
-            ToggleLoader(true);
         }
 
         public override void Close()
