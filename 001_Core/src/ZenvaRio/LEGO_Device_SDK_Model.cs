@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using LEGO.SiCP.Logger;
-using SimpleJSON;
 using UnityEngine;
 
 namespace ZenvaRio {

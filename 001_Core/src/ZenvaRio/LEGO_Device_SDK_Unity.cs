@@ -3,8 +3,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using SimpleJSON;
 using LEGO.SiCP.Logger;
+using static ZenvaRio.LEGOPlatformUtils;
 
 namespace ZenvaRio {
     /// <summary>
