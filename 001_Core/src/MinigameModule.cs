@@ -1,6 +1,4 @@
 using Modules.Cheat;
-using Modules.Iap;
-using Modules.TrainController;
 using Modules.UI;
 using System;
 using System.Collections.Generic;
