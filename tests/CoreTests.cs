@@ -5,6 +5,8 @@ using Core.Config;
 using Core.DataTypes;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class CoreTests
 {
     [Fact]
