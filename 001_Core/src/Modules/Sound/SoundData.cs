@@ -3,7 +3,6 @@ using Core.DataTypes;
 using Modules.Sound;
 using UnityEngine;
 using Torrotor.Unity.AssetBundle;
-using UnityEngine.Serialization;
 
 namespace Modules.Sound {
 /// <summary>
