@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Core.Interface;
 using ZenvaRio;
-using Modules.Analytics;
-using UI;
 using UnityEngine;
 
 // This module handles comms with the bluetooth connection for the physical device

@@ -194,7 +194,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
     private IEnumerator Impulse(float power)
     {
-        physicalTrain.SetSpeed(Mathf.Sign(power) * config.ImpulseSpeed);
+        physicalTrain.SetSpeed(Math.Sign(power) * config.ImpulseSpeed);
         yield return new WaitForSeconds(config.ImpulseDuration);
 
         impulseCoroutine = null;
@@ -233,7 +233,8 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
             UpdateToyControl(deltaTime);
         }
 
-        currentSpeed = Mathf.MoveTowards(currentSpeed, targetSpeed, Acceleration * deltaTime);
+        float step = Acceleration * deltaTime;
+        currentSpeed += Mathf.Clamp(targetSpeed - currentSpeed, -step, step);
 
         if (isFakeTrain)
         {
@@ -260,7 +261,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
             }
             else if (toyRestedSinceStop && !config.BlockAutoPush)
             {
-                SetSpeed(Mathf.Sign(deviceSpeed), true);
+                SetSpeed(Math.Sign(deviceSpeed), true);
             }
         }
         else
@@ -289,7 +290,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
         float positionZ = cameraModule.CamerasPositionZ + distance;
         if (config.ResetPositionZ > 0 && Mathf.Abs(positionZ) >= config.ResetPositionZ)
         {
-            float shift = -Mathf.Sign(positionZ) * config.ResetPositionZ;
+            float shift = -Math.Sign(positionZ) * config.ResetPositionZ;
             positionZ += shift;
             OnTrainMoved(shift);
         }
