@@ -238,7 +238,8 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
         if (isFakeTrain)
         {
-            fakeTachoCount += currentSpeed * FakeTachoCountPerSecond * deltaTime;
+            // Like the toy's, the count grows with the distance run either way.
+            fakeTachoCount += Mathf.Abs(currentSpeed) * FakeTachoCountPerSecond * deltaTime;
             tachoCount = Mathf.RoundToInt(fakeTachoCount);
         }
 
@@ -303,8 +304,8 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     }
 
     /// <summary>
-    /// The distance is counted both ways, so a count that falls while driving backward also gets
-    /// there. A math move keeps driving for its next step; any other move stops at the end.
+    /// The distance is taken either way from the start count. A math move keeps driving for its
+    /// next step; any other move stops at the end.
     /// </summary>
     public IEnumerator WaitUntilTargetCount(MinigameEventMove move, int targetCount)
     {
