@@ -194,7 +194,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
     private IEnumerator Impulse(float power)
     {
-        physicalTrain.SetSpeed(Mathf.Sign(power) * config.ImpulseSpeed);
+        physicalTrain.SetSpeed(Math.Sign(power) * config.ImpulseSpeed);
         yield return new WaitForSeconds(config.ImpulseDuration);
 
         impulseCoroutine = null;
@@ -233,11 +233,13 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
             UpdateToyControl(deltaTime);
         }
 
-        currentSpeed = Mathf.MoveTowards(currentSpeed, targetSpeed, Acceleration * deltaTime);
+        float step = Acceleration * deltaTime;
+        currentSpeed += Mathf.Clamp(targetSpeed - currentSpeed, -step, step);
 
         if (isFakeTrain)
         {
-            fakeTachoCount += currentSpeed * FakeTachoCountPerSecond * deltaTime;
+            // Like the toy's, the count grows with the distance run either way.
+            fakeTachoCount += Mathf.Abs(currentSpeed) * FakeTachoCountPerSecond * deltaTime;
             tachoCount = Mathf.RoundToInt(fakeTachoCount);
         }
 
@@ -260,7 +262,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
             }
             else if (toyRestedSinceStop && !config.BlockAutoPush)
             {
-                SetSpeed(Mathf.Sign(deviceSpeed), true);
+                SetSpeed(Math.Sign(deviceSpeed), true);
             }
         }
         else
@@ -289,7 +291,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
         float positionZ = cameraModule.CamerasPositionZ + distance;
         if (config.ResetPositionZ > 0 && Mathf.Abs(positionZ) >= config.ResetPositionZ)
         {
-            float shift = -Mathf.Sign(positionZ) * config.ResetPositionZ;
+            float shift = -Math.Sign(positionZ) * config.ResetPositionZ;
             positionZ += shift;
             OnTrainMoved(shift);
         }
@@ -302,8 +304,8 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     }
 
     /// <summary>
-    /// The distance is counted both ways, so a count that falls while driving backward also gets
-    /// there. A math move keeps driving for its next step; any other move stops at the end.
+    /// The distance is taken either way from the start count. A math move keeps driving for its
+    /// next step; any other move stops at the end.
     /// </summary>
     public IEnumerator WaitUntilTargetCount(MinigameEventMove move, int targetCount)
     {
