@@ -65,15 +65,6 @@ namespace I2.Loc
             }
         }
 
-        public static string CurrentLanguage
-        {
-            get
-            {
-                Load();
-                return _currentLanguage;
-            }
-        }
-
         /// <summary>
         /// Setting a code picks the language with that code, or else the first with the same
         /// language part; with no match the language stays as it was.

@@ -181,11 +181,8 @@ namespace LEGO.Core.Attributes
     /// </summary>
     public class NamedArrayAttribute : PropertyAttribute
     {
-        public readonly Type EnumType;
-
         public NamedArrayAttribute(Type enumType)
         {
-            EnumType = enumType;
         }
     }
 }
