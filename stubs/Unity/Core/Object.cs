@@ -78,8 +78,8 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => activeSelfField && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
-        [Obsolete] public void SetActiveRecursively(bool state) { foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SetActive(state); }
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public void SetActiveRecursively(bool state) { foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SetActive(state); }
 
         public void SetActive(bool value)
         {
@@ -130,7 +130,7 @@ namespace UnityEngine
             var received = false;
             if (activeInHierarchy)
                 foreach (var c in components.ToList())
-                    if (c is Behaviour && c) received |= Messages.Call(c, methodName, value, true);
+                    if (c is Behaviour && c) received |= Messages.Call(c, methodName, value, value != null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
@@ -248,6 +248,7 @@ namespace UnityEngine
             var ps = m.GetParameters();
             try { m.Invoke(target, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            catch (ArgumentException e) { Debug.LogException(e); }
             return true;
         }
     }
