@@ -5,7 +5,8 @@ using UnityEngine;
 namespace FTRuntime
 {
     /// <summary>
-    /// Placeholder art: only the frame rate and each sequence's name and frame count.
+    /// Placeholder art: only the frame rate and each sequence's name and frame count, e.g.
+    /// <c>{"$type": "SwfClipAsset", "frameRate": 24, "sequences": [{"name": "Idle", "frameCount": 48}]}</c>.
     /// </summary>
     public class SwfClipAsset : ScriptableObject
     {
