@@ -59,7 +59,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelfField = true, dontDestroyOnLoad, live = !Engine.loadingAsset, activatedOnce;
+        internal bool activeSelfField = true, dontDestroyOnLoad, live = !Engine.loadingAsset;
         internal string scene = Engine.activeScene;
         Transform tr;
 

@@ -143,7 +143,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool anyKeyDown => down.Count > 0;
         public static Touch[] touches => frameTouches.ToArray();
-        public static int touchCount => frameTouches.Length;
         public static Vector3 mousePosition { get; private set; }
         public static LocationService location { get; } = new LocationService();
 
