@@ -1,5 +1,4 @@
 // Stand-in for the vendor parental gate (prefab Resources/LEGO/ParentalGate): a random arithmetic question the user answers.
-using System;
 using RSG;
 using TMPro;
 using UnityEngine;
