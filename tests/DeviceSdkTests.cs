@@ -56,6 +56,7 @@ public class DeviceSdkTests
     {
         Host.Reset();
         LEGODeviceManager.Initialize();
+        Host.SetLocationPermission(true);
         var manager = LEGODeviceManager.Instance;
         var states = new List<DeviceState>();
         ILEGODevice hub = null;

@@ -7,13 +7,15 @@ using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.Android;
 using ZenvaRio;
 
 /// <summary>
 /// The simulated train hubs, kept on one object of the world (a fresh world has none).
 /// Controls: Appear makes a hub advertise; TagColor puts a colour tag under its sensor; Battery,
 /// Alert and Off. Read back what a hub received: MotorPower, LightColor, Sounds and Tones.
-/// A hub is found by its name. Scanning reports advertising hubs (again every few seconds);
+/// A hub is found by its name. The SDK's Bluetooth state follows the Android side's Bluetooth and
+/// location permission; with it off, hubs drop their connections and scanning stops. Scanning reports advertising hubs (again every few seconds);
 /// connecting goes Connecting, Interrogating, then after a second its services, battery and
 /// InterrogationFinished. The motor power is the train speed; the move sensor reports the speed
 /// or the tacho count, whichever mode it was set to, as they change.
@@ -156,6 +158,7 @@ public class SimulatedHubs : MonoBehaviour
     internal void StartSdk()
     {
         started = true;
+        UpdateBluetoothState();
     }
 
     /// <summary>
@@ -163,6 +166,7 @@ public class SimulatedHubs : MonoBehaviour
     /// </summary>
     internal void ManagerCommand(JObject command)
     {
+        UpdateBluetoothState();
         Hub hub = hubs.Find(h => h.DeviceID == (string)command["DeviceID"]);
         switch ((string)command["CommandName"])
         {
@@ -263,7 +267,8 @@ public class SimulatedHubs : MonoBehaviour
 
     private void UpdateBluetoothState()
     {
-        BluetoothState state = BluetoothState.On;
+        BluetoothState state = !AndroidBridgeStandIn.BluetoothOn ? BluetoothState.Off
+            : !AndroidBridgeStandIn.LocationPermissionGranted ? BluetoothState.MissingLocationPermission : BluetoothState.On;
         if (state == bluetoothState)
         {
             return;
@@ -399,15 +404,7 @@ public class SimulatedHubs : MonoBehaviour
     {
         if (started)
         {
-            string json = message.ToString(Formatting.None);
-            Host.NextFrame(() =>
-            {
-                GameObject sdkObject = GameObject.Find(SdkObject);
-                if (sdkObject != null)
-                {
-                    sdkObject.SendMessage(method, json);
-                }
-            });
+            UnityPlayerStandIn.UnitySendMessage(SdkObject, method, message.ToString(Formatting.None));
         }
     }
 
