@@ -15,9 +15,9 @@ using ZenvaRio;
 /// Controls: Appear makes a hub advertise; TagColor puts a colour tag under its sensor; Battery,
 /// Alert and Off. Read back what a hub received: MotorPower, LightColor, Sounds and Tones.
 /// A hub is found by its name. The SDK's Bluetooth state follows the Android side's Bluetooth and
-/// location permission; with it off, hubs drop their connections and scanning stops. Scanning reports advertising hubs (again every few seconds);
-/// connecting goes Connecting, Interrogating, then after a second its services, battery and
-/// InterrogationFinished. The motor power is the train speed; the move sensor reports the speed
+/// location permission; when it is not on, hubs drop their connections and scanning stops.
+/// Scanning reports advertising hubs (again every few seconds); connecting goes Connecting,
+/// Interrogating, then after a second its services, battery and InterrogationFinished. The motor power is the train speed; the move sensor reports the speed
 /// or the tacho count, whichever mode it was set to, as they change.
 /// </summary>
 public class SimulatedHubs : MonoBehaviour
