@@ -1,5 +1,5 @@
 // Stand-in for the device SDK's native Android wrappers (dk.lego.devicesdk.unity.*): they hand the
-// game's commands to the simulated hubs.
+// game's commands and logger settings to the simulated hubs.
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -60,6 +60,27 @@ namespace DeviceSdkNative
         public void sendServiceMessage(string deviceID, int portID, string json)
         {
             SimulatedHubs.World.ServiceCommand(deviceID, portID, JObject.Parse(json));
+        }
+    }
+
+    [JavaClass("dk.lego.devicesdk.unity.LegoLoggerWrapperImpl")]
+    public class LegoLoggerWrapperImpl
+    {
+        private static readonly LegoLoggerWrapperImpl instance = new LegoLoggerWrapperImpl();
+
+        public static LegoLoggerWrapperImpl getInstance()
+        {
+            return instance;
+        }
+
+        public void setLogLevel(int level)
+        {
+            SimulatedHubs.World.logLevel = level;
+        }
+
+        public void setLogCallbacksEnabled(bool enabled)
+        {
+            SimulatedHubs.World.logCallbacks = enabled;
         }
     }
 }

@@ -42,6 +42,8 @@ public class SimulatedHubs : MonoBehaviour
     private bool scanning;
     private BluetoothState bluetoothState = BluetoothState.Unknown;
     private float nextAdvertising;
+    internal int logLevel;
+    internal bool logCallbacks;
 
     private class Hub
     {
@@ -278,6 +280,7 @@ public class SimulatedHubs : MonoBehaviour
         SendDevice(null, "DidUpdateBluetoothState", new JObject { ["State"] = (int)state });
         if (state != BluetoothState.On)
         {
+            Log(LEGOLogger.LEGOLogLevel.Warn, "Bluetooth " + state);
             SetScanning(false);
             foreach (Hub hub in hubs.FindAll(h => h.State != DeviceState.DisconnectedNotAdvertising))
             {
@@ -363,6 +366,7 @@ public class SimulatedHubs : MonoBehaviour
         hub.State = state;
         if (report)
         {
+            Log(LEGOLogger.LEGOLogLevel.Info, hub.Name + ": " + state);
             SendDevice(null, "DidUpdateDeviceState", new JObject
             {
                 ["DeviceID"] = hub.DeviceID, ["State"] = (int)state, ["SystemType"] = (int)DeviceSystemType.LEGODuplo,
@@ -398,6 +402,18 @@ public class SimulatedHubs : MonoBehaviour
         {
             ["CommandHandler"] = hub == null ? "LEGODeviceManager" : "LEGODevice", ["CommandName"] = name, ["Message"] = message
         });
+    }
+
+    /// <summary>
+    /// The native logger: a line at or above its level reaches LEGOLogger while log callbacks are
+    /// enabled; otherwise it goes to logcat, which is not kept here.
+    /// </summary>
+    private void Log(LEGOLogger.LEGOLogLevel level, string message)
+    {
+        if (logCallbacks && (int)level >= logLevel)
+        {
+            LEGOLogger.LELoggerDidLogMessage(new JObject { ["Message"] = message, ["Level"] = (int)level }.ToString(Formatting.None));
+        }
     }
 
     private void Send(string method, JObject message)
