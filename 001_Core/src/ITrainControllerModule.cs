@@ -52,7 +52,7 @@ public interface ITrainControllerModule : IBaseModule
     void SetTrainUseTachoSensor(bool useTachoSensor);
     /// <summary>
     /// speed is from -1 to 1. fromToy marks a change the toy itself started; immediate sets the
-    /// in-app speed at once instead of easing to it.
+    /// in-app speed at once instead of easing to it, and a stop then brakes the toy.
     /// </summary>
     void SetSpeed(float speed, bool fromToy, bool immediate = false);
     void ResetTrainValues();

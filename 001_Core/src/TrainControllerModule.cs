@@ -34,7 +34,6 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     private PhysicalTrainController physicalTrain;
     private bool isFakeTrain;
     private bool useTachoSensor;
-    private int tachoCount;
     private float fakeTachoCount;
 
     private float targetSpeed;
@@ -73,11 +72,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
     public bool IsIdleInApp => Mathf.Abs(InAppSpeed) < config.StartStopThresholdInApp;
 
-    public int ToyTrainTachoWheelCount
-    {
-        get { return tachoCount; }
-        set { tachoCount = value; }
-    }
+    public int ToyTrainTachoWheelCount { get; set; }
 
     protected override void Initialize_Internal()
     {
@@ -158,7 +153,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
     /// <summary>
     /// The hub's motor gets the speed scaled by the direction's cap. Starting from a stop, unless
-    /// the toy started itself, it first gets a short impulse to get going.
+    /// the toy started itself, it first gets a short impulse to get going; an immediate stop brakes.
     /// </summary>
     public void SetSpeed(float speed, bool fromToy, bool immediate = false)
     {
@@ -182,7 +177,11 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
         }
 
         float power = targetSpeed * (targetSpeed > 0 ? config.MaxForwardSpeed : config.MaxBackwardSpeed);
-        if (isStarting && !fromToy && config.ImpulseDuration > 0)
+        if (immediate && targetSpeed == 0)
+        {
+            physicalTrain.SendBrakeCommand();
+        }
+        else if (isStarting && !fromToy && config.ImpulseDuration > 0)
         {
             impulseCoroutine = CoroutineRunner(Impulse(power));
         }
@@ -219,7 +218,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
         targetSpeed = 0;
         currentSpeed = 0;
         fakeTachoCount = 0;
-        tachoCount = 0;
+        ToyTrainTachoWheelCount = 0;
         toyHeldTime = 0;
     }
 
@@ -240,7 +239,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
         {
             // Like the toy's, the count grows with the distance run either way.
             fakeTachoCount += Mathf.Abs(currentSpeed) * FakeTachoCountPerSecond * deltaTime;
-            tachoCount = Mathf.RoundToInt(fakeTachoCount);
+            ToyTrainTachoWheelCount = Mathf.RoundToInt(fakeTachoCount);
         }
 
         MoveCameras(InAppSpeed * deltaTime);
@@ -300,7 +299,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
     public Coroutine PlaySequence(MinigameEventMove move)
     {
-        return CoroutineRunner(WaitUntilTargetCount(move, tachoCount + move.WheelCountPerTrack));
+        return CoroutineRunner(WaitUntilTargetCount(move, ToyTrainTachoWheelCount + move.WheelCountPerTrack));
     }
 
     /// <summary>
@@ -309,13 +308,13 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     /// </summary>
     public IEnumerator WaitUntilTargetCount(MinigameEventMove move, int targetCount)
     {
-        int startCount = tachoCount;
+        int startCount = ToyTrainTachoWheelCount;
         int distance = Math.Abs(targetCount - startCount);
         float direction = move.SetDirection == MinigameEventMove.Direction.Backward ? -1f : 1f;
 
         SetSpeed(direction * move.Speed, false);
 
-        while (Math.Abs(tachoCount - startCount) < distance)
+        while (Math.Abs(ToyTrainTachoWheelCount - startCount) < distance)
         {
             yield return null;
         }
