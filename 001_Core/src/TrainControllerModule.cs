@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Modules.Cheat;
 using UnityEngine;
 using ZenvaRio;
 
@@ -34,6 +35,7 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     private PhysicalTrainController physicalTrain;
     private bool isFakeTrain;
     private bool useTachoSensor;
+    private bool showDebugId;
     private float fakeTachoCount;
 
     private float targetSpeed;
@@ -64,7 +66,10 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
     public bool IsFakeTrain => isFakeTrain;
 
-    public bool ShowDebugId => Debug.isDebugBuild;
+    /// <summary>
+    /// Whether the device list shows each hub's short id, switched by a cheat.
+    /// </summary>
+    public bool ShowDebugId => showDebugId;
 
     public float CurrentSpeed => currentSpeed;
 
@@ -80,6 +85,11 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
         // A hub that drops out leaves the connected state, and its controller is dropped with it.
         GameEngine.Module<IBluetoothConnectionModule>().OnConnectionState += OnConnectionState;
+
+        GameEngine.Module<ICheatModule>().AddCheat(new CallMethodCheatInfo("Show Device Id", "Train", delegate
+        {
+            showDebugId = !showDebugId;
+        }));
     }
 
     private void OnConnectionState(BluetoothConnectionModule.ConnectionState state)
