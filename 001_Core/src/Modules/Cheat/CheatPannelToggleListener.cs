@@ -1,4 +1,3 @@
-using Core.Interface;
 using Modules.Base;
 using UnityEngine;
 
