@@ -35,7 +35,6 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     private PhysicalTrainController physicalTrain;
     private bool isFakeTrain;
     private bool useTachoSensor;
-    private bool showDebugId;
     private float fakeTachoCount;
 
     private float targetSpeed;
@@ -67,9 +66,9 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
     public bool IsFakeTrain => isFakeTrain;
 
     /// <summary>
-    /// Whether the device list shows each hub's short id, switched by a cheat.
+    /// Whether the device list shows each hub's short id: in development builds.
     /// </summary>
-    public bool ShowDebugId => showDebugId;
+    public bool ShowDebugId => Debug.isDebugBuild;
 
     public float CurrentSpeed => currentSpeed;
 
@@ -85,11 +84,6 @@ public class TrainControllerModule : BaseModule, ITrainControllerModule
 
         // A hub that drops out leaves the connected state, and its controller is dropped with it.
         GameEngine.Module<IBluetoothConnectionModule>().OnConnectionState += OnConnectionState;
-
-        GameEngine.Module<ICheatModule>().AddCheat(new CallMethodCheatInfo("Show Device Id", "Train", delegate
-        {
-            showDebugId = !showDebugId;
-        }));
     }
 
     private void OnConnectionState(BluetoothConnectionModule.ConnectionState state)
