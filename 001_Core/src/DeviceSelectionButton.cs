@@ -128,6 +128,6 @@ public class DeviceSelectionButton : MonoBehaviour
         };
         AnalyticsManager.Instance.TrackCustom("Device Selection", eventData);
 
-        uiModule.ShowView(typeof(DeviceSelectionPrompt));
+        uiModule.ShowView(typeof(DeviceSelectionPrompt), EViewLayer.Prompt);
     }
 }

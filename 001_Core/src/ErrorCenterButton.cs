@@ -105,8 +105,8 @@ public class ErrorCenterButton : MonoBehaviour
         }
         else if(trainModule.HasAlerts(ref titleID, ref messageID))
         {
-            var title = I2.Loc.LocalizationManager.GetTermTranslation(titleID);
-            var message = I2.Loc.LocalizationManager.GetTermTranslation(messageID);
+            titleID = I2.Loc.LocalizationManager.GetTermTranslation(titleID);
+            messageID = I2.Loc.LocalizationManager.GetTermTranslation(messageID);
         }
 
         // With no error, any open prompt is closed and the button is hidden.
