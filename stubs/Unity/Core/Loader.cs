@@ -218,7 +218,7 @@ namespace UnityEngine
             }
             if (v is JObject o && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t))
             {
-                var obj = Activator.CreateInstance(t, true);
+                var obj = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                 Fill(obj, o, ctx);
                 return obj;
             }

@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using ZenvaRio;
+
+/// <summary>The train hub's jobs, through the game as it boots, with a simulated hub named Red.</summary>
+[Collection("Host")]
+public class TrainTests
+{
+    static T Module<T>() => (T)typeof(BaseModule).Assembly.GetType("GameEngine").GetMethod("Module").MakeGenericMethod(typeof(T)).Invoke(null, null);
+
+    static ITrainControllerModule Train => Module<ITrainControllerModule>();
+
+    /// <summary>Launch to home with the location permission granted, then Start: the activity types and the device prompt.</summary>
+    static void BootToDevicePrompt()
+    {
+        Host.Reset();
+        Host.SetLocationPermission(true);
+        foreach (var path in new[] { "LEGO/LegoRoot", "Launch/GameLauncher" })
+            Object.Instantiate(Resources.Load<GameObject>(path));
+        Host.Wait(12);
+        Host.Click("CloseButton");
+        Host.Wait(1);
+        Assert.True(Host.Click("StartButton"));
+        Host.Wait(3);
+        Assert.Contains("DeviceSelectionPrompt", Host.Screen());
+    }
+
+    static void ConnectRed()
+    {
+        SimulatedHubs.Appear("Red");
+        Host.Wait(1);
+        Assert.True(Host.Click("DeviceButton"));
+        Host.Wait(2);
+        Assert.True(Train.TrainIsConnected);
+    }
+
+    /// <summary>Frames with the train module's per-frame update, as the minigame HUD runs it.</summary>
+    static void Drive(float seconds)
+    {
+        for (var t = 0f; t < seconds; t += Host.FrameDelta)
+        {
+            Host.Step();
+            Train.Update();
+        }
+    }
+
+    [Fact]
+    public void AHubIsListedConnectsWithATapAndThePromptClosesWithTheLightSet()
+    {
+        BootToDevicePrompt();
+        Assert.True(Host.Click("ExitButton"));
+        Host.Wait(1);
+        Assert.DoesNotContain("DeviceSelectionPrompt", Host.Screen());
+
+        // A new hub opens the prompt over the activity types.
+        SimulatedHubs.Appear("Red");
+        Host.Wait(1);
+        var screen = Host.Screen();
+        Assert.Contains("ActivityTypeSelectionScreen", screen);
+        Assert.Contains("DeviceSelectionPrompt", screen);
+        Assert.Contains("[DeviceButton]\n", screen);
+
+        Host.Click("DeviceButton");
+        Host.Wait(0.5f);
+        Assert.True(Module<IBluetoothConnectionModule>().IsInterrogating);
+        Assert.Contains("[DeviceButton] (disabled)", Host.Screen());
+        Host.Wait(1.5f);
+        Assert.True(Train.TrainIsConnected);
+        Assert.False(Train.IsFakeTrain);
+        Assert.Equal(3, SimulatedHubs.LightColor("Red"));
+        Assert.Contains("[DisconnectButton]\n", Host.Screen());
+        Host.Wait(4);
+        Assert.DoesNotContain("DeviceSelectionPrompt", Host.Screen());
+    }
+
+    [Fact]
+    public void TheHubDrivesAndItsSpeedCountTagsBatteryAndAlertsComeBack()
+    {
+        BootToDevicePrompt();
+        ConnectRed();
+        Host.Wait(4);
+
+        // A start gets a full-power impulse, then the forward cap.
+        Train.SetSpeed(1, false);
+        Assert.Equal(100, SimulatedHubs.MotorPower("Red"));
+        // The hub's reported speed keeps the train going: without it, the toy would count as held still and stop.
+        Drive(1);
+        Assert.Equal(45, SimulatedHubs.MotorPower("Red"));
+        Assert.True(Train.CurrentSpeed > 0.9f);
+
+        Train.SetTrainUseTachoSensor(true);
+        Host.Wait(0.5f);
+        var count = Train.ToyTrainTachoWheelCount;
+        Host.Wait(1);
+        Assert.InRange(Train.ToyTrainTachoWheelCount - count, 8, 10);
+        Train.SetSpeed(0, false, true);
+        Assert.Equal(0, SimulatedHubs.MotorPower("Red"));
+
+        var minigame = new GameObject("Minigame").AddComponent<BaseMinigame>();
+        var tags = new List<ColorTag>();
+        minigame.OnColorTagScannedCallback += tags.Add;
+        SimulatedHubs.TagColor("Red", (int)ColorTag.Yellow);
+        Host.Wait(0.2f);
+        Assert.Equal(new[] { ColorTag.Yellow }, tags);
+
+        SimulatedHubs.Battery("Red", 5);
+        Host.Wait(1);
+        Assert.Contains("Title: \"The battery is low\"", Host.Screen());
+        SimulatedHubs.Battery("Red", 80);
+        Host.Wait(1);
+        Assert.DoesNotContain("ErrorCenter", Host.Screen());
+        SimulatedHubs.Alert("Red", HubAlertType.HighCurrent);
+        Host.Wait(1);
+        Assert.Contains("Title: \"The train is working too hard\"", Host.Screen());
+        SimulatedHubs.Alert("Red", HubAlertType.HighCurrent, false);
+        Host.Wait(1);
+        Assert.DoesNotContain("ErrorCenter", Host.Screen());
+    }
+
+    [Fact]
+    public void TheHubDisconnectsByButtonAndWhenSwitchedOff()
+    {
+        BootToDevicePrompt();
+        ConnectRed();
+        var disconnected = 0;
+        Train.OnTrainDeviceDisconnected += () => disconnected++;
+
+        Assert.True(Host.Click("DisconnectButton"));
+        Host.Wait(0.5f);
+        Assert.False(Train.TrainIsConnected);
+        Assert.Equal(1, disconnected);
+        Assert.Contains("[DeviceButton]\n", Host.Screen());
+
+        Host.Click("DeviceButton");
+        Host.Wait(2);
+        Assert.True(Train.TrainIsConnected);
+        SimulatedHubs.Off("Red");
+        Host.Wait(0.5f);
+        Assert.False(Train.TrainIsConnected);
+        Assert.Equal(2, disconnected);
+        Assert.DoesNotContain("DeviceButton", Host.Screen());
+    }
+
+    [Fact]
+    public void BluetoothOffAndAMissingPermissionRefuseScanning()
+    {
+        BootToDevicePrompt();
+        ConnectRed();
+
+        Host.SetBluetooth(false);
+        Host.Wait(1);
+        Assert.False(Train.TrainIsConnected);
+        Assert.Contains("Title: \"Bluetooth is off\"", Host.Screen());
+        SimulatedHubs.Appear("Blue");
+        Host.Wait(6);
+        Assert.DoesNotContain("DeviceButton", Host.Screen());
+
+        Host.SetBluetooth(true);
+        Host.Wait(2);
+        Assert.DoesNotContain("Bluetooth is off", Host.Screen());
+        Assert.Contains("[DeviceButton]", Host.Screen());
+
+        // Without the permission, the scan is refused and the error centre tells why.
+        Host.SetLocationPermission(false);
+        Host.Wait(6);
+        Assert.Equal(DeviceManagerState.NotScanning, LEGODeviceManager.Instance.ScanState);
+        Assert.Contains("Title: \"Location access needed\"", Host.Screen());
+    }
+
+    [Fact]
+    public void WithoutAHubTheFakeTrainRunsItsCount()
+    {
+        BootToDevicePrompt();
+        Train.SetupFakeTrain();
+        Assert.True(Train.HasDeviceConnected && Train.IsFakeTrain);
+        Assert.False(Train.TrainIsConnected);
+
+        Train.SetSpeed(1, false);
+        Drive(1);
+        Assert.True(Train.ToyTrainTachoWheelCount > 0);
+        Train.SetUpTrainDevice(null);
+        Assert.False(Train.HasDeviceConnected);
+    }
+}
