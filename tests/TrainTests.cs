@@ -96,6 +96,8 @@ public class TrainTests
         Assert.InRange(Train.ToyTrainTachoWheelCount - count, 8, 10);
         Train.SetSpeed(0, false, true);
         Assert.Equal(0, SimulatedHubs.MotorPower("Red"));
+        Train.PlaySound(LEGOSoundPlayer.LESoundPlayerSound.Sound4);
+        Assert.Equal(new[] { (int)LEGOSoundPlayer.LESoundPlayerSound.Sound4 }, SimulatedHubs.Sounds("Red"));
 
         var minigame = new GameObject("Minigame").AddComponent<BaseMinigame>();
         var tags = new List<ColorTag>();
