@@ -66,8 +66,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static ILogger unityLogger { get; } = new Logger(new ConsoleLogHandler());
-        /// <summary>The stand-in runs as a development build.</summary>
-        public static bool isDebugBuild => true;
+        /// <summary>The stand-in runs as a release build.</summary>
+        public static bool isDebugBuild => false;
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
         public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
