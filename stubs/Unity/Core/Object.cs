@@ -51,8 +51,10 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var active = Engine.objects.Where(g => g && g.activeInHierarchy);
-            if (type == typeof(GameObject)) return active.ToArray<Object>();
-            return active.SelectMany(g => g.components).Where(c => c && type.IsInstanceOfType(c)).ToArray<Object>();
+            var found = type == typeof(GameObject) ? active.ToArray<Object>() : active.SelectMany(g => g.components).Where(c => c && type.IsInstanceOfType(c)).ToArray<Object>();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);   // an array of the requested type, as Unity gives
+            found.CopyTo(typed, 0);
+            return typed;
         }
     }
 
