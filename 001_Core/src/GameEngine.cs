@@ -25,7 +25,7 @@ sealed class GameEngine : IDisposable
 
 	public static ScreenSleepTimeoutManager SleepTimeoutManager { get; private set; }
 
-	public static event Action OnChangeChineseContent;
+	public static Action OnChangeChineseContent;
 
 	private static GameObject gameEngineGO;
 

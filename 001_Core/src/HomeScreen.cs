@@ -230,7 +230,7 @@ public class HomeScreen : View
         _parentalGate.Guard().Then(result =>
         {
             parentalGate = false;
-            if (result == Result.Granted)
+            if (result == Result.IsParent)
             {
                 uiModule.ShowView(typeof(TeacherScreen), EViewLayer.Prompt);
                 Dictionary<string, string> successfulParentalGate = new Dictionary<string, string>

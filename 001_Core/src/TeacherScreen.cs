@@ -143,6 +143,7 @@ public class TeacherScreen : View
         // The analytics label "TwoTigers" is sent when ChineseContent is on, and "BrotherJohn"
         // when it is off.
         saveModule.ChineseContent = !saveModule.ChineseContent;
+        GameEngine.OnChangeChineseContent?.Invoke();
         
         Dictionary<string, string> ContentPlay = new Dictionary<string, string>
         {
