@@ -85,9 +85,10 @@ public class GenericSfxVfxEventListener : UnityEngine.MonoBehaviour
 		}
 		else if(string.CompareOrdinal(keyvalue[0], vfxArgLoop) == 0)
 		{
-			// The "loop" value is stored in playOnce as given, with no inversion; a failed parse
+			// A looping effect is not a one-shot, so playOnce takes the inverse; a failed parse
 			// writes false.
-			bool.TryParse(keyvalue[1], out args.playOnce);
+			bool loop;
+			args.playOnce = bool.TryParse(keyvalue[1], out loop) && !loop;
 		}
 	}
 }

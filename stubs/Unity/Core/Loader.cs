@@ -218,7 +218,7 @@ namespace UnityEngine
             }
             if (v is JObject o && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t))
             {
-                var obj = Activator.CreateInstance(t, true);
+                var obj = Serializer.New(t);
                 Fill(obj, o, ctx);
                 return obj;
             }
@@ -259,6 +259,10 @@ namespace UnityEngine
                     .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType)));
             return fields[type] = list.ToArray();
         }
+
+        /// <summary>A serialized class's instance: by its parameterless constructor, or with none run when it has none (as Unity does).</summary>
+        internal static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+            ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
         static bool IsSerializable(Type t)
         {
@@ -336,7 +340,7 @@ namespace UnityEngine
             }
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || t.Assembly == typeof(Object).Assembly && t.IsValueType) return v;
-            var copy = t.IsValueType ? v : Activator.CreateInstance(t, true);
+            var copy = t.IsValueType ? v : New(t);
             CopyFields(v, copy, map);
             return copy;
         }

@@ -179,11 +179,11 @@ namespace Modules.Pool
 
         private bool CheckIfPoolEmpty(GenericId id, bool createNewIfEmpty)
         {
-            // Growing on demand requires the asset request to have finished; calling this before
-            // AddToPool completes has no asset to instantiate.
+            // Growing on demand requires the asset request to have finished; before that, none is
+            // available.
             if (poolGroup[id].groupParent.childCount == 0)
             {
-                if (!createNewIfEmpty)
+                if (!createNewIfEmpty || !poolGroup[id].assetRequest.Complete)
                     return true;
 
                 UnityEngine.Object.Instantiate(poolGroup[id].assetRequest.Asset, poolGroup[id].groupParent, false);

@@ -115,17 +115,20 @@ internal sealed class VfxModule : BaseModule, IVfxModule
             VfxObject vfxObject = goVfxObject.AddComponent<VfxObject>();
 
             if (poolModule.PoolGroupExist(vfxId))
-                SpawnVfxFromPool(vfxObject, vfxId, args, onVfxReady);
+                CoroutineRunner(SpawnVfxFromPool(vfxObject, vfxId, args, onVfxReady));
             else
                 CoroutineRunner(InstantiateNewVfx(vfxObject, vfxId, args, onVfxReady));
 
             return vfxObject;
         }
 
-        private void SpawnVfxFromPool(VfxObject vfxObject, GenericId vfxId, VfxArguments args, Action<VfxObject> onVfxReady)
+        private IEnumerator SpawnVfxFromPool(VfxObject vfxObject, GenericId vfxId, VfxArguments args, Action<VfxObject> onVfxReady)
         {
             // The pooled child is parented under the wrapper so Init can find it with GetChild(0).
-            GameObject vfxPooledGameObject = poolModule.UnPool(vfxId, vfxObject.transform, true);
+            // A pool whose asset is still loading has none to give yet, so this waits for it.
+            GameObject vfxPooledGameObject;
+            while ((vfxPooledGameObject = poolModule.UnPool(vfxId, vfxObject.transform, true)) == null)
+                yield return null;
             vfxPooledGameObject.transform.SetParent(vfxObject.transform);
             // A valid poolId marks this effect as returning its child to the pool on dispose
             // rather than destroying it.
@@ -162,8 +165,8 @@ internal sealed class VfxModule : BaseModule, IVfxModule
             GameObject go = GameObject.Instantiate(vfxGroups[vfxId].vfxAssetRequest.Asset);
 
             go.transform.SetParent(vfxObject.transform);
-            // Kept inactive until StartVfx calls Play, which honours delayBeforeActivation.
-            go.SetActive(false);
+            // Left active so Init finds its particles; Init switches it off until StartVfx calls
+            // Play, which honours delayBeforeActivation.
             vfxGroups[vfxId].vfx.Add(vfxObject);
             vfxObject.Init(args, vfxId, RemoveVfx, ParentToContainer);
 
@@ -235,7 +238,7 @@ internal sealed class VfxModule : BaseModule, IVfxModule
                 {
                     // Any effect without a pool still uses the loaded asset, so it must stay
                     // loaded.
-                    if (vfxGroups[vfxId].vfx[i].poolId == GenericId.Invalid)
+                    if (vfxGroups[vfxId].vfx[i].poolId == null || vfxGroups[vfxId].vfx[i].poolId == GenericId.Invalid)
                         poolFull = false;
                 }
                 // Unload the asset
