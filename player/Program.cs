@@ -6,8 +6,8 @@ using ZenvaRio;
 
 public static class Program
 {
-    /// <summary>The launch scene's root objects, as prefabs: the vendor root first, then the launcher.</summary>
-    public static readonly string[] LaunchScene = { "LEGO/LegoRoot", "Launch/GameLauncher" };
+    /// <summary>The launch scene's root objects, as prefabs: the vendor root first, then the launcher and the debug console.</summary>
+    public static readonly string[] LaunchScene = { "LEGO/LegoRoot", "Launch/GameLauncher", "Launch/DebugConsole" };
 
     public static void CreateLaunchScene()
     {
@@ -35,9 +35,11 @@ public static class Program
                 {
                     case "tap": if (!Host.Click(w[1])) screen.WriteLine("no button " + w[1]); break;
                     case "type": if (!Host.Type(w[1], w.Length > 2 ? w[2] : "")) screen.WriteLine("no field " + w[1]); break;
-                    case "key": Host.PressKey(Enum.Parse<KeyCode>(w[1], true)); Host.Step(); break;
+                    case "key": foreach (var k in w[1].Split('+')) Host.PressKey(Enum.Parse<KeyCode>(k, true)); Host.Step(); break;
+                    case "gui": Host.ClickGui(line.Trim().Substring(4)); Host.Step(); break;
+                    case "guitype": Host.TypeGui(w[1], w.Length > 2 ? w[2] : ""); Host.Step(); break;
                     case "wait": Host.Wait(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-                    case "screen": screen.Write(Host.Screen()); screen.WriteLine("--"); break;
+                    case "screen": screen.Write(Host.Screen()); foreach (var c in Host.GuiControls) screen.WriteLine("gui " + c); screen.WriteLine("--"); break;
                     case "bluetooth": Host.SetBluetooth(w[1] == "on"); break;
                     case "permission": Host.SetLocationPermission(w[1] == "grant"); break;
                     case "powersaver": Host.SetPowerSaver(w[1] == "on"); break;

@@ -61,8 +61,8 @@ public class AssetBundleTests
         Assert.NotEmpty(fetched.Errors);
         Assert.Equal(GameUpdateCode.versionDataMissing, Update(source, "prod").Code);
 
-        var manifest = VersionData.GetFileName(GameVersion);
-        File.Copy(Path.Combine(Application.streamingAssetsPath, manifest), Path.Combine(source, manifest));
+        foreach (var file in Directory.GetFiles(Application.streamingAssetsPath))
+            File.Copy(file, Path.Combine(source, Path.GetFileName(file)));
         File.WriteAllText(Path.Combine(source, "sounds"), "{\"$type\":\"AssetBundle\",\"assets\":{}}");
         var corrupt = Update(source, "dev");
         Assert.Equal(GameUpdateCode.integrityCheckFailed, corrupt.Code);

@@ -66,7 +66,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static ILogger unityLogger { get; } = new Logger(new ConsoleLogHandler());
-        public static bool isDebugBuild => true;
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
         public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);

@@ -81,7 +81,7 @@ namespace UnityEngine
 
         static void Print(Transform t, int depth, StringBuilder sb)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!t.gameObject.activeInHierarchy || t.gameObject.pendingDestroy) return; // destroyed this frame: never drawn
             var go = t.gameObject;
             var group = go.GetComponent<CanvasGroup>();
             var hidden = group != null && group.enabled && group.alpha <= 0 ? " (hidden)" : "";
