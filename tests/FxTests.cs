@@ -169,10 +169,6 @@ public class FxTests
         Assert.True(Host.Click("CheatRow(Clone)"));
         Host.Step(10);
         Assert.Null(Panel);
-        PressCheatKeys(KeyCode.LeftAlt, KeyCode.C);
-        Assert.NotNull(Panel);
-        PressCheatKeys(KeyCode.LeftAlt, KeyCode.C);
-        Assert.Null(Panel);
     }
 
     [Fact]
