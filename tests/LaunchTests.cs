@@ -46,6 +46,33 @@ public class LaunchTests
         }
     }
 
+    [Fact]
+    public void OnAnOldAndroidWithoutThePermissionBothPromptsShowInTurnAndTheLaunchGoesOn()
+    {
+        var level = Environment.GetEnvironmentVariable("UNITY_ANDROID_SDK_INT");
+        Environment.SetEnvironmentVariable("UNITY_ANDROID_SDK_INT", "19");
+        try
+        {
+            GameBoot.Start();
+            Host.SetLocationPermission(false);
+            Host.Wait(5);
+            Assert.Contains("Title: \"Permission needed\"", Host.Screen());
+            Assert.False(GameBoot.HomeRevealed());
+
+            Assert.True(Host.Click("CloseButton"));
+            Host.Wait(2);
+            Assert.Contains("Title: \"Unsupported Android version\"", Host.Screen());
+            Assert.False(GameBoot.HomeRevealed());
+
+            Assert.True(Host.Click("CloseButton"));
+            Assert.True(GameBoot.RunUntil(GameBoot.HomeRevealed, 10));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_ANDROID_SDK_INT", level);
+        }
+    }
+
     /// <summary>The player, started over a copy of the resources without appconfig, stops before the engine.</summary>
     [Fact]
     public async Task AMissingAppconfigStopsTheLaunchWithItsError()

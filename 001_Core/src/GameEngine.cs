@@ -233,6 +233,11 @@ sealed class GameEngine : IDisposable
 		if (api < 21)
 		{
 			var popupDone = false;
+			// The permission prompt may still be closing, and a view in transition cannot be shown.
+			while (Module<IUIModule>().IsTransitioning(typeof(GenericPrompt)))
+			{
+				yield return null;
+			}
 			Module<IUIModule>().ShowView(typeof(GenericPrompt), EViewLayer.Prompt,
 				new GenericPromptViewInfo("Text Strings/Troubleshooting/UnsupportedAndroidOS/titleID",
 										  "Text Strings/Troubleshooting/UnsupportedAndroidOS/txtID",
