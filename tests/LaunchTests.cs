@@ -22,7 +22,9 @@ public class LaunchTests
         Assert.Equal(EViewLayer.Prompt, GameBoot.UI.GetViewLayer(typeof(NotificationScreen)));
         Assert.Equal(EViewLayer.Main, GameBoot.UI.GetViewLayer(typeof(HomeScreen)));
         Assert.IsType<HomeScreen>(GameBoot.UI.MainView);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<TachoCounter>());
+        Assert.Equal("Version: 1.0[r.1]", UnityEngine.Object.FindObjectOfType<BuildVersion>().versionTxt.text);
+        Assert.Equal("TachoCount : 0", UnityEngine.Object.FindObjectOfType<TachoCounter>().GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.NotNull(GameEngine.SleepTimeoutManager);
     }
 
     [Fact]
