@@ -7,6 +7,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+static class TestSettings
+{
+    /// <summary>Each test run keeps its saved settings in a folder of its own.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Init() => Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
+        System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-tests-" + Guid.NewGuid().ToString("N")));
+}
+
 public class CoreTests
 {
     [Fact]

@@ -41,9 +41,9 @@ namespace UnityEngine
         internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 
         static string persistent, streaming;
-        /// <summary>UNITY_PERSISTENT_DATA_PATH, or a temp folder for this run.</summary>
+        /// <summary>UNITY_PERSISTENT_DATA_PATH, or one temp folder kept across runs, so settings survive a restart.</summary>
         public static string persistentDataPath => persistent ?? (persistent = Folder(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
-            ?? Path.Combine(Path.GetTempPath(), "unity-persistent-" + System.Diagnostics.Process.GetCurrentProcess().Id)));
+            ?? Path.Combine(Path.GetTempPath(), "unity-persistent")));
         /// <summary>UNITY_STREAMING_ASSETS_PATH, or 001_Core/StreamingAssets above the app's folder.</summary>
         public static string streamingAssetsPath => streaming ?? (streaming = Environment.GetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH") ?? FindUp("001_Core/StreamingAssets"));
         public static string version => "1.0";
