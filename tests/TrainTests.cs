@@ -35,6 +35,9 @@ public class TrainTests
         Assert.True(Train.TrainIsConnected);
     }
 
+    /// <summary>The device row's button line on the screen, "" without one.</summary>
+    static string DeviceButton() => System.Array.Find(Host.Screen().Split('\n'), l => l.Contains("[DeviceButton]")) ?? "";
+
     /// <summary>Frames with the train module's per-frame update, as the minigame HUD runs it.</summary>
     static void Drive(float seconds)
     {
@@ -59,12 +62,12 @@ public class TrainTests
         var screen = Host.Screen();
         Assert.Contains("ActivityTypeSelectionScreen", screen);
         Assert.Contains("DeviceSelectionPrompt", screen);
-        Assert.Contains("[DeviceButton]\n", screen);
+        Assert.Matches(@"\[DeviceButton\][^(]*$", DeviceButton());
 
         Host.Click("DeviceButton");
         Host.Wait(0.5f);
         Assert.True(Module<IBluetoothConnectionModule>().IsInterrogating);
-        Assert.Contains("[DeviceButton] (disabled)", Host.Screen());
+        Assert.EndsWith("(disabled)", DeviceButton());
         Host.Wait(1.5f);
         Assert.True(Train.TrainIsConnected);
         Assert.False(Train.IsFakeTrain);
@@ -132,7 +135,7 @@ public class TrainTests
         Host.Wait(0.5f);
         Assert.False(Train.TrainIsConnected);
         Assert.Equal(1, disconnected);
-        Assert.Contains("[DeviceButton]\n", Host.Screen());
+        Assert.Matches(@"\[DeviceButton\][^(]*$", DeviceButton());
 
         Host.Click("DeviceButton");
         Host.Wait(2);
@@ -141,7 +144,7 @@ public class TrainTests
         Host.Wait(0.5f);
         Assert.False(Train.TrainIsConnected);
         Assert.Equal(2, disconnected);
-        Assert.DoesNotContain("DeviceButton", Host.Screen());
+        Assert.Equal("", DeviceButton());
     }
 
     [Fact]
@@ -156,12 +159,12 @@ public class TrainTests
         Assert.Contains("Title: \"Bluetooth is off\"", Host.Screen());
         SimulatedHubs.Appear("Blue");
         Host.Wait(6);
-        Assert.DoesNotContain("DeviceButton", Host.Screen());
+        Assert.Equal("", DeviceButton());
 
         Host.SetBluetooth(true);
         Host.Wait(2);
         Assert.DoesNotContain("Bluetooth is off", Host.Screen());
-        Assert.Contains("[DeviceButton]", Host.Screen());
+        Assert.NotEqual("", DeviceButton());
 
         // Without the permission, the scan is refused and the error centre tells why.
         Host.SetLocationPermission(false);
