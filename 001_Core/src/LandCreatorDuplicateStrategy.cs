@@ -6,9 +6,9 @@ public class LandCreatorDuplicateStrategy : LandCreatorBaseStrategy
 {
     public override void GenerateMap(List<GameObject> prefabs)
     {
-        // Only half as many seeds as pieces are made. Piece i and piece i+landAmount share a seed,
-        // so the second half of the row repeats the first.
-        int landAmount = prefabs.Count / 2;
+        // Only half as many seeds as pieces are made, one for a single piece. Piece i and piece
+        // i+landAmount share a seed, so the second half of the row repeats the first.
+        int landAmount = Mathf.Max(1, prefabs.Count / 2);
         int[] seeds = new int[landAmount];
         for (int i = 0; i < prefabs.Count; i++)
         {

@@ -47,10 +47,9 @@ public class LandRandomizer : MonoBehaviour
         // The int Range excludes maxElements. The result is capped at the number of anchor points.
         int elementsNumber = Mathf.Min(Random.Range(this.minElements, this.maxElements), landPossibilities.Length);
 
-        // Only the first elementsNumber anchors, in GetComponentsInChildren order, are candidates.
-        // Each one is used at most once.
+        // Every anchor is a candidate, used at most once.
         List<int> landPossibilityIndex = new List<int>(elementsNumber);
-        for (int i = 0; i < elementsNumber; i++)
+        for (int i = 0; i < landPossibilities.Length; i++)
         {
             landPossibilityIndex.Add(i);
         }

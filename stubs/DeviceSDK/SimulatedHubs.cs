@@ -12,8 +12,8 @@ using ZenvaRio;
 
 /// <summary>
 /// The simulated train hubs, kept on one object of the world (a fresh world has none).
-/// Controls: Appear makes a hub advertise; TagColor puts a colour tag under its sensor; Battery,
-/// Alert and Off. Read back what a hub received: MotorPower, LightColor, Sounds and Tones.
+/// Controls: Appear makes a hub advertise; TagColor puts a colour tag under its sensor; Hold keeps
+/// the train still; Battery, Alert and Off. Read back what a hub received: MotorPower, LightColor, Sounds and Tones.
 /// A hub is found by its name. The SDK's Bluetooth state follows the Android side's Bluetooth and
 /// location permission; when it is not on, hubs drop their connections and scanning stops.
 /// Scanning reports advertising hubs (again every few seconds); connecting goes Connecting,
@@ -53,6 +53,7 @@ public class SimulatedHubs : MonoBehaviour
         public DeviceState State = DeviceState.DisconnectedNotAdvertising;
         public float InterrogatedAt;
         public int Power;
+        public bool Held;
         public float Count;
         public float SentSpeed = float.NaN;
         public int SentCount = -1;
@@ -106,6 +107,15 @@ public class SimulatedHubs : MonoBehaviour
         {
             World.SendValue(found, port, (int)LEGOColorSensor.LEColorSensorMode.Tag, colorCode);
         }
+    }
+
+    /// <summary>
+    /// A hand holds the train still, or lets it go: while held its wheels do not turn, whatever the
+    /// motor power.
+    /// </summary>
+    public static void Hold(string hub, bool held)
+    {
+        World.Find(hub).Held = held;
     }
 
     public static void Battery(string hub, int level)
@@ -314,12 +324,13 @@ public class SimulatedHubs : MonoBehaviour
     {
         int port = Array.IndexOf(Ports, IOType.MoveSensor);
         int mode = ModeOf(hub, port);
-        hub.Count += Math.Abs(hub.Power) * CountsPerPowerPerSecond * Time.deltaTime;
+        int speed = hub.Held ? 0 : hub.Power;
+        hub.Count += Math.Abs(speed) * CountsPerPowerPerSecond * Time.deltaTime;
 
-        if (mode == (int)LEGOMoveSensor.LEMoveSensorMode.Speed && hub.SentSpeed != hub.Power)
+        if (mode == (int)LEGOMoveSensor.LEMoveSensorMode.Speed && hub.SentSpeed != speed)
         {
-            hub.SentSpeed = hub.Power;
-            SendValue(hub, port, mode, hub.Power);
+            hub.SentSpeed = speed;
+            SendValue(hub, port, mode, speed);
         }
         else if (mode == (int)LEGOMoveSensor.LEMoveSensorMode.Count && hub.SentCount != (int)hub.Count)
         {

@@ -12,14 +12,18 @@ namespace UnityEngine
     public static partial class Host
     {
         /// <summary>
-        /// Clicks the active, enabled, interactable Button on an object named <paramref name="name"/> that no
-        /// CanvasGroup above makes non-interactable or lets rays through: the object's pointer-down handlers,
-        /// then onClick. Of several, the one drawn on top (highest canvas sortingOrder, then the later one).
-        /// False if there is none.
+        /// Clicks the active, enabled, interactable Button on an object named <paramref name="name"/> (or, if
+        /// none is, labelled so) that no CanvasGroup above makes non-interactable or lets rays through: the
+        /// object's pointer-down handlers, then onClick. Of several, the one drawn on top (highest canvas
+        /// sortingOrder, then the later one). False if there is none.
         /// </summary>
         public static bool Click(string name)
         {
-            var button = Top(Named<Button>(name).Where(b => b.isActiveAndEnabled && b.interactable && Reachable(b.gameObject, true)));
+            var named = Named<Button>(name);
+            if (named.Count == 0)
+                named = Roots().SelectMany(r => r.SelfAndDescendants(true)).Select(t => t.GetComponent<Button>())
+                    .Where(b => b != null && Label(b.gameObject).Split(" / ").Contains(name)).ToList();
+            var button = Top(named.Where(b => b.isActiveAndEnabled && b.interactable && Reachable(b.gameObject, true)));
             if (button == null) return false;
             var data = new PointerEventData { position = button.transform.position, pressPosition = button.transform.position };
             foreach (var h in Handlers<IPointerDownHandler>(button.gameObject)) Send(() => h.OnPointerDown(data));
@@ -68,7 +72,8 @@ namespace UnityEngine
         /// The active views, one line per element, indented by depth: objects with a Canvas (by name), texts
         /// (<c>Name: "text"</c>), input fields and dropdowns (<c>Name [input]: "text"</c>), buttons
         /// (<c>[Name] "label"</c>, with " (disabled)" when they can't be clicked; the texts inside a button are its
-        /// label). " (hidden)" marks an object whose CanvasGroup has alpha 0.
+        /// label, or for an icon button the names of its images' sprites). " (hidden)" marks an object whose
+        /// CanvasGroup has alpha 0.
         /// </summary>
         public static string Screen()
         {
@@ -88,7 +93,7 @@ namespace UnityEngine
             string line = null;
             if (go.GetComponent<Button>() is Button b)
             {
-                var label = string.Join(" / ", go.GetComponentsInChildren<TMP_Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)).Select(x => x.text));
+                var label = Label(go);
                 var off = b.enabled && b.interactable && Reachable(go, true) ? "" : " (disabled)";
                 sb.Append(' ', depth * 2).AppendLine($"[{go.name}]{(label.Length > 0 ? $" \"{OneLine(label)}\"" : "")}{off}{hidden}");
                 return;
@@ -103,6 +108,13 @@ namespace UnityEngine
                 depth++;
             }
             foreach (var child in t.children.ToList()) Print(child, depth, sb);
+        }
+
+        static string Label(GameObject go)
+        {
+            var texts = go.GetComponentsInChildren<TMP_Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)).Select(x => x.text).ToList();
+            if (texts.Count == 0) texts = go.GetComponentsInChildren<Image>().Where(x => x.enabled && x.sprite != null).Select(x => x.sprite.name).ToList();
+            return string.Join(" / ", texts);
         }
 
         static string OneLine(string s) => (s ?? "").Replace("\n", "\\n");
