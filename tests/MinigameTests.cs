@@ -360,6 +360,7 @@ public class MinigameTests
         // Any anchor may be decorated, the last ones too.
         Assert.Contains(Enumerable.Range(0, 8), i => Layout(land.GetChild(i)).EndsWith(")"));
         Assert.Equal(8, PlaceLand(LandCreator.CreationStrategy.Duplicate, 1).GetComponentsInChildren<Rail>().Length);
+        Host.Step();
     }
 
     [Fact]
