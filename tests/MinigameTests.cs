@@ -325,6 +325,25 @@ public class MinigameTests
         Host.Wait(1);
         Assert.False(broken);
         Assert.All(Minigames.CurrentMinigame.AllRails, r => Assert.True(r.activeSelf));
+
+        // Red comes and goes behind a full-screen clip, the train moving on as it ends.
+        SimulatedHubs.TagColor("Red", (int)ColorTag.Red);
+        Host.Wait(0.2f);
+        var storm = Find("Storm(Clone)");
+        Assert.NotNull(storm);
+        Assert.Null(Find("Cow(Clone)"));
+        Host.Wait(0.5f);
+        cow = Find("Cow(Clone)");
+        Assert.NotNull(cow);
+        Host.Wait(0.5f);
+        Assert.False(storm);
+        Assert.True(Host.Click("ForwardButton"));
+        Host.Wait(0.6f);
+        Assert.False(cow);
+        Assert.Equal(0, SimulatedHubs.MotorPower("Red"));
+        Host.Wait(0.5f);
+        Assert.True(SimulatedHubs.MotorPower("Red") > 0);
+        Assert.False(Minigames.CurrentMinigame.IsDoingEvent);
     }
 
     [Fact]
