@@ -18,8 +18,7 @@ using ZenvaRio;
 [Collection("Host")]
 public class MinigameTests
 {
-    static readonly Type Engine = typeof(BaseModule).Assembly.GetType("GameEngine");
-    static T Module<T>() => (T)Engine.GetMethod("Module").MakeGenericMethod(typeof(T)).Invoke(null, null);
+    static T Module<T>() where T : IBaseModule => GameEngine.Module<T>();
 
     static ITrainControllerModule Train => Module<ITrainControllerModule>();
     static IMinigameModule Minigames => Module<IMinigameModule>();
@@ -28,12 +27,9 @@ public class MinigameTests
     /// <summary>Launch to home, then Start: the activity types, with the device prompt closed or used to connect Red.</summary>
     static void BootToActivityTypes(bool connectHub)
     {
-        Host.Reset();
-        Host.SetLocationPermission(true);
-        foreach (var path in new[] { "LEGO/LegoRoot", "Launch/GameLauncher" })
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
-        Host.Wait(12);
-        Host.Click("CloseButton");
+        GameBoot.ToHome(true);
+        Host.Wait(2);
+        Assert.True(Host.Click("CloseButton"));
         Host.Wait(1);
         Assert.True(Host.Click("StartButton"));
         Host.Wait(3);
@@ -117,7 +113,7 @@ public class MinigameTests
 
         // The teacher's content switch rebuilds the list.
         Module<ISaveModule>().ChineseContent = true;
-        ((Action)Engine.GetField("OnChangeChineseContent").GetValue(null))();
+        GameEngine.OnChangeChineseContent();
         Host.Wait(0.1f);
         screen = Host.Screen();
         Assert.Contains("\"IconBackground / ChineseSongs\"", screen);
