@@ -13,7 +13,8 @@ using ZenvaRio;
 /// <summary>
 /// The simulated train hubs, kept on one object of the world (a fresh world has none).
 /// Controls: Appear makes a hub advertise; TagColor puts a colour tag under its sensor; Hold keeps
-/// the train still; Battery, Alert and Off. Read back what a hub received: MotorPower, LightColor, Sounds and Tones.
+/// the train still; Battery, Alert and Off. Read back what a hub received: MotorPower, LightColor,
+/// Sounds and Tones.
 /// A hub is found by its name. The SDK's Bluetooth state follows the Android side's Bluetooth and
 /// location permission; when it is not on, hubs drop their connections and scanning stops.
 /// Scanning reports advertising hubs (again every few seconds); connecting goes Connecting,
