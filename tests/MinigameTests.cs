@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using Core.Interface;
 using FTRuntime;
-using Modules.Cheat;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
