@@ -124,6 +124,7 @@ public class TeacherTests
         save.SoundOn = true;
         GameBoot.UI.ShowView(typeof(SettingsPrompt), EViewLayer.Prompt);
         Assert.True(GameBoot.RunUntil(() => Revealed(typeof(SettingsPrompt)), 2));
+        Assert.Contains("Version: \"v.1.0[r.1]\"", Host.Screen());
         var toggle = GameObject.Find("SoundButton").GetComponent<Animator>();
         Assert.True(toggle.GetCurrentAnimatorStateInfo(0).IsTag("ToggleOn"));
 
