@@ -320,8 +320,11 @@ namespace Modules.UI
                 }
             }
 
-            // Add throws if an outer transition is still recorded for this type.
-            outerTransitions.Add(type, CoroutineRunner.Invoke(HideAsync(type, specialParameters)));
+            // The skip-outro and error paths end at once, so only a hide still in transition is
+            // recorded (Add throws if an outer transition is still recorded for this type).
+            Coroutine hide = CoroutineRunner.Invoke(HideAsync(type, specialParameters));
+            if (viewsInTransition.Contains(type))
+                outerTransitions.Add(type, hide);
         }
 
         private IEnumerator HideAsync(Type type, HideViewParameters specialParameters)
@@ -338,8 +341,7 @@ namespace Modules.UI
                     viewsInTransition.Add(type);
                     yield return HandleInnerCoroutine(type, viewDictionary[type].Hide(specialParameters.outroAnimationState ?? DEFAULT_OUTRO_ANIMATION_STATE));
 
-                    // The skipOutro path keeps the view in activeViews and leaves its outer
-                    // transition recorded, unlike this path.
+                    // The skipOutro path keeps the view in activeViews, unlike this path.
                     RemoveFromActiveViews(type);
                     outerTransitions.Remove(type);
                     viewsInTransition.Remove(type);
@@ -416,9 +418,8 @@ namespace Modules.UI
 
         private void RemoveFromActiveViews(Type type)
         {
-            // Removing inside a forward loop shifts the next item down, so two adjacent entries of
-            // the same type would leave the second one in place.
-            for (int i = 0; i < activeViews.Count; i++)
+            // Backwards, so a removal does not shift the next entry past the loop.
+            for (int i = activeViews.Count - 1; i >= 0; i--)
             {
                 if (activeViews[i].GetType() == type)
                 {

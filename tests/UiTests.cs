@@ -1,0 +1,114 @@
+using System;
+using Core.Interface;
+using Modules.UI;
+using UnityEngine;
+using Xunit;
+
+public class UiTests
+{
+    static IUIModule UI => GameBoot.UI;
+
+    static void Show(Type type, EViewLayer layer, IViewInfo info = null)
+    {
+        UI.ShowView(type, layer, info);
+        Assert.True(GameBoot.RunUntil(() => UI.IsViewRevealed(type), 5), type + " is not revealed:\n" + string.Join("\n", GameBoot.Log));
+    }
+
+    /// <summary>Home on a first install, with its welcome popup closed.</summary>
+    static void Home()
+    {
+        GameBoot.ToHome(firstInstall: true);
+        Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5) && Host.Click("CloseButton"));
+        Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(WelcomeScreen)), 5));
+    }
+
+    static int Order<T>() where T : IView => UI.GetView<T>().Visual.GetComponent<Canvas>().sortingOrder;
+
+    [Fact]
+    public void AMainViewIsReplacedNotClosedAndAPromptSortsInItsBandAboveIt()
+    {
+        Home();
+        UI.CloseView(typeof(HomeScreen));
+        Host.Wait(1);
+        Assert.Contains("Error: Closing the Main view is not allowed. Show another main instead.", GameBoot.Log);
+        Assert.True(UI.IsViewRevealed(typeof(HomeScreen)));
+
+        Show(typeof(GenericPrompt), EViewLayer.Prompt, new GenericPromptViewInfo("Hello"));
+        Assert.InRange(Order<HomeScreen>(), 1000, 1999);
+        Assert.InRange(Order<GenericPrompt>(), 2000, 2999);
+        Assert.Contains("Title: \"Hello\"", Host.Screen());
+
+        Assert.True(Host.Click("StartButton"));
+        Assert.True(GameBoot.RunUntil(() => UI.IsViewRevealed(typeof(ActivityTypeSelectionScreen)), 5));
+        Assert.IsType<ActivityTypeSelectionScreen>(UI.MainView);
+        Assert.False(UI.IsViewLoaded(typeof(HomeScreen)));
+        Assert.True(UI.IsViewRevealed(typeof(GenericPrompt)));
+        Assert.InRange(Order<ActivityTypeSelectionScreen>(), 1000, 1999);
+    }
+
+    /// <summary>A hide without its outro, a reveal and a close leave nothing behind: the back key then reaches home.</summary>
+    [Fact]
+    public void AViewHidesRevealsAndClosesAndTheBackKeyThenReachesTheViewBelow()
+    {
+        Home();
+        Show(typeof(GenericPrompt), EViewLayer.Prompt, new GenericPromptViewInfo("Hello"));
+        UI.HideView(typeof(GenericPrompt));
+        Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5));
+        Assert.False(UI.GetView<GenericPrompt>().Visual.activeSelf);
+        Assert.True(UI.IsViewLoaded(typeof(GenericPrompt)));
+
+        UI.RevealView(typeof(GenericPrompt));
+        Assert.True(GameBoot.RunUntil(() => UI.IsViewRevealed(typeof(GenericPrompt)) && !UI.IsTransitioning(), 5));
+        UI.HideView(typeof(GenericPrompt), new HideViewParameters(skipOutro: true));
+        Assert.False(UI.IsViewRevealed(typeof(GenericPrompt)));
+        UI.RevealView(typeof(GenericPrompt));
+        Assert.True(GameBoot.RunUntil(() => UI.IsViewRevealed(typeof(GenericPrompt)) && !UI.IsTransitioning(), 5));
+
+        UI.CloseView(typeof(GenericPrompt), new CloseViewParameters(skipOutro: true));
+        Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(GenericPrompt)), 5));
+        Assert.DoesNotContain("GenericPrompt", Host.Screen());
+        Host.PressKey(KeyCode.Escape);
+        Host.Step(2);
+        Assert.Contains("Log: Android: the activity moves to the background", GameBoot.Log);
+    }
+
+    [Fact]
+    public void ATwoButtonPromptRunsItsAcceptAndRejectCallbacksAndTheBackKeyRejects()
+    {
+        Home();
+        var calls = "";
+        Func<GenericPromptViewInfo> info = () => new GenericPromptViewInfo("Sure?", "", true, callbackAcceptButton: () => calls += "A", callbackRejectButton: () => calls += "R");
+
+        foreach (var button in new[] { "AcceptButton", "RejectButton" })
+        {
+            Show(typeof(GenericPrompt), EViewLayer.Prompt, info());
+            Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5));
+            Assert.True(Host.Click(button));
+            Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(GenericPrompt)), 5));
+        }
+        Show(typeof(GenericPrompt), EViewLayer.Prompt, info());
+        Host.PressKey(KeyCode.Escape);
+        Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(GenericPrompt)), 5));
+
+        Assert.Equal("ARR", calls);
+        Assert.DoesNotContain("Log: Android: the activity moves to the background", GameBoot.Log);
+        Assert.True(UI.IsViewRevealed(typeof(HomeScreen)));
+    }
+
+    [Fact]
+    public void TheTransitionCoverRunsItsCallbackOnceOnIntroDone()
+    {
+        Home();
+        var calls = 0;
+        UI.ShowView(typeof(TransitionScreen), EViewLayer.Modal, new TransitionScreenViewInfo(() => calls++));
+        Host.Wait(0.3f);
+        Assert.Equal(0, calls);
+        Host.Wait(0.5f);
+        Assert.Equal(1, calls);
+
+        UI.GetView<TransitionScreen>().GetComponent<TriggerAnimationEvent>().TriggerEvent("IntroDone");
+        Assert.Equal(1, calls);
+        UI.CloseView(typeof(TransitionScreen));
+        Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(TransitionScreen)), 5));
+    }
+}
