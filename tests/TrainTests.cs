@@ -14,10 +14,7 @@ public class TrainTests
     /// <summary>Launch to home with the location permission granted, then Start: the activity types and the device prompt.</summary>
     static void BootToDevicePrompt()
     {
-        Host.Reset();
-        Host.SetLocationPermission(true);
-        foreach (var path in new[] { "LEGO/LegoRoot", "Launch/GameLauncher" })
-            Object.Instantiate(Resources.Load<GameObject>(path));
+        GameBoot.Start();
         Host.Wait(12);
         Host.Click("CloseButton");
         Host.Wait(1);
