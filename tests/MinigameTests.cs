@@ -143,7 +143,7 @@ public class MinigameTests
         Assert.False(minigame);
         Assert.Null(Minigames.CurrentMinigame);
         Assert.False(Train.IsFakeTrain);
-        Assert.True(Find("GameMusic").GetComponent<AudioSource>().isPlaying);
+        Assert.True(Find("Music").GetComponent<AudioSource>().isPlaying);
 
         // A launch cheat from the panel does the same.
         Host.HoldKey(KeyCode.LeftAlt, true);
@@ -157,6 +157,16 @@ public class MinigameTests
         Assert.Equal("Math", SceneManager.GetActiveScene().name);
         Assert.Contains("ActivityHudScreen", Host.Screen());
         Assert.NotNull(Find("ActivityHudMathPanel(Clone)"));
+
+        // Home plays the same music, so going home after a minigame does not play it twice.
+        Exit();
+        for (var i = 0; i < 2; i++)
+        {
+            Assert.True(Host.Click("BackButton"));
+            Host.Wait(3);
+        }
+        Assert.True(GameBoot.UI.IsViewRevealed(typeof(HomeScreen)));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)), a => ((AudioSource)a).isPlaying);
     }
 
     static void Exit()

@@ -1,7 +1,8 @@
 /// <summary>
-/// Background music tracks; each name is the id of its sound.
+/// Background music tracks.
 /// </summary>
 public enum EMusic
 {
+    /// <summary>The menu's music: the sound "Music", which the home screen plays too.</summary>
     GameMusic
 }

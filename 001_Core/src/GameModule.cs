@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Core.DataTypes;
 using Core.Interface;
 using Modules.Sound;
@@ -8,6 +9,12 @@ using UnityEngine;
 /// </summary>
 public class GameModule : BaseModule, IGameModule
 {
+    // Each track's sound id. The menu's music is the home screen's, so going home never plays it twice.
+    private static readonly Dictionary<EMusic, string> musicSounds = new Dictionary<EMusic, string>
+    {
+        { EMusic.GameMusic, "Music" }
+    };
+
     private GameModuleConfig config;
     private SoundId currentMusic;
 
@@ -32,7 +39,7 @@ public class GameModule : BaseModule, IGameModule
             soundModule.StopSoundGroup(currentMusic);
         }
 
-        currentMusic = new SoundId(music.ToString());
+        currentMusic = new SoundId(musicSounds[music]);
         soundModule.PlaySound(currentMusic, new SoundArguments { fadeDuration = 1, fadeOutDuration = 1 });
     }
 }
