@@ -64,7 +64,7 @@ public class UiTests
         UI.RevealView(typeof(GenericPrompt));
         Assert.True(GameBoot.RunUntil(() => UI.IsViewRevealed(typeof(GenericPrompt)) && !UI.IsTransitioning(), 5));
 
-        UI.CloseView(typeof(GenericPrompt), new CloseViewParameters(skipOutro: true));
+        UI.CloseView(typeof(GenericPrompt));
         Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(GenericPrompt)), 5));
         Assert.DoesNotContain("GenericPrompt", Host.Screen());
         Host.PressKey(KeyCode.Escape);

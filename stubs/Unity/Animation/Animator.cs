@@ -15,7 +15,8 @@
 //   checked when a parameter is set on an active animator, and every frame; a trigger stays set until one uses it.
 // - Events fire when the state's time passes `time` (in seconds). They call the method `functionName` on the components
 //   of the animator's object, with the string, int or float parameter its single parameter asks for, like SendMessage.
-// - The state is kept while the animator or its object is off.
+// - Switching the animator's object off resets it to its first state with no parameters set, as Unity does; switching
+//   only the animator off keeps its state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -156,6 +157,15 @@ namespace UnityEngine
             t.trigger != "" ? triggers.Contains(StringToHash(t.trigger))
             : t.ifTrue != "" ? bools.TryGetValue(StringToHash(t.ifTrue), out var b) && b
             : t.ifFalse != "" && !(bools.TryGetValue(StringToHash(t.ifFalse), out var f) && f);
+
+        void OnDisable()
+        {
+            if (gameObject.activeInHierarchy) return;
+            state = null;
+            triggers.Clear();
+            bools.Clear();
+            floats.Clear();
+        }
 
         void Update()
         {
