@@ -13,8 +13,6 @@ namespace LEGO.Core.UI.ParentalGate
     /// </summary>
     public class ParentalGate : MonoBehaviour
     {
-        private static readonly System.Random _random = new System.Random();
-
         [SerializeField]
         private TextMeshProUGUI _questionText;
         [SerializeField]
@@ -35,9 +33,9 @@ namespace LEGO.Core.UI.ParentalGate
 
         public IPromise<Result> Guard()
         {
-            int a = _random.Next(2, 10);
-            int b = _random.Next(2, 10);
-            if ((QuestionType)_random.Next(2) == QuestionType.Multiplication)
+            int a = UnityEngine.Random.Range(2, 10);
+            int b = UnityEngine.Random.Range(2, 10);
+            if ((QuestionType)UnityEngine.Random.Range(0, 2) == QuestionType.Multiplication)
             {
                 _answer = a * b;
                 _questionText.text = string.Format("What is {0} x {1}?", a, b);
