@@ -13,8 +13,8 @@ using ZenvaRio;
 /// <summary>
 /// The simulated train hubs, kept on one object of the world (a fresh world has none).
 /// Controls: Appear makes a hub advertise; TagColor puts a colour tag under its sensor; Hold keeps
-/// the train still; Battery, Alert and Off. Read back what a hub received: MotorPower, LightColor,
-/// Sounds and Tones.
+/// the train still; Battery, Alert and Off. Read back what a hub received: MotorPower, LightColor
+/// and Sounds.
 /// A hub is found by its name. The SDK's Bluetooth state follows the Android side's Bluetooth and
 /// location permission; when it is not on, hubs drop their connections and scanning stops.
 /// Scanning reports advertising hubs (again every few seconds); connecting goes Connecting,
@@ -61,7 +61,6 @@ public class SimulatedHubs : MonoBehaviour
         public int LightColor;
         public int BatteryLevel = 100;
         public readonly List<int> Sounds = new List<int>();
-        public readonly List<int> Tones = new List<int>();
         public readonly Dictionary<int, int> Modes = new Dictionary<int, int>();
 
         public bool Connected => State == DeviceState.InterrogationFinished;
@@ -163,11 +162,6 @@ public class SimulatedHubs : MonoBehaviour
         return World.Find(hub).Sounds;
     }
 
-    public static IList<int> Tones(string hub)
-    {
-        return World.Find(hub).Tones;
-    }
-
     internal void StartSdk()
     {
         started = true;
@@ -211,7 +205,7 @@ public class SimulatedHubs : MonoBehaviour
     }
 
     /// <summary>
-    /// Motor power and brake, light colour, sounds and tones, and the mode a port reports in.
+    /// Motor power and brake, light colour, sounds, and the mode a port reports in.
     /// </summary>
     internal void ServiceCommand(string deviceID, int portID, JObject command)
     {
@@ -235,9 +229,6 @@ public class SimulatedHubs : MonoBehaviour
                 break;
             case "PlaySoundIndex":
                 hub.Sounds.Add((int)command["Value"]);
-                break;
-            case "PlayToneIndex":
-                hub.Tones.Add((int)command["Value"]);
                 break;
             case "UpdateInputFormat":
                 hub.Modes[portID] = (int)command["Mode"];
