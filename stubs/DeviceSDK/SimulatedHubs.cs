@@ -23,7 +23,6 @@ using ZenvaRio;
 /// </summary>
 public class SimulatedHubs : MonoBehaviour
 {
-    private const string SdkObject = "LEGODeviceManager";
     private const float InterrogationSeconds = 1f;
     private const float AdvertisingInterval = 5f;
     private const float CountsPerPowerPerSecond = 0.2f;
@@ -423,7 +422,7 @@ public class SimulatedHubs : MonoBehaviour
     {
         if (started)
         {
-            UnityPlayerStandIn.UnitySendMessage(SdkObject, method, message.ToString(Formatting.None));
+            UnityPlayerStandIn.UnitySendMessage(LEGODeviceManager.GameObjectName, method, message.ToString(Formatting.None));
         }
     }
 
