@@ -15,11 +15,10 @@ public class FxTests
     /// <summary>The launch scene as the player places it, stepped until GameEngine has set up its modules.</summary>
     public FxTests()
     {
-        Host.Reset();
         typeof(AlleTo.DebugConsole.DebugConsole).GetField("started", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); // a fresh process
-        foreach (var path in new[] { "LEGO/LegoRoot", "Launch/GameLauncher", "Launch/DebugConsole" })
-            Object.Instantiate(Resources.Load<GameObject>(path));
-        for (var i = 0; i < 900 && Object.FindObjectOfType<CheatPannelToggleListener>() == null; i++) Host.Step();
+        Host.Reset(); // the location permission not granted, so the launch waits at its request, with no menu music
+        Program.CreateLaunchScene();
+        Assert.True(GameBoot.RunUntil(() => Object.FindObjectOfType<CheatPannelToggleListener>() != null, 30));
     }
 
     static AudioSource[] Playing(string id) =>
