@@ -7,7 +7,7 @@ using ZenvaRio;
 [Collection("Host")]
 public class TrainTests
 {
-    static T Module<T>() => (T)typeof(BaseModule).Assembly.GetType("GameEngine").GetMethod("Module").MakeGenericMethod(typeof(T)).Invoke(null, null);
+    static T Module<T>() where T : IBaseModule => GameEngine.Module<T>();
 
     static ITrainControllerModule Train => Module<ITrainControllerModule>();
 
