@@ -41,6 +41,14 @@ public static class GameBoot
         Assert.True(RunUntil(HomeRevealed, 30), "HomeScreen is not revealed:\n" + string.Join("\n", Log));
     }
 
+    /// <summary>ToHome on a first install, then closes the welcome popup that it shows.</summary>
+    public static void ToHomePastWelcome()
+    {
+        ToHome(firstInstall: true);
+        Assert.True(RunUntil(() => UI.IsViewRevealed(typeof(WelcomeScreen)) && !UI.IsTransitioning(), 5) && Host.Click("CloseButton"));
+        Assert.True(RunUntil(() => !UI.IsViewLoaded(typeof(WelcomeScreen)), 5));
+    }
+
     public static bool HomeRevealed() => !UnityEngine.Object.FindObjectOfType<GameLauncher>() && UI.IsViewRevealed(typeof(HomeScreen));
 
     /// <summary>Steps frames until the condition holds, for at most this many seconds of game time.</summary>

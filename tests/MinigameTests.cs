@@ -26,10 +26,7 @@ public class MinigameTests
     /// <summary>Launch to home, then Start: the activity types, with the device prompt closed or used to connect Red.</summary>
     static void BootToActivityTypes(bool connectHub)
     {
-        GameBoot.ToHome(true);
-        Host.Wait(2);
-        Assert.True(Host.Click("CloseButton"));
-        Host.Wait(1);
+        GameBoot.ToHomePastWelcome();
         Assert.True(Host.Click("StartButton"));
         Host.Wait(3);
         if (connectHub)

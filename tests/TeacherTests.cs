@@ -17,10 +17,7 @@ public class TeacherTests
     /// <summary>Home (past the first-run welcome), then the teacher button: the gate asks its question.</summary>
     static void OpenGate()
     {
-        GameBoot.ToHome();
-        if (GameBoot.RunUntil(() => Revealed(typeof(WelcomeScreen)), 1))
-            Host.Click("CloseButton");
-        Assert.True(GameBoot.RunUntil(() => !GameBoot.UI.IsTransitioning(), 2));
+        GameBoot.ToHomePastWelcome();
         Assert.True(Host.Click("TeacherButton"));
         Host.Wait(0.5f);
         Assert.Equal(0, HomeCanvas.alpha);

@@ -14,10 +14,7 @@ public class TrainTests
     /// <summary>Launch to home with the location permission granted, then Start: the activity types and the device prompt.</summary>
     static void BootToDevicePrompt()
     {
-        GameBoot.Start();
-        Host.Wait(12);
-        Host.Click("CloseButton");
-        Host.Wait(1);
+        GameBoot.ToHomePastWelcome();
         Assert.True(Host.Click("StartButton"));
         Host.Wait(3);
         Assert.Contains("DeviceSelectionPrompt", Host.Screen());

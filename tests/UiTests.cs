@@ -14,20 +14,12 @@ public class UiTests
         Assert.True(GameBoot.RunUntil(() => UI.IsViewRevealed(type), 5), type + " is not revealed:\n" + string.Join("\n", GameBoot.Log));
     }
 
-    /// <summary>Home on a first install, with its welcome popup closed.</summary>
-    static void Home()
-    {
-        GameBoot.ToHome(firstInstall: true);
-        Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5) && Host.Click("CloseButton"));
-        Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(WelcomeScreen)), 5));
-    }
-
     static int Order<T>() where T : IView => UI.GetView<T>().Visual.GetComponent<Canvas>().sortingOrder;
 
     [Fact]
     public void AMainViewIsReplacedNotClosedAndAPromptSortsInItsBandAboveIt()
     {
-        Home();
+        GameBoot.ToHomePastWelcome();
         UI.CloseView(typeof(HomeScreen));
         Host.Wait(1);
         Assert.Contains("Error: Closing the Main view is not allowed. Show another main instead.", GameBoot.Log);
@@ -50,7 +42,7 @@ public class UiTests
     [Fact]
     public void AViewHidesRevealsAndClosesAndTheBackKeyThenReachesTheViewBelow()
     {
-        Home();
+        GameBoot.ToHomePastWelcome();
         Show(typeof(GenericPrompt), EViewLayer.Prompt, new GenericPromptViewInfo("Hello"));
         UI.HideView(typeof(GenericPrompt));
         Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5));
@@ -75,7 +67,7 @@ public class UiTests
     [Fact]
     public void ATwoButtonPromptRunsItsAcceptAndRejectCallbacksAndTheBackKeyRejects()
     {
-        Home();
+        GameBoot.ToHomePastWelcome();
         var calls = "";
         Func<GenericPromptViewInfo> info = () => new GenericPromptViewInfo("Sure?", "", true, callbackAcceptButton: () => calls += "A", callbackRejectButton: () => calls += "R");
 
@@ -98,7 +90,7 @@ public class UiTests
     [Fact]
     public void TheTransitionCoverRunsItsCallbackOnceOnIntroDone()
     {
-        Home();
+        GameBoot.ToHomePastWelcome();
         var calls = 0;
         UI.ShowView(typeof(TransitionScreen), EViewLayer.Modal, new TransitionScreenViewInfo(() => calls++));
         Host.Wait(0.3f);
