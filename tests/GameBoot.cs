@@ -49,6 +49,25 @@ public static class GameBoot
         Assert.True(RunUntil(() => !UI.IsViewLoaded(typeof(WelcomeScreen)), 5));
     }
 
+    /// <summary>Home past the welcome, then Start: the activity types and the device prompt.</summary>
+    public static void ToDevicePrompt()
+    {
+        ToHomePastWelcome();
+        Assert.True(Host.Click("StartButton"));
+        Host.Wait(3);
+        Assert.Contains("DeviceSelectionPrompt", Host.Screen());
+    }
+
+    /// <summary>A simulated hub appears in the device prompt and is connected with a tap.</summary>
+    public static void ConnectHub(string name)
+    {
+        SimulatedHubs.Appear(name);
+        Host.Wait(1);
+        Assert.True(Host.Click("DeviceButton"));
+        Host.Wait(2);
+        Assert.True(GameEngine.Module<ITrainControllerModule>().TrainIsConnected);
+    }
+
     public static bool HomeRevealed() => !UnityEngine.Object.FindObjectOfType<GameLauncher>() && UI.IsViewRevealed(typeof(HomeScreen));
 
     /// <summary>Steps frames until the condition holds, for at most this many seconds of game time.</summary>

@@ -26,16 +26,11 @@ public class MinigameTests
     /// <summary>Launch to home, then Start: the activity types, with the device prompt closed or used to connect Red.</summary>
     static void BootToActivityTypes(bool connectHub)
     {
-        GameBoot.ToHomePastWelcome();
-        Assert.True(Host.Click("StartButton"));
-        Host.Wait(3);
+        GameBoot.ToDevicePrompt();
         if (connectHub)
         {
-            SimulatedHubs.Appear("Red");
-            Host.Wait(1);
-            Assert.True(Host.Click("DeviceButton"));
-            Host.Wait(6);
-            Assert.True(Train.TrainIsConnected);
+            GameBoot.ConnectHub("Red");
+            Host.Wait(4);
         }
         else
             Assert.True(Host.Click("ExitButton"));
@@ -184,10 +179,8 @@ public class MinigameTests
         Assert.Equal(0, Train.CurrentSpeed);
         Exit();
 
-        SimulatedHubs.Appear("Red");
-        Host.Wait(1);
-        Assert.True(Host.Click("DeviceButton"));
-        Host.Wait(6);
+        GameBoot.ConnectHub("Red");
+        Host.Wait(4);
         Launch(null, "Band");
         Assert.True(Host.Click("ForwardButton"));
         Host.Wait(0.5f);

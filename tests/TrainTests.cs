@@ -11,24 +11,6 @@ public class TrainTests
 
     static ITrainControllerModule Train => Module<ITrainControllerModule>();
 
-    /// <summary>Launch to home with the location permission granted, then Start: the activity types and the device prompt.</summary>
-    static void BootToDevicePrompt()
-    {
-        GameBoot.ToHomePastWelcome();
-        Assert.True(Host.Click("StartButton"));
-        Host.Wait(3);
-        Assert.Contains("DeviceSelectionPrompt", Host.Screen());
-    }
-
-    static void ConnectRed()
-    {
-        SimulatedHubs.Appear("Red");
-        Host.Wait(1);
-        Assert.True(Host.Click("DeviceButton"));
-        Host.Wait(2);
-        Assert.True(Train.TrainIsConnected);
-    }
-
     /// <summary>The device row's button line on the screen, "" without one.</summary>
     static string DeviceButton() => System.Array.Find(Host.Screen().Split('\n'), l => l.Contains("[DeviceButton]")) ?? "";
 
@@ -45,7 +27,7 @@ public class TrainTests
     [Fact]
     public void AHubIsListedConnectsWithATapAndThePromptClosesWithTheLightSet()
     {
-        BootToDevicePrompt();
+        GameBoot.ToDevicePrompt();
         Assert.True(Host.Click("ExitButton"));
         Host.Wait(1);
         Assert.DoesNotContain("DeviceSelectionPrompt", Host.Screen());
@@ -74,8 +56,8 @@ public class TrainTests
     [Fact]
     public void TheHubDrivesAndItsSpeedCountTagsBatteryAndAlertsComeBack()
     {
-        BootToDevicePrompt();
-        ConnectRed();
+        GameBoot.ToDevicePrompt();
+        GameBoot.ConnectHub("Red");
         Host.Wait(4);
 
         // A start gets a full-power impulse, then the forward cap.
@@ -120,8 +102,8 @@ public class TrainTests
     [Fact]
     public void TheHubDisconnectsByButtonAndWhenSwitchedOff()
     {
-        BootToDevicePrompt();
-        ConnectRed();
+        GameBoot.ToDevicePrompt();
+        GameBoot.ConnectHub("Red");
         var disconnected = 0;
         Train.OnTrainDeviceDisconnected += () => disconnected++;
 
@@ -144,8 +126,8 @@ public class TrainTests
     [Fact]
     public void BluetoothOffAndAMissingPermissionRefuseScanning()
     {
-        BootToDevicePrompt();
-        ConnectRed();
+        GameBoot.ToDevicePrompt();
+        GameBoot.ConnectHub("Red");
 
         Host.SetBluetooth(false);
         Host.Wait(1);
@@ -170,7 +152,7 @@ public class TrainTests
     [Fact]
     public void WithoutAHubTheFakeTrainRunsItsCount()
     {
-        BootToDevicePrompt();
+        GameBoot.ToDevicePrompt();
         Train.SetupFakeTrain();
         Assert.True(Train.HasDeviceConnected && Train.IsFakeTrain);
         Assert.False(Train.TrainIsConnected);
