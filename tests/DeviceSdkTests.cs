@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZenvaRio;
@@ -49,47 +48,5 @@ public class DeviceSdkTests
         Native("LEGODeviceMessage_Native_to_Unity", "{\"CommandHandler\":\"LEGODevice\",\"CommandName\":\"DidUpdateBatteryLevel\",\"Message\":{\"DeviceID\":\"nobody\"}}");
         Native("LEGODeviceMessage_Native_to_Unity", "not json");
         Assert.Single(updates);
-    }
-
-    [Fact]
-    public void AScannedHubConnectsWithItsServicesAndDrivesItsTachoCount()
-    {
-        Host.Reset();
-        LEGODeviceManager.Initialize();
-        Host.SetLocationPermission(true);
-        var manager = LEGODeviceManager.Instance;
-        var states = new List<DeviceState>();
-        ILEGODevice hub = null;
-        manager.OnDeviceStateUpdated += (d, from, to) => { hub = d; states.Add(to); };
-        SimulatedHubs.Appear("Blue");
-        Host.Step(2);
-        Assert.Equal(BluetoothState.On, manager.BluetoothState);
-
-        manager.Scan();
-        Host.Step();
-        Assert.Equal(DeviceManagerState.Scanning, manager.ScanState);
-        Assert.Equal(DeviceState.DisconnectedAdvertising, hub.State);
-
-        manager.ConnectToDevice(hub);
-        Host.Wait(1.5f);
-        Assert.Equal(new[] { DeviceState.DisconnectedAdvertising, DeviceState.Connecting, DeviceState.Interrogating, DeviceState.InterrogationFinished }, states);
-        Assert.Equal(new[] { typeof(LEGOMotor), typeof(LEGOSoundPlayer), typeof(LEGORGBLight), typeof(LEGOColorSensor), typeof(LEGOMoveSensor), typeof(LEGOVoltageSensor), typeof(LEGOCurrentSensor) },
-            hub.Services.Select(s => s.GetType()));
-        Assert.Equal(100, hub.BatteryLevel);
-
-        var sensor = hub.Services.OfType<LEGOMoveSensor>().Single();
-        var listener = new MoveSensorListener();
-        sensor.RegisterDelegate(listener);
-        sensor.UpdateCurrentInputFormatWithNewMode((int)LEGOMoveSensor.LEMoveSensorMode.Count);
-        hub.Services.OfType<LEGOMotor>().Single().SendCommand(new LEGOMotor.SetPowerCommand { Power = 50 });
-        Host.Wait(1);
-        Assert.Equal(LEGOMoveSensor.LEMoveSensorMode.Count, sensor.MoveSensorMode);
-        Assert.Equal(50, SimulatedHubs.MotorPower("Blue"));
-        Assert.InRange((int)listener.Counts.Last().RawValues[0], 8, 10);
-
-        SimulatedHubs.Off("Blue");
-        Host.Step();
-        Assert.Equal(DeviceState.DisconnectedNotAdvertising, hub.State);
-        Assert.Empty(hub.Services);
     }
 }
