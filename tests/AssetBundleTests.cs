@@ -7,7 +7,6 @@ using Torrotor.Unity.FileDownloader;
 using UnityEngine;
 using Xunit;
 
-[Collection("Host")]
 public class AssetBundleTests
 {
     const string GameVersion = "1.0";

@@ -3,7 +3,6 @@ using UnityEngine;
 using Xunit;
 using ZenvaRio;
 
-[Collection("Host")]
 public class DeviceSdkTests
 {
     class MoveSensorListener : ILEGOMoveSensorDelegate

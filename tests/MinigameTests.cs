@@ -14,7 +14,6 @@ using ZenvaRio;
 /// Activities and minigames, through the game as it boots, with a simulated hub named Red. Scenes are empty here, so
 /// a test places a minigame's scene objects (its component, land and camera parts) as its scene would.
 /// </summary>
-[Collection("Host")]
 public class MinigameTests
 {
     static T Module<T>() where T : IBaseModule => GameEngine.Module<T>();

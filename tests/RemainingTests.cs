@@ -27,7 +27,6 @@ public class Created : MonoSingleton<Created> { }
 public class Wagon : View { protected override IEnumerator Initialize_Internal() { yield break; } }
 
 /// <summary>The smaller public parts: data recorder, asserts, web browser, SDK logger, utilities and ids.</summary>
-[Collection("Host")]
 public class RemainingTests
 {
     [Flags] public enum Parts { None = 0, [Description("wheels")] Wheels = 1, Light = 2, Horn = 4 }

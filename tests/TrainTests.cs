@@ -4,7 +4,6 @@ using Xunit;
 using ZenvaRio;
 
 /// <summary>The train hub's jobs, through the game as it boots, with a simulated hub named Red.</summary>
-[Collection("Host")]
 public class TrainTests
 {
     static T Module<T>() where T : IBaseModule => GameEngine.Module<T>();

@@ -19,7 +19,6 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>The vendor menu panels, driven as the vendor's hub window drives them.</summary>
-[Collection("Host")]
 public class VendorTests
 {
     static MainWindowController OpenWindow()
