@@ -9,7 +9,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
         internal TextAsset(byte[] data) { this.data = data; }
         public string text => System.Text.Encoding.UTF8.GetString(data);
         public byte[] bytes => data;
@@ -27,13 +26,9 @@ namespace UnityEngine
 
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset => allAssets.FirstOrDefault();
-        public Object[] allAssets { get; internal set; } = new Object[0];
-    }
+    public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
 
-    /// <summary>A bundle file: {"$type":"AssetBundle","assets":{"name": asset, ...},"scenes":["name", ...]}.</summary>
+    /// <summary>A bundle file: {"$type":"AssetBundle","assets":{"name": asset, ...}}.</summary>
     public class AssetBundle : Object
     {
         internal AssetLoader.Bundle data;
@@ -48,48 +43,31 @@ namespace UnityEngine
             r.Complete();
             return r;
         }
-        public bool isStreamedSceneAssetBundle => data.scenes.Length > 0;
-        public string[] GetAllAssetNames() => data.assets.Keys.ToArray();
-        public string[] GetAllScenePaths() => data.scenes.ToArray();
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-        public Object LoadAsset(string name, Type type) => AssetLoader.As(data.Load(name), type);
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) => Request(LoadAsset(name, type));
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
-        public Object[] LoadAssetWithSubAssets(string name, Type type) => data.LoadWithSubAssets(name).Where(type.IsInstanceOfType).ToArray();
-        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray();
-        public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type) => Request(LoadAssetWithSubAssets(name, type));
-        public AssetBundleRequest LoadAssetWithSubAssetsAsync<T>(string name) where T : Object => LoadAssetWithSubAssetsAsync(name, typeof(T));
         public void Unload(bool unloadAllLoadedObjects) { if (unloadAllLoadedObjects) data.UnloadAll(); destroyed = true; }
 
-        static AssetBundleRequest Request(params Object[] assets)
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
-            var r = new AssetBundleRequest { allAssets = assets.Where(a => a != null).ToArray() };
+            var r = new AssetBundleRequest { asset = AssetLoader.As(data.Load(name), typeof(T)) };
             r.Complete();
             return r;
         }
     }
 
     /// <summary>Reads file paths and file:// URLs at once; other URLs fail with an error (no network here).</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         public WWW(string url)
         {
-            this.url = url;
             var path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
             if (url.Contains("://") && !url.StartsWith("file://")) error = "Cannot connect to destination host";
             else if (!File.Exists(path)) error = "Cannot open file: " + path;
             else bytes = File.ReadAllBytes(path);
         }
-        public string url { get; }
         public byte[] bytes { get; } = new byte[0];
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public string error { get; }
-        public bool isDone => true;
-        public float progress => 1;
         public override bool keepWaiting => false;
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
-        public void Dispose() { }
     }
 
     /// <summary>Form data for a web request; only named as a parameter type by the game.</summary>
@@ -100,7 +78,6 @@ namespace UnityEngine
         readonly string hex;
         Hash128(string hex) { this.hex = hex; }
         public static Hash128 Parse(string hashString) => new Hash128((hashString ?? "").ToLowerInvariant().PadRight(32, '0').Substring(0, 32));
-        public bool isValid => hex != null && hex.Any(c => c != '0');
         public override string ToString() => hex ?? new string('0', 32);
         public bool Equals(Hash128 other) => ToString() == other.ToString();
         public override bool Equals(object obj) => obj is Hash128 h && Equals(h);

@@ -2,7 +2,7 @@
 /*
  * AssetLoader reads every asset the game loads, from one plain file per asset:
  *   Resources:  <UNITY_RESOURCES_PATH, default 001_Core/Resources>/<path>.json (typed asset) or <path>.<other> (TextAsset, e.g. .txt).
- *   Bundles:    a file in StreamingAssets {"$type":"AssetBundle","assets":{"name": <asset>, ...},"scenes":["name", ...]}.
+ *   Bundles:    a file in StreamingAssets {"$type":"AssetBundle","assets":{"name": <asset>, ...}}.
  *
  * An asset:  {"$type": "TypeName", "name": "...", field: value, ..., "$sub": {"SubName": <asset>, ...}}
  *   TypeName is a class name (short, or full where ambiguous) of a UnityEngine.Object type in any loaded assembly.
@@ -48,7 +48,6 @@ namespace UnityEngine
         internal class Bundle
         {
             public Dictionary<string, JToken> assets;
-            public string[] scenes;
             readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
             string Key(string name) => assets.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase))
@@ -64,11 +63,6 @@ namespace UnityEngine
                     loaded[key] = asset = ReadAsset(assets[key], new Context { bundle = this }, Path.GetFileNameWithoutExtension(key));
                 return parts.Length > 1 ? Sub(asset, parts[1]) : asset;
             }
-            public Object[] LoadWithSubAssets(string name)
-            {
-                var main = Load(name);
-                return main == null ? new Object[0] : new[] { main }.Concat(subAssets.TryGetValue(main, out var s) ? s.Values : Enumerable.Empty<Object>()).ToArray();
-            }
             public void UnloadAll()
             {
                 foreach (var a in loaded.Values) a.destroyed = true;
@@ -80,11 +74,7 @@ namespace UnityEngine
         {
             if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
             var j = JObject.Parse(File.ReadAllText(path));
-            return new Bundle
-            {
-                assets = ((JObject)j["assets"] ?? new JObject()).Properties().ToDictionary(p => p.Name, p => p.Value),
-                scenes = j["scenes"]?.ToObject<string[]>() ?? new string[0],
-            };
+            return new Bundle { assets = ((JObject)j["assets"] ?? new JObject()).Properties().ToDictionary(p => p.Name, p => p.Value) };
         }
 
         /// <summary>A Resources asset by path (optionally "path#Sub"), read once and kept; null when there is no such file.</summary>
