@@ -65,9 +65,6 @@ namespace UnityEngine
     {
         internal string name, tag;
 
-        public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-
         /// <summary>The state's name, or "Base Layer." + name.</summary>
         public bool IsName(string name) => this.name != null && (name == this.name || name == "Base Layer." + this.name);
         public bool IsTag(string tag) => this.tag != null && tag == this.tag;
@@ -106,7 +103,7 @@ namespace UnityEngine
         {
             var s = Current;
             if (s == null) return default;
-            return new AnimatorStateInfo { name = s.name, tag = s.tag, length = s.length, normalizedTime = s.length > 0 ? time / s.length : 0 };
+            return new AnimatorStateInfo { name = s.name, tag = s.tag };
         }
 
         /// <summary>Jumps to the state at that point (normalizedTime × length); events before it are skipped.</summary>

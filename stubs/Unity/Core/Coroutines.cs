@@ -36,7 +36,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal string methodName;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Func<bool> waiting;
         internal Coroutine waitingOn;
@@ -53,9 +52,7 @@ namespace UnityEngine
         public bool isDone => done;
         public float progress => done ? 1 : progressField;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { done = true; completed?.Invoke(this); }
+        internal void Complete() => done = true;
     }
 
     static class Scheduler
@@ -73,7 +70,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner?.name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, methodName = methodName, root = routine };
+            var c = new Coroutine { owner = owner, methodName = methodName };
             c.stack.Push(routine);
             routines.Add(c);
             Step(c);

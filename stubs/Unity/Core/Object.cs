@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool destroyed, pendingDestroy;
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => this ? $"{name} ({GetType().FullName})" : "null";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override int GetHashCode() => id;
@@ -201,13 +200,10 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) => Scheduler.Stop(this, r => r.methodName == methodName);
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, r => r == routine);
-        public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, r => r.root == routine);
-        public void StopAllCoroutines() => Scheduler.Stop(this, r => true);
 
         public void Invoke(string methodName, float time) => Scheduler.invokes.Add(new Scheduler.Invocation { owner = this, method = methodName, at = Time.time + time });
         public void CancelInvoke() => Scheduler.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => Scheduler.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Scheduler.invokes.Any(i => i.owner == this && i.method == methodName);
     }
 
     public class ScriptableObject : Object
