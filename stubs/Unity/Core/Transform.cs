@@ -50,14 +50,11 @@ namespace UnityEngine
         public int GetChildCount() => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => parentField?.children.IndexOf(this) ?? 0;
-        public void SetAsFirstSibling() => Move(0);
-        public void SetAsLastSibling() => Move(int.MaxValue);
-        void Move(int index)
+        public void SetAsFirstSibling()
         {
             if (parentField == null) return;
             parentField.children.Remove(this);
-            parentField.children.Insert(System.Math.Min(index, parentField.children.Count), this);
+            parentField.children.Insert(0, this);
         }
 
         /// <summary>A child (active or not) by name, or a path of names below this one.</summary>
