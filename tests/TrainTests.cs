@@ -123,7 +123,7 @@ public class TrainTests
     }
 
     [Fact]
-    public void BluetoothOffAndAMissingPermissionRefuseScanning()
+    public void BluetoothOffAndAMissingPermissionRefuseScanningAndTheErrorCentreShowsTheFirstError()
     {
         GameBoot.ToDevicePrompt();
         GameBoot.ConnectHub("Red");
@@ -145,6 +145,22 @@ public class TrainTests
         Host.SetLocationPermission(false);
         Host.Wait(6);
         Assert.Equal(DeviceManagerState.NotScanning, LEGODeviceManager.Instance.ScanState);
+        Assert.Contains("Title: \"Location access needed\"", Host.Screen());
+
+        // With the permission granted and the power saver on, the error centre button shows the power saver; location
+        // services switched off come before it while no hub is found.
+        Host.SetPowerSaver(true);
+        Host.SetLocationPermission(true);
+        Host.Wait(1);
+        Assert.True(Host.Click("ErrorCenterButton"));
+        Host.Wait(1);
+        Assert.Contains("Title: \"Power saving mode is on\"", Host.Screen());
+        Host.LocationEnabledByUser = false;
+        SimulatedHubs.Off("Red");
+        SimulatedHubs.Off("Blue");
+        Host.Wait(1);
+        Assert.True(Host.Click("ErrorCenterButton"));
+        Host.Wait(1);
         Assert.Contains("Title: \"Location access needed\"", Host.Screen());
     }
 
