@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position;
         public Vector2 pressPosition;
-        public Vector2 delta;
         public InputButton button;
     }
 

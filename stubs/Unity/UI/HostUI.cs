@@ -62,7 +62,6 @@ namespace UnityEngine
             var go = handler.gameObject;
             foreach (var h in Handlers<IBeginDragHandler>(go)) Send(() => h.OnBeginDrag(data));
             data.position = press + delta;
-            data.delta = delta;
             foreach (var h in Handlers<IDragHandler>(go)) Send(() => h.OnDrag(data));
             foreach (var h in Handlers<IEndDragHandler>(go)) Send(() => h.OnEndDrag(data));
             return true;
