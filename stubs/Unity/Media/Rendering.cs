@@ -1,5 +1,4 @@
 // Stand-in for Unity rendering: renderers, materials, cameras, sprites and textures that only hold their values.
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -28,12 +27,11 @@ namespace UnityEngine
             new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture ? texture.name : "" };
     }
 
-    /// <summary>An asset: <c>{"$type": "Material", "color": [1, 1, 1, 1]}</c>. Colors by property name, "_Color" being color.</summary>
+    /// <summary>An asset: <c>{"$type": "Material", "color": [1, 1, 1, 1]}</c>. SetColor("_Color") sets color.</summary>
     public class Material : Object
     {
         public Color color = Color.white;
         public Texture mainTexture;
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         internal Material() { }
 
@@ -42,11 +40,10 @@ namespace UnityEngine
             name = source.name;
             color = source.color;
             mainTexture = source.mainTexture;
-            foreach (var c in source.colors) colors[c.Key] = c.Value;
         }
 
-        public void SetColor(string name, Color value) { if (name == "_Color") color = value; else colors[name] = value; }
-        public Color GetColor(string name) => name == "_Color" ? color : colors.TryGetValue(name, out var c) ? c : default;
+        /// <summary>Only "_Color" is held; nothing reads the shader's other properties.</summary>
+        public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
     }
 
     /// <summary>material gives this renderer its own copy of sharedMaterial (made on first use), as Unity does.</summary>
