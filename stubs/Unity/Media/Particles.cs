@@ -1,15 +1,6 @@
 // Stand-in for Unity's ParticleSystem: emits nothing, but is alive for its duration (or while looping) on the game clock.
 namespace UnityEngine
 {
-    public struct MinMaxGradient
-    {
-        public Color color;
-
-        public MinMaxGradient(Color color) { this.color = color; }
-
-        public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
-    }
-
     /// <summary>
     /// Serialized as <c>{"$type": "ParticleSystem", "duration": 1, "looping": false, "playOnAwake": true}</c>. It plays
     /// when its object becomes active (playOnAwake) or on Play; Stop ends it.
@@ -33,7 +24,7 @@ namespace UnityEngine
 
             public float duration { get => system.duration; set => system.duration = value; }
             public bool loop { get => system.looping; set => system.looping = value; }
-            public MinMaxGradient startColor { get => system.startColor; set => system.startColor = value.color; }
+            public Color startColor { get => system.startColor; set => system.startColor = value; }
         }
 
         public MainModule main => new MainModule(this);
