@@ -2,14 +2,13 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Serialized as <c>{"$type": "ParticleSystem", "duration": 1, "looping": false, "playOnAwake": true}</c>. It plays
-    /// when its object becomes active (playOnAwake) or on Play; Stop ends it.
+    /// Serialized as <c>{"$type": "ParticleSystem", "duration": 1, "looping": false}</c>. It plays
+    /// when its object becomes active or on Play; Stop ends it.
     /// </summary>
     public class ParticleSystem : Behaviour
     {
         public float duration = 5f;
         public bool looping = true;
-        public bool playOnAwake = true;
         public Color startColor = Color.white;
 
         bool playing;
@@ -50,7 +49,7 @@ namespace UnityEngine
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 
-        void OnEnable() { if (playOnAwake) Play(false); }
+        void OnEnable() => Play(false);
 
         void OnDisable() => playing = false;
     }
