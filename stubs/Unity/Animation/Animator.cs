@@ -3,7 +3,7 @@
 // Controller asset format (Resources/<path>.json; the first state is the default one):
 // {"$type": "RuntimeAnimatorController",
 //  "states": [{"name": "Intro", "tag": "", "length": 1.0, "next": "Idle", "speed": 1, "speedParameter": "",
-//              "events": [{"time": 1.0, "functionName": "OnAnimIntroEnded", "stringParameter": "", "intParameter": 0, "floatParameter": 0}]},
+//              "events": [{"time": 1.0, "functionName": "OnAnimIntroEnded", "stringParameter": ""}]},
 //             {"name": "Idle"}, ...],
 //  "transitions": [{"from": "Idle", "to": "Outro", "trigger": "Outro"},
 //                  {"from": "", "to": "Show", "ifTrue": "Show"}, {"from": "Show", "to": "Hidden", "ifFalse": "Show"}]}
@@ -13,8 +13,8 @@
 // - A transition leaves `from` ("" = any other state) when its trigger is set (the trigger is then consumed) or its bool
 //   parameter is true (`ifTrue`) or false (`ifFalse`). Transitions are instant (IsInTransition is always false) and are
 //   checked when a parameter is set on an active animator, and every frame; a trigger stays set until one uses it.
-// - Events fire when the state's time passes `time` (in seconds). They call the method `functionName` on the components
-//   of the animator's object, with the string, int or float parameter its single parameter asks for, like SendMessage.
+// - Events fire when the state's time passes `time` (in seconds). They send `functionName` to the animator's object, with
+//   the string parameter, through SendMessage.
 // - Switching the animator's object off resets it to its first state with no parameters set, as Unity does; switching
 //   only the animator off keeps its state.
 using System;
@@ -43,8 +43,6 @@ namespace UnityEngine
             public float time;
             public string functionName = "";
             public string stringParameter = "";
-            public int intParameter;
-            public float floatParameter;
         }
 
         [Serializable]
@@ -176,7 +174,7 @@ namespace UnityEngine
                 var s = state;
                 var now = time + 1e-4f;
                 foreach (var e in s.events.Where(e => e.time > eventsFrom && e.time <= now).ToList())
-                    Fire(e);
+                    gameObject.SendMessage(e.functionName, e.stringParameter);
                 eventsFrom = now;
                 if (s != state || s.length <= 0 || s.next == "" || now < s.length) break;
                 var next = runtimeAnimatorController.states.FirstOrDefault(x => x.name == s.next);
@@ -184,21 +182,6 @@ namespace UnityEngine
                 Enter(next, Math.Max(0, time - s.length));
                 Transit();
             }
-        }
-
-        /// <summary>Calls the event's method on every component of this object that has it, like SendMessage.</summary>
-        void Fire(RuntimeAnimatorController.Event e)
-        {
-            var received = false;
-            foreach (var c in gameObject.GetComponents<MonoBehaviour>())
-            {
-                var m = Messages.Find(c.GetType(), e.functionName, true);
-                if (m == null) continue;
-                received = true;
-                var t = m.GetParameters().FirstOrDefault()?.ParameterType;
-                Messages.Call(c, e.functionName, t == typeof(string) ? e.stringParameter : t == typeof(int) ? e.intParameter : t == typeof(float) ? (object)e.floatParameter : null, true);
-            }
-            if (!received) Debug.LogError($"AnimationEvent '{e.functionName}' on {name} has no receiver!");
         }
     }
 }
