@@ -25,6 +25,7 @@ public class LaunchTests
         Assert.Equal("Version: 1.0[r.1]", UnityEngine.Object.FindObjectOfType<BuildVersion>().versionTxt.text);
         Assert.Equal("TachoCount : 0", UnityEngine.Object.FindObjectOfType<TachoCounter>().GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.NotNull(GameEngine.SleepTimeoutManager);
+        Assert.Contains("Log: TrackState: HomeScreen", GameBoot.Log);
     }
 
     [Fact]
