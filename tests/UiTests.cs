@@ -104,3 +104,54 @@ public class UiTests
         Assert.True(GameBoot.RunUntil(() => !UI.IsViewLoaded(typeof(TransitionScreen)), 5));
     }
 }
+
+/// <summary>The small UI parts that prefabs and scenes place, each running its own rule.</summary>
+public class SmallUiPartTests
+{
+    static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+
+    [Fact]
+    public void SwipesUniqueObjectsAndLoopingMovesFollowTheirRules()
+    {
+        Host.Reset();
+
+        // A swipe reports its direction; a diagonal one goes to the vertical axis.
+        var swipe = new GameObject("Swipe").AddComponent<SwipeGestureRecognizer>();
+        var callbackType = typeof(SwipeGestureRecognizer).GetNestedType("SwipeCompleteCallback", System.Reflection.BindingFlags.NonPublic);
+        var callbacks = (System.Collections.IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(callbackType));
+        var swiped = "";
+        foreach (var direction in new[] { "Up", "Left" })
+        {
+            var callback = Activator.CreateInstance(callbackType, true);
+            var action = new UnityEngine.Events.UnityEvent();
+            action.AddListener(() => swiped += direction);
+            callbackType.GetField("action").SetValue(callback, action);
+            callbackType.GetField("swipeDirection").SetValue(callback, Enum.Parse(callbackType.GetField("swipeDirection").FieldType, direction));
+            callbacks.Add(callback);
+        }
+        Set(swipe, "onSwipeCompleteCallbacks", callbacks);
+        Assert.True(Host.Drag("Swipe", new Vector2(-50, 10)));
+        Assert.True(Host.Drag("Swipe", new Vector2(30, 30)));
+        Assert.Equal("LeftUp", swiped);
+
+        // A second object of the same name is a copy, and it removes itself.
+        var first = new GameObject("Unique");
+        first.AddComponent<UniqueObject>();
+        var copy = new GameObject("Unique");
+        copy.AddComponent<UniqueObject>();
+        Host.Step();
+        Assert.True(first);
+        Assert.False(copy);
+
+        // A looping move jumps back to its start once its duration has passed.
+        var mover = new GameObject("Mover");
+        var loop = mover.AddComponent<MoveLoopAnimation>();
+        Set(loop, "animDuration", 1f);
+        Set(loop, "endingPosition", new Vector3(10, 0, 0));
+        Host.Wait(0.5f);
+        Assert.InRange(mover.transform.localPosition.x, 4f, 6f);
+        Host.Wait(0.6f);
+        Assert.InRange(mover.transform.localPosition.x, 0f, 2f);
+    }
+}
