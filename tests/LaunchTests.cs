@@ -132,6 +132,8 @@ public class LaunchTests
         save = GameEngine.Module<ISaveModule>();
         Assert.False(save.FirstTime);
         Assert.False(save.SoundOn);
+        Assert.Equal(0, GameEngine.Module<ISoundModule>().GetVolumeModifier(Modules.Sound.ESoundType.Sfx));
+        Assert.Equal(0, GameObject.Find("Music").GetComponent<AudioSource>().volume);
         Assert.Equal(chinese, save.ChineseContent);
     }
 

@@ -151,6 +151,7 @@ public class MinigameTests
 
         // Home plays the same music, so going home after a minigame does not play it twice.
         Exit();
+        Assert.True(Find("Music").GetComponent<AudioSource>().isPlaying);
         for (var i = 0; i < 2; i++)
         {
             Assert.True(Host.Click("BackButton"));
@@ -214,7 +215,10 @@ public class MinigameTests
         Host.Wait(1);
         Assert.True(SimulatedHubs.MotorPower("Red") > 0);
         Assert.Equal(0.4f, icon.color.a);
-        Host.Wait(6);
+        // Each step plays its numbered sound.
+        Assert.True(GameBoot.RunUntil(() => Find("Math_1"), 3));
+        Assert.True(GameBoot.RunUntil(() => Find("Math_2"), 3));
+        Host.Wait(1);
         Assert.Equal(0, SimulatedHubs.MotorPower("Red"));
         Assert.InRange(Train.ToyTrainTachoWheelCount - start, 20, 22);
         Assert.Equal(1, icon.color.a);

@@ -150,6 +150,9 @@ sealed class GameEngine : IDisposable
 			module.Value.Initialize();
 		}
 
+		// The saved sound setting applies from the start, as the settings prompt applies it.
+		soundModule.SetVolumeModifier(ESoundType.Sfx, saveModule.SoundOn ? 100 : 0);
+
 		//LANGUAGE
 		string locale = MiscWrapper.GetLocaleCode();
 		SetLanguageLocale(locale);

@@ -34,12 +34,14 @@ public class GameModule : BaseModule, IGameModule
     public void PlayMusic(EMusic music)
     {
         ISoundModule soundModule = GameEngine.Module<ISoundModule>();
-        if (currentMusic != null)
+        SoundId nextMusic = new SoundId(musicSounds[music]);
+        // Another track is stopped; the same track, still playing, is kept, as it allows one instance.
+        if (currentMusic != null && currentMusic != nextMusic)
         {
             soundModule.StopSoundGroup(currentMusic);
         }
 
-        currentMusic = new SoundId(musicSounds[music]);
+        currentMusic = nextMusic;
         soundModule.PlaySound(currentMusic, new SoundArguments { fadeDuration = 1, fadeOutDuration = 1 });
     }
 }
