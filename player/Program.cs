@@ -6,15 +6,20 @@ using ZenvaRio;
 
 public static class Program
 {
-    /// <summary>The launch scene's root objects, as prefabs: the vendor root first, then the launcher and the debug console.</summary>
-    public static readonly string[] LaunchScene = { "LEGO/LegoRoot", "Launch/GameLauncher", "Launch/DebugConsole" };
+    /// <summary>The launch scene's root objects, as prefabs: the vendor root first, then the launcher, the debug console and
+    /// the object that takes the permission answer.</summary>
+    public static readonly string[] LaunchScene = { "LEGO/LegoRoot", "Launch/GameLauncher", "Launch/DebugConsole", "Launch/AndroidPermissionRequest" };
 
     public static void CreateLaunchScene()
     {
         // The game's scripts, as the Unity player loads them before the first scene.
         System.Reflection.Assembly.Load("Game");
         foreach (var path in LaunchScene)
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
+        {
+            // Named as in the scene, where the game finds them by name.
+            var prefab = Resources.Load<GameObject>(path);
+            UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+        }
     }
 
     public static int Main()
@@ -33,7 +38,7 @@ public static class Program
             {
                 switch (w[0])
                 {
-                    case "tap": if (!Host.Click(w[1])) screen.WriteLine("no button " + w[1]); break;
+                    case "tap": var button = line.Trim().Substring(3).Trim(); if (!Host.Click(button)) screen.WriteLine("no button " + button); break;
                     case "type": if (!Host.Type(w[1], w.Length > 2 ? w[2] : "")) screen.WriteLine("no field " + w[1]); break;
                     case "key": foreach (var k in w[1].Split('+')) Host.PressKey(Enum.Parse<KeyCode>(k, true)); Host.Step(); break;
                     case "gui": Host.ClickGui(line.Trim().Substring(4)); Host.Step(); break;

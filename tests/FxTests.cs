@@ -138,6 +138,9 @@ public class FxTests
         PlayerPrefs.SetInt("fx", 1);
         Host.ClickGui("Miscs");
         Host.Step();
+        Host.ClickGui("Show Stats");
+        Host.Wait(2);
+        Assert.Contains(Gui("label"), l => l.StartsWith("FPS: ") && !l.StartsWith("FPS: 0 "));
         Host.ClickGui("Delete PlayerPrefs");
         Host.Step();
         Assert.False(PlayerPrefs.HasKey("fx"));

@@ -24,7 +24,7 @@ public class LaunchTests
         Assert.IsType<HomeScreen>(GameBoot.UI.MainView);
         Assert.Equal("Version: 1.0[r.1]", UnityEngine.Object.FindObjectOfType<BuildVersion>().versionTxt.text);
         Assert.Equal("TachoCount : 0", UnityEngine.Object.FindObjectOfType<TachoCounter>().GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.NotNull(GameEngine.SleepTimeoutManager);
+        Assert.True(GameEngine.SleepTimeoutManager);
         Assert.Contains("Log: TrackState: HomeScreen", GameBoot.Log);
     }
 
@@ -69,6 +69,11 @@ public class LaunchTests
 
             Assert.True(Host.Click("CloseButton"));
             Assert.True(GameBoot.RunUntil(GameBoot.HomeRevealed, 10));
+
+            // The dialog's answer, given at home, reaches the launch scene's object.
+            Host.SetLocationPermission(true);
+            Host.Step();
+            Assert.DoesNotContain(GameBoot.Log, l => l.Contains("not found"));
         }
         finally
         {
@@ -105,7 +110,7 @@ public class LaunchTests
                 await player.WaitForExitAsync();
 
                 Assert.Contains("Exception: System.Exception: Missing appconfig file", await errors);
-                Assert.Equal("--", screen.Trim());
+                Assert.Equal("GameVersion(Clone): \"Version: 1.0[r.1]\"\n--", screen.Trim());
             }
         }
         finally
@@ -162,6 +167,7 @@ public class LaunchTests
             Environment.SetEnvironmentVariable("UNITY_LOCALE", "zh_CN");
             GameBoot.ToHome(firstInstall: true);
             Assert.Equal("zh-CN", LocalizationManager.CurrentLanguageCode);
+            Assert.Equal("需要权限", LocalizationManager.GetTermTranslation("Text Strings/Troubleshooting/PermissionsOnLaunch/titleID"));
             Assert.True(GameEngine.Module<ISaveModule>().ChineseContent);
 
             Environment.SetEnvironmentVariable("UNITY_LOCALE", "en_GB");

@@ -168,12 +168,11 @@ public class MinigameTests
     }
 
     [Fact]
-    public void TheHudDrivesTheHubWithoutAMinigameAndShowsTheMinigamesTags()
+    public void TheHudDrivesTheHubThroughItsMinigameAndShowsTheMinigamesTags()
     {
         // The fake train, used while no hub is connected, ignores the move buttons.
         BootToActivityTypes(false);
-        Launch("Music", "Band");
-        Assert.Null(Minigames.CurrentMinigame);
+        Launch("Music", "Band", () => Place<MinigameTypeMusic>());
         Assert.True(Host.Click("ForwardButton"));
         Host.Wait(0.5f);
         Assert.Equal(0, Train.CurrentSpeed);
@@ -181,7 +180,7 @@ public class MinigameTests
 
         GameBoot.ConnectHub("Red");
         Host.Wait(4);
-        Launch(null, "Band");
+        Launch(null, "Band", () => Place<MinigameTypeMusic>());
         Assert.True(Host.Click("ForwardButton"));
         Host.Wait(0.5f);
         Assert.Equal(45, SimulatedHubs.MotorPower("Red"));

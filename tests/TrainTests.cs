@@ -147,8 +147,15 @@ public class TrainTests
         Assert.Equal(DeviceManagerState.NotScanning, LEGODeviceManager.Instance.ScanState);
         Assert.Contains("Title: \"Location access needed\"", Host.Screen());
 
-        // With the permission granted and the power saver on, the error centre button shows the power saver; location
+        // Granted in the settings, the error clears as the app comes back.
+        Host.SetLocationPermission(true);
+        Host.Wait(1);
+        Assert.DoesNotContain("ErrorCenterPrompt", Host.Screen());
+
+        // Refused again with the power saver on, then granted, the error centre button shows the power saver; location
         // services switched off come before it while no hub is found.
+        Host.SetLocationPermission(false);
+        Host.Wait(6);
         Host.SetPowerSaver(true);
         Host.SetLocationPermission(true);
         Host.Wait(1);

@@ -22,7 +22,7 @@ public class GameDebugConsole : DebugConsole
 #endif
     }
 
-    private void Update()
+    protected override void Update()
     {
         if (canBeActivated)
         {
@@ -31,16 +31,18 @@ public class GameDebugConsole : DebugConsole
                 ActivateConsole();
             }
         }
+        base.Update();
     }
 
     private void ResetCanBeActivated()
     {
-        canBeActivated = true;
+        canBeActivated = canActivate = true;
     }
 
     public void ActivateConsole()
     {
-        canBeActivated = false;
+        // The base console's own keys wait too, so one press toggles the console once.
+        canBeActivated = canActivate = false;
         HideStackTrace = true;
         Invoke("ResetCanBeActivated", 1.0f);
         Activate();

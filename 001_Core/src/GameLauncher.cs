@@ -105,6 +105,7 @@ public sealed class GameLauncher : MonoBehaviour
 		loadGame = true;
 		Instantiate(analyticPrefab);
 		sleepTimeoutObject = Instantiate(sleepTimeoutManagerPrefab);
+		DontDestroyOnLoad(sleepTimeoutObject);
 
 		StartCoroutine(GameUpdate());
 

@@ -73,12 +73,14 @@ namespace UnityEngine.Android
         public static bool IsAutoRotationLock() => false;
         public static bool ShouldRequestPermission(string permissions) => !LocationPermissionGranted;
 
-        /// <summary>Granted at once if it already is; otherwise answered ("GRANTED" or "DENIED") when the host decides.</summary>
+        /// <summary>Granted at once if it already is; otherwise the system dialog takes the app's focus until the host answers
+        /// ("GRANTED" or "DENIED").</summary>
         public static void RequestPermission(string permissions, string callbackObject, string callbackMethod)
         {
             if (LocationPermissionGranted) { UnityPlayerStandIn.UnitySendMessage(callbackObject, callbackMethod, "GRANTED"); return; }
             permissionObject = callbackObject;
             permissionMethod = callbackMethod;
+            Host.ApplicationFocus(false);
         }
 
         /// <summary>Bluetooth changes are sent as "STATE_ON" or "STATE_OFF".</summary>
@@ -145,16 +147,31 @@ namespace UnityEngine
                 UnityPlayerStandIn.UnitySendMessage(AndroidBridgeStandIn.bluetoothObject, AndroidBridgeStandIn.bluetoothMethod, on ? "STATE_ON" : "STATE_OFF");
         }
 
-        /// <summary>Grants or refuses the location permission; a pending request is answered "GRANTED" or "DENIED".</summary>
+        /// <summary>
+        /// Grants or refuses the location permission: a pending request's dialog is answered "GRANTED" or "DENIED"; with
+        /// none, the user leaves the app for its settings. Either way the app gets its focus back a few frames later.
+        /// </summary>
         public static void SetLocationPermission(bool granted)
         {
+            if (AndroidBridgeStandIn.permissionObject == null) ApplicationFocus(false);
             AndroidBridgeStandIn.LocationPermissionGranted = granted;
-            if (AndroidBridgeStandIn.permissionObject == null) return;
-            UnityPlayerStandIn.UnitySendMessage(AndroidBridgeStandIn.permissionObject, AndroidBridgeStandIn.permissionMethod, granted ? "GRANTED" : "DENIED");
+            if (AndroidBridgeStandIn.permissionObject != null)
+                UnityPlayerStandIn.UnitySendMessage(AndroidBridgeStandIn.permissionObject, AndroidBridgeStandIn.permissionMethod, granted ? "GRANTED" : "DENIED");
             AndroidBridgeStandIn.permissionObject = AndroidBridgeStandIn.permissionMethod = null;
+            FocusBack(3);
         }
 
-        /// <summary>The power saver has no change callback; the game reads it when it asks.</summary>
-        public static void SetPowerSaver(bool on) => AndroidBridgeStandIn.PowerSaverOn = on;
+        /// <summary>The power saver has no change callback: the user switches it in the settings, away from the app, and the
+        /// game reads it when it asks.</summary>
+        public static void SetPowerSaver(bool on)
+        {
+            ApplicationFocus(false);
+            AndroidBridgeStandIn.PowerSaverOn = on;
+            FocusBack(3);
+        }
+
+        /// <summary>The user comes back to the app after this many frames, once the device's messages about the change
+        /// (the hub SDK's Bluetooth state) have been delivered.</summary>
+        static void FocusBack(int frames) => NextFrame(() => { if (frames > 1) FocusBack(frames - 1); else ApplicationFocus(true); });
     }
 }

@@ -72,7 +72,7 @@ namespace AlleTo.DebugConsole
 			this.timeA = Time.timeSinceLevelLoad;
 		}
 
-		private void Update()
+		protected virtual void Update()
 		{
 			// A touch drag inside the window scrolls at a fixed speed. Only the sign of the
 			// vertical delta is used, so scrolling does not depend on drag length.
@@ -1085,7 +1085,7 @@ namespace AlleTo.DebugConsole
 
 		private Rect resolutionRect = new Rect(0f, 135f, 250f, 40f);
 
-		private bool canActivate = true;
+		protected bool canActivate = true;
 
 		private List<KeyValuePair<string, object>> prefs = new List<KeyValuePair<string, object>>();
 	}
