@@ -207,6 +207,7 @@ public class MinigameTests
         Launch("Math", "Count", () => Place<MinigameTypeMath>());
         // A quarter turn of the wheel picks 2.
         Assert.True(Host.Drag("Disc", new Vector2(-100, 100), new Vector2(100, 0)));
+        Assert.True(Find("MathWheel"));
         Host.Wait(0.5f);
         var start = Train.ToyTrainTachoWheelCount;
         var icon = Find("ForwardButton").GetComponent<Image>();
