@@ -38,6 +38,32 @@ public class CoreTests
         Assert.Equal("", body["Alert"].GetString());
 
         Assert.Empty(JSONSerializer.ParseJSON("").GetArray());
+
+        // Nested and empty containers and brackets inside text keep the items around them.
+        var nested = JSONSerializer.ParseJSON("[[1,2],3,{\"b\":{},\"c\":\"x{y[z\",\"d\":4,\"a\":[]},5]").GetArray();
+        Assert.Equal(4, nested.Length);
+        Assert.Equal(3, nested[1].GetInt());
+        var inner = nested[2].GetDictionary();
+        Assert.Equal(JSONSerializer.JSONNodeType.Array, inner["a"].Type);
+        Assert.Equal("x{y[z", inner["c"].GetString());
+        Assert.Equal(4, inner["d"].GetInt());
+        Assert.Equal(5, nested[3].GetInt());
+
+        // Written back as JSON that parses again, whatever the culture's decimal separator.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var node = JSONSerializer.ConvertDictionaryToJSONNode(new System.Collections.Generic.Dictionary<string, object> { { "f", 1.5 }, { "s", "say \"hi\"" } });
+            Assert.Equal(1.5f, node.GetDictionary()["f"].GetFloat());
+            var json = JSONSerializer.JSONNodeToString(node);
+            Assert.Equal("{\"f\" : 1.5,\"s\" : \"say \\\"hi\\\"\"}", json);
+            Assert.Equal(1.5f, JSONSerializer.ParseJSON(json).GetDictionary()["f"].GetFloat());
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -51,6 +77,7 @@ public class CoreTests
         Assert.Equal("http://localhost", config.ServerUrl);
 
         Assert.Throws<IndexOutOfRangeException>(() => new AppConfig("environment\ngameversion=1"));
+        Assert.Equal("http://localhost", new AppConfig("serverurl=http://localhost\r\ngameversion=1\r\n").ServerUrl);
     }
 
     [Fact]
@@ -94,5 +121,6 @@ public class CoreTests
         Assert.False(new SoundId("Music") == null);
         Assert.False(new GenericId("").IsValid);
         Assert.True(new GenericId("vfx").IsValid);
+        Assert.Equal(7, new Id<SoundId>(7).Clone().Hash);
     }
 }

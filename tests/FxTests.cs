@@ -17,6 +17,7 @@ public class FxTests
     {
         typeof(AlleTo.DebugConsole.DebugConsole).GetField("started", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); // a fresh process
         Host.Reset(); // the location permission not granted, so the launch waits at its request, with no menu music
+        PlayerPrefs.DeleteAll(); // a first install: no sound setting saved by an earlier test
         Program.CreateLaunchScene();
         Assert.True(GameBoot.RunUntil(() => Object.FindObjectOfType<CheatPannelToggleListener>() != null, 30));
     }
@@ -31,10 +32,16 @@ public class FxTests
         var sounds = GameEngine.Module<ISoundModule>();
         var click = new SoundId("btn_primary");
         Assert.Null(sounds.PlaySound(new SoundId("nothing")));
-        Assert.NotNull(sounds.PlaySound(click));
-        Assert.NotNull(sounds.PlaySound(click));
+        var parent = new GameObject("Speaker").transform;
+        Assert.NotNull(sounds.PlaySound(parent, click));
+        Object.Destroy(parent.gameObject); // gone with its sound before the clip loads: the slot comes back
+        Host.Step(3);
+        var args = new SoundArguments();
+        Assert.NotNull(sounds.PlaySound(new Vector3(3, 0, 0), click, args));
+        Assert.NotNull(sounds.PlaySound(new Vector3(3, 0, 0), click, args)); // the same arguments again, at the same place
         Assert.Null(sounds.PlaySound(click)); // two at most, counted while still loading
         Host.Step(3);
+        Assert.All(Playing("btn_primary"), a => Assert.Equal(3, a.transform.position.x));
         Assert.Equal(new[] { 0.8f, 0.8f }, Playing("btn_primary").Select(a => a.volume));
 
         sounds.SetVolumeModifier(ESoundType.Sfx, 50);
@@ -78,6 +85,19 @@ public class FxTests
         var instances = group.Cast<Transform>().ToList();
         var reused = vfx.SpawnVfx(Vector3.zero, Sparkle).transform.GetChild(0);
         Assert.Contains(reused, instances);
+
+        // A pool that grows on demand marks the new instance with its pool, so it can return to it by itself.
+        var pool = GameEngine.Module<IPoolModule>();
+        var path = new Torrotor.Unity.AssetBundle.AssetPath("Sparkle", "vfx");
+        var asset = GameEngine.Module<Modules.AssetBundle.IAssetBundleModule>().GetAsset<GameObject>(path);
+        Host.Step(2);
+        asset.Asset.AddComponent<Modules.Pool.PooledObject>();
+        var grown = new GenericId("Grown");
+        pool.AddToPool(path, 0, grown);
+        Host.Step(2);
+        var instance2 = pool.UnPool(grown, Vector3.zero).GetComponent<Modules.Pool.PooledObject>();
+        instance2.ReturnToPool();
+        Assert.Equal("Grown", instance2.transform.parent.name);
     }
 
     static RuntimeAnimatorController.Event Event(float time, string function, string argument) =>
@@ -114,15 +134,34 @@ public class FxTests
 
     static string[] Gui(string kind) => Host.GuiControls.Where(c => c.Kind == kind).Select(c => c.Label).ToArray();
 
-    [Fact]
-    public void TheDebugConsoleOpensWithShiftDFiltersTheLogAndDeletesThePrefs()
+    static void PressShiftD()
     {
         Host.HoldKey(KeyCode.LeftShift, true);
         Host.PressKey(KeyCode.D);
         Host.Step();
         Host.HoldKey(KeyCode.LeftShift, false);
         Host.Step();
-        Assert.Equal(new[] { "Logs", "GameObjects", "Miscs" }, Gui("toolbar"));
+    }
+
+    [Fact]
+    public void TheDebugConsoleOpensWithShiftDFiltersTheLogAndDeletesThePrefs()
+    {
+        PressShiftD();
+        Assert.Equal(new[] { "Logs", "GameObjects", "Miscs", "PlayerPrefs" }, Gui("toolbar"));
+
+        // Its pause stops the game clock, and the paused console still closes and opens again.
+        Host.ClickGui("Pause");
+        Host.Step();
+        Assert.Equal(0, Time.timeScale);
+        Host.Wait(1.5f);
+        PressShiftD();
+        Assert.Empty(Gui("toolbar"));
+        Host.Wait(1.5f);
+        PressShiftD();
+        Assert.NotEmpty(Gui("toolbar"));
+        Host.ClickGui("Pause");
+        Host.Step();
+        Assert.Equal(1, Time.timeScale);
 
         Debug.LogWarning("fx warning");
         Debug.Log("fx note");
@@ -134,6 +173,21 @@ public class FxTests
         Host.ClickGui("GameObjects");
         Host.Step();
         Assert.Contains(Gui("button"), b => b.StartsWith("GameEngine:"));
+
+        // A selected object keeps moving on its own until a field is edited, and leaves the tab when destroyed.
+        var probe = new GameObject("Probe");
+        Host.Step();
+        Host.ClickGui("Probe:0");
+        Host.Step();
+        probe.transform.position = new Vector3(5, 0, 0);
+        Host.Step(2);
+        Assert.Equal(5, probe.transform.position.x);
+        Host.TypeGui("Position:", "2");
+        Host.Step();
+        Assert.Equal(2, probe.transform.position.x);
+        Object.Destroy(probe);
+        Host.Step(2);
+        Assert.DoesNotContain("Position:", Gui("label"));
 
         PlayerPrefs.SetInt("fx", 1);
         Host.ClickGui("Miscs");

@@ -26,6 +26,13 @@ public class LaunchTests
         Assert.Equal("TachoCount : 0", UnityEngine.Object.FindObjectOfType<TachoCounter>().GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(GameEngine.SleepTimeoutManager);
         Assert.Contains("Log: TrackState: HomeScreen", GameBoot.Log);
+
+        // The scene loader takes several additive scenes in turn, and after a single scene load the old scene is gone.
+        var finished = 0;
+        SceneLoader.LoadScene(new SceneLoader.SceneLoaderSettings { additives = { "Extra1", "Extra2" }, loadingFinish = () => finished++ });
+        Assert.True(GameBoot.RunUntil(() => finished == 1, 5));
+        SceneLoader.LoadScene(new SceneLoader.SceneLoaderSettings { singleScene = "Other", unloadCurrentActiveScene = true, loadingFinish = () => finished++ });
+        Assert.True(GameBoot.RunUntil(() => finished == 2, 5));
     }
 
     [Fact]

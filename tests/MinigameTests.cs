@@ -342,6 +342,27 @@ public class MinigameTests
         Host.Wait(0.5f);
         Assert.True(SimulatedHubs.MotorPower("Red") > 0);
         Assert.False(Minigames.CurrentMinigame.IsDoingEvent);
+
+        // A move while a tag still waits for the train to slow down drops that tag's event, clip and all.
+        Host.Wait(1);
+        SimulatedHubs.TagColor("Red", (int)ColorTag.Red);
+        Host.Wait(0.1f);
+        Assert.True(Host.Click("ForwardButton"));
+        Host.Wait(0.2f);
+        Assert.Null(Find("Storm(Clone)"));
+        Assert.True(SimulatedHubs.MotorPower("Red") > 0);
+
+        // With several characters at once, a second tag while the first waits spawns a single character.
+        Exit();
+        Launch(null, "Farm", PlaceJourney);
+        typeof(MinigameJourneyConfig).GetField("multipleAnims", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Minigames.CurrentConfig, true);
+        Assert.True(Host.Click("ForwardButton"));
+        Host.Wait(2);
+        SimulatedHubs.TagColor("Red", (int)ColorTag.Blue);
+        Host.Wait(0.1f);
+        SimulatedHubs.TagColor("Red", (int)ColorTag.White);
+        Host.Wait(1.5f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(SwfClip)), c => c.name == "Cow(Clone)");
     }
 
     [Fact]
@@ -363,6 +384,12 @@ public class MinigameTests
         Module<ICameraModule>().CamerasPositionZ = 0;
         Host.Step();
         Assert.Equal(0, first.position.z);
+
+        // A piece generated again gets its rails anew, from the same start.
+        first.GetComponent<LandRandomizer>().GenerateRandomLand(1);
+        Host.Step();
+        Assert.Equal(8, first.GetComponentsInChildren<Rail>().Length);
+        Assert.Equal(0, first.GetComponentsInChildren<Rail>().Min(r => r.transform.localPosition.z));
 
         // The layout of a piece: which anchors hold which elements, at which scale.
         static string Layout(Transform piece) => string.Join(";", piece.GetComponentsInChildren<LandRandomizerPossibilities>()

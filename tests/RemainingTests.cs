@@ -189,12 +189,13 @@ public class RemainingTests
         Assert.True(new TileId(4, 6) - tile == new TileId(3, 4));
         Assert.Equal(25f, tile.SqrDistanceTo(new TileId(4, 6)));
         Assert.False(SquareId.Invalid == new SquareId(0, 0));
+        Assert.False(SquareId.Invalid == new SquareId(-1, -1)); // the same hash
         Assert.True(JsonUtility.FromJson<TileId>(JsonUtility.ToJson(tile)) == tile);
         Assert.True(JsonUtility.FromJson<SoundId>("{\"id\":\"Music\",\"hash\":1}") == new SoundId("Music"));
     }
 
     [Fact]
-    public void MonoSingletonFindsOrCreatesItsObjectAndIsGoneOnceDestroyed()
+    public void MonoSingletonFindsOrCreatesItsObjectAndCreatesItAgainOnceDestroyed()
     {
         Host.Reset();
         var placed = new GameObject("Placed here").AddComponent<Placed>();
@@ -204,6 +205,6 @@ public class RemainingTests
 
         Object.Destroy(placed.gameObject);
         Host.Step();
-        Assert.Null(Placed.Instance);
+        Assert.True(Placed.Instance != null && Placed.Instance != placed);
     }
 }

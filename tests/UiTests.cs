@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Core.Interface;
 using Modules.UI;
 using UnityEngine;
@@ -36,6 +37,22 @@ public class UiTests
         Assert.False(UI.IsViewLoaded(typeof(HomeScreen)));
         Assert.True(UI.IsViewRevealed(typeof(GenericPrompt)));
         Assert.InRange(Order<ActivityTypeSelectionScreen>(), 1000, 1999);
+
+        // The main view replacing itself leaves only the new instance, on its layer and for the back key.
+        var replaced = UI.GetView<ActivityTypeSelectionScreen>();
+        Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5));
+        UI.ShowView(typeof(ActivityTypeSelectionScreen), EViewLayer.Main, null, new ShowViewParameters(typeToReplace: typeof(ActivityTypeSelectionScreen)));
+        Assert.True(GameBoot.RunUntil(() => !UI.IsTransitioning(), 5));
+        Assert.NotSame(replaced, UI.GetView<ActivityTypeSelectionScreen>());
+        Assert.Equal(1, UI.GetView<ActivityTypeSelectionScreen>().Visual.transform.parent.childCount);
+        var activeViews = (System.Collections.IList)typeof(UIModule).GetField("activeViews", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UI);
+        Assert.Single(activeViews.Cast<IView>(), v => v is ActivityTypeSelectionScreen);
+
+        // A preload of a loaded view loads it again when asked to.
+        var loads = 0;
+        UI.OnViewLoaded(typeof(GenericPrompt)).AddListener(() => loads++);
+        UI.PreloadView(typeof(GenericPrompt), EViewLayer.Prompt, null, new PreloadViewParameters(true));
+        Assert.True(GameBoot.RunUntil(() => loads == 1, 2));
     }
 
     /// <summary>A hide without its outro, a reveal and a close leave nothing behind: the back key then reaches home.</summary>

@@ -156,22 +156,23 @@ public class VendorTests
 
         window.ExpandAndCloseOthers(leaderboards);
         Host.Step();
-        Assert.InRange(leaderboards.rectTransform.sizeDelta.y, 121f, 879f);
+        Assert.InRange(leaderboards.rectTransform.sizeDelta.y, 121f, 869f);
         Host.Wait(0.5f);
-        Assert.Equal(new Vector2(600, 880), leaderboards.rectTransform.sizeDelta);
-        Assert.Equal(new Vector3(0, 890, 0), login.transform.localPosition);
+        // The items and the spacing between them fill the container's 1000.
+        Assert.Equal(new Vector2(600, 870), leaderboards.rectTransform.sizeDelta);
+        Assert.Equal(new Vector3(0, 880, 0), login.transform.localPosition);
 
         window.MakeElementFullscreen(leaderboards, true);
         Assert.Equal(new Vector2(600, 1000), leaderboards.rectTransform.sizeDelta);
-        Assert.Equal(new Vector3(1920, 890, 0), login.transform.localPosition);
+        Assert.Equal(new Vector3(1920, 880, 0), login.transform.localPosition);
 
         window.ReturnElementFromFullscreen(leaderboards, true);
-        Assert.Equal(new Vector2(600, 880), leaderboards.rectTransform.sizeDelta);
-        Assert.Equal(new Vector3(0, 890, 0), login.transform.localPosition);
+        Assert.Equal(new Vector2(600, 870), leaderboards.rectTransform.sizeDelta);
+        Assert.Equal(new Vector3(0, 880, 0), login.transform.localPosition);
 
         window.ExpandAndCloseOthers(login, true);
         Assert.Equal(new Vector2(600, 120), leaderboards.rectTransform.sizeDelta);
-        Assert.Equal(new Vector2(600, 880), login.rectTransform.sizeDelta);
+        Assert.Equal(new Vector2(600, 870), login.rectTransform.sizeDelta);
         Assert.Equal(new Vector3(0, 130, 0), login.transform.localPosition);
     }
 
@@ -203,12 +204,12 @@ public class VendorTests
 
         int finished = 0;
         container.ExpandAndCloseOthers(items[1], true, () => finished++);
-        Assert.Equal(new[] { 100f, 780f, 120f }, items.Select(i => i.rectTransform.sizeDelta.x));
-        Assert.Equal(new[] { -920f, -130f, 0f }, items.Select(i => i.transform.localPosition.x));
-        Assert.Equal(3, finished);
+        Assert.Equal(new[] { 100f, 760f, 120f }, items.Select(i => i.rectTransform.sizeDelta.x));
+        Assert.Equal(new[] { -900f, -130f, 0f }, items.Select(i => i.transform.localPosition.x));
+        Assert.Equal(1, finished);
 
         container.ExpandAndCloseOthers(items[0], true, null);
-        Assert.Equal(new[] { 800f, 80f, 120f }, items.Select(i => i.rectTransform.sizeDelta.x));
+        Assert.Equal(new[] { 780f, 80f, 120f }, items.Select(i => i.rectTransform.sizeDelta.x));
         Assert.Equal(new[] { -220f, -130f, 0f }, items.Select(i => i.transform.localPosition.x));
     }
 

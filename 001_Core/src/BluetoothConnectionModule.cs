@@ -106,9 +106,12 @@ public class BluetoothConnectionModule : BaseModule, IBluetoothConnectionModule
     {
         UnityEngine.Debug.Log("bluetoothmodule dispose");
         base.Dispose();
+        LEGODeviceManager.Instance.OnDeviceStateUpdated -= Instance_OnDeviceStateUpdated;
+        LEGODeviceManager.Instance.OnScanStateUpdated -= Instance_OnScanStateUpdated;
         if (bluetoothCallbackReceiver != null)
         {
             bluetoothCallbackReceiver.OnBluetoothStateChanged -= OnBluetoothStateChanged;
+            UnityEngine.Object.Destroy(bluetoothCallbackReceiver.gameObject);
         }
         MiscWrapper.UnregisterBluetoothStateCallback();
     }

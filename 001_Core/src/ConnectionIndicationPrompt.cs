@@ -112,6 +112,7 @@ public class ConnectionIndicationPrompt : View {
         AnalyticsManager.Instance.TrackCustom("TrainConnection", eventData);
 
         uiModule.CloseView(typeof(ConnectionIndicationPrompt));
+        isIndicationBeingDisplayed = false;
     }
 
     public void OnTroubleshootingButtonClick() {
@@ -122,6 +123,7 @@ public class ConnectionIndicationPrompt : View {
         AnalyticsManager.Instance.TrackCustom("TrainConnection", eventData);
 
         uiModule.CloseView(typeof(ConnectionIndicationPrompt));
+        isIndicationBeingDisplayed = false;
         animator.SetTrigger("Outro");
     }
 

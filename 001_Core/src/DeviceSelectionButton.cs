@@ -62,8 +62,8 @@ public class DeviceSelectionButton : MonoBehaviour
         //If we regain the focus of the app we check for the bluetooth error.
         if(bluetoothModule.DoesBluetoothHasError())
         {
-            // An error here shows the Disconnected sprite, not the Error sprite used in Awake.
-            UpdateState(DeviceSelectionPrompt.State.Disconnected);
+            // An error here shows the Error sprite, as in Awake.
+            UpdateState(DeviceSelectionPrompt.State.Error);
         }
 
         bluetoothModule.StartScanning();

@@ -223,7 +223,8 @@ public class DeviceSelectionPrompt : View
     void OnTrainDeviceConnected()
     {
         trainModule.SetLightColor(targetColorIndex);
-        // Runs on the engine runner, so the close still happens if the view goes away first.
+        // Runs on the engine runner; a prompt closed meanwhile is left alone, so the close never
+        // reaches a prompt opened again after it.
         GameEngine.CoroutineRunner.Invoke(DelayedClose());
     }
 
@@ -231,7 +232,8 @@ public class DeviceSelectionPrompt : View
     {
         const float delayBeforeAutoClosing = 4;
         yield return new WaitForSeconds(delayBeforeAutoClosing);
-        OnClickExit();
+        if (this != null)
+            OnClickExit();
     }
 
     Color GetSelectedColor()
@@ -284,8 +286,8 @@ public class DeviceSelectionPrompt : View
                 }
                 else
                 {
-                    // Existing buttons get the strict "more than one hub" flag, whereas new
-                    // buttons in AddDeviceButton use ">= 1".
+                    // Existing buttons get the "more than one hub" flag, as new buttons do in
+                    // AddDeviceButton.
                     deviceElement.Setup(device.Value.device, devices.IndexOf(deviceElement), bluetoothModule.DetectedDevices.Count > 1, GetSelectedColor());
                 }
             }
@@ -322,7 +324,7 @@ public class DeviceSelectionPrompt : View
         clone.transform.localScale = Vector3.one;
 
         DeviceElement deviceElement = clone.GetComponent<DeviceElement>();
-        deviceElement.Setup(device, devices.Count, bluetoothModule.DetectedDevices.Count >= 1, GetSelectedColor());
+        deviceElement.Setup(device, devices.Count, bluetoothModule.DetectedDevices.Count > 1, GetSelectedColor());
 
         return deviceElement;
     }

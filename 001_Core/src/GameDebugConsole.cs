@@ -1,3 +1,4 @@
+using System.Collections;
 using AlleTo.DebugConsole;
 
 using UnityEngine;
@@ -34,8 +35,10 @@ public class GameDebugConsole : DebugConsole
         base.Update();
     }
 
-    private void ResetCanBeActivated()
+    private IEnumerator ResetCanBeActivated()
     {
+        // Real time, so a console that paused the game can still be closed and opened again.
+        yield return new WaitForSecondsRealtime(1.0f);
         canBeActivated = canActivate = true;
     }
 
@@ -44,7 +47,7 @@ public class GameDebugConsole : DebugConsole
         // The base console's own keys wait too, so one press toggles the console once.
         canBeActivated = canActivate = false;
         HideStackTrace = true;
-        Invoke("ResetCanBeActivated", 1.0f);
+        StartCoroutine(ResetCanBeActivated());
         Activate();
     }
 }

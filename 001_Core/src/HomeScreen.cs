@@ -174,8 +174,11 @@ public class HomeScreen : View
         //Back System
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-            activity.Call<bool>("moveTaskToBack", true);
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                activity.Call<bool>("moveTaskToBack", true);
+            }
         }
         else
         {

@@ -88,6 +88,8 @@ public class JSONSerializer
             if (json[index] == '[')
             {
                 value = new JSONNode(JSONNodeType.Array, ParseArray(json,ref index)); 
+                // Steps past the nested array's ']', which must not end this array.
+                index++;
             }
             //Check of a dictionary.
             else if(json[index] == '{')                        
@@ -215,8 +217,8 @@ public class JSONSerializer
                 isChar = !isChar;
             }
            
-            //Is the position at an array.
-            if (json[index] == '[')
+            //Is the position at an array. A bracket or brace inside a string value is text.
+            if (!isChar && json[index] == '[')
             {
                 // Looks past spaces and line breaks, but not tabs, to tell an empty [] from one
                 // with items.
@@ -226,10 +228,12 @@ public class JSONSerializer
                 while (json[i] == ' ' || json[i] == '\r' || json[i] == '\n')
                     i++;
 
-                //If the array is empty than create an empty JSONNode.
+                //If the array is empty than create an empty JSONNode. The loop then steps past its
+                //']', as it does past the closer of a nested array.
                 if (json[i] == ']')
                 {
-                    result = new JSONNode(JSONNodeType.Dictionary, new JSONNode[0]);
+                    result = new JSONNode(JSONNodeType.Array, new JSONNode[0]);
+                    index = i;
                 }
                 else //Parse the array.
                 {
@@ -239,7 +243,7 @@ public class JSONSerializer
                     result = new JSONNode(JSONNodeType.Array, ParseArray(json, ref index));
                 }
             }
-            else if (json[index] == '{')
+            else if (!isChar && json[index] == '{')
             {
                 int i = index + 1;
 
@@ -247,10 +251,11 @@ public class JSONSerializer
                 while (json[i] == ' ' || json[i] == '\r' || json[i] =='\n')
                     i++;
 
-                //If the dictionary is empty than create an emtpy JSONNode.
+                //If the dictionary is empty than create an emtpy JSONNode, and step past its '}'.
                 if(json[i] == '}')
                 {
                     result = new JSONNode(JSONNodeType.Dictionary, new Dictionary<string, JSONNode>());
+                    index = i;
                 }
                 else//Parse the dictionary.
                 {
@@ -383,7 +388,7 @@ public class JSONSerializer
 
     /// <summary>
     /// A string stays a String node even when it looks numeric, so "5" is not turned into 5. Other
-    /// values go by their ToString, tried as int, then float, then bool. A long 7 gives Int, true
+    /// values go by their text, tried as int, then float (in the invariant culture), then bool. A long 7 gives Int, true
     /// gives Bool, and text matching none gives null.
     /// </summary>
     private static JSONNode ConvertValue(object valueObject)
@@ -403,7 +408,7 @@ public class JSONSerializer
             {
                 jsonValue = new JSONNode(JSONNodeType.Int, num);
             }
-            else if (float.TryParse(valueObject.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f))//Float
+            else if (float.TryParse(Convert.ToString(valueObject, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f))//Float
             {
                 jsonValue = new JSONNode(JSONNodeType.Float, f);
             }
@@ -418,14 +423,14 @@ public class JSONSerializer
     //Convert JSONNode to JSON string.
     public static string JSONNodeToString(JSONNode jsonNode, bool prettyPrint = false)
     {
-        // counter puts a comma after every item except the last. Keys are written bare, followed
-        // by " : ".
+        // counter puts a comma after every item except the last. Keys are written in quotes,
+        // followed by " : ". Quotes and backslashes in a string value are escaped.
         int counter = 0;
         StringBuilder json = new StringBuilder();
         switch (jsonNode.Type)
         {
             case JSONNodeType.String:
-                json.Append("\"" + jsonNode.GetString() + "\"");
+                json.Append("\"" + jsonNode.GetString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
                 json.AppendLine(string.Empty);
                 break;
             case JSONNodeType.Int:
@@ -433,7 +438,7 @@ public class JSONSerializer
                 json.AppendLine(string.Empty);
                 break;
             case JSONNodeType.Float:
-                json.Append(jsonNode.GetFloat().ToString());
+                json.Append(jsonNode.GetFloat().ToString(CultureInfo.InvariantCulture));
                 json.AppendLine(string.Empty);
                 break;
             case JSONNodeType.Array:
@@ -455,9 +460,9 @@ public class JSONSerializer
                 foreach (KeyValuePair<string, JSONNode> keyPair in jsonNode.GetDictionary())
                 {
                     if (keyPair.Value.Type == JSONNodeType.Array || keyPair.Value.Type == JSONNodeType.Dictionary)
-                        json.AppendLine(keyPair.Key + " : ");
+                        json.AppendLine("\"" + keyPair.Key + "\" : ");
                     else
-                        json.Append(keyPair.Key + " : ");
+                        json.Append("\"" + keyPair.Key + "\" : ");
 
                     json.Append(JSONNodeToString(keyPair.Value, prettyPrint));
 
@@ -478,7 +483,7 @@ public class JSONSerializer
         var finalJSON = json.ToString();
 
         // Without prettyPrint every Environment.NewLine is removed, including any inside string
-        // values. A dictionary with a single Int entry a = 1 comes out as {a : 1}.
+        // values. A dictionary with a single Int entry a = 1 comes out as {"a" : 1}.
         if (!prettyPrint)
         {
             finalJSON = finalJSON.Replace(Environment.NewLine, string.Empty);

@@ -89,14 +89,22 @@ public class LandRandomizer : MonoBehaviour
         }
 
         // Example: with 8 rails the segments start at railStartingPosition.z and step by 25,
-        // covering 200 units.
+        // covering 200 units. Each call starts from railStartingPosition again and replaces the
+        // rails an earlier call added.
+        Vector3 railPosition = this.railStartingPosition;
         for (int i = 0; i < this.railAmountPerLand; i++)
         {
+            Transform previousRail = this.transform.Find(this.railPrefab.name + i);
+            if (previousRail != null)
+            {
+                Destroy(previousRail.gameObject);
+            }
+
             GameObject go = Instantiate(this.railPrefab, this.transform);
             go.name = this.railPrefab.name + i;
             go.transform.localScale = Vector3.one;
-            go.transform.localPosition = this.railStartingPosition;
-            this.railStartingPosition.z += LandRandomizer.RailLength;
+            go.transform.localPosition = railPosition;
+            railPosition.z += LandRandomizer.RailLength;
         }
     }
 }

@@ -105,6 +105,11 @@ public class MinigameTypeJourney : BaseMinigame
 
         StopAllSounds();
 
+        // A scan still waiting for the train to slow down gives way to this one, so only one
+        // character spawns.
+        if (playSequenceCoroutine != null)
+            StopCoroutine(playSequenceCoroutine);
+
         playSequenceCoroutine = StartCoroutine(PlaySequence (color));
     }
 
@@ -125,12 +130,15 @@ public class MinigameTypeJourney : BaseMinigame
         StopAllSounds();
 
         // Cancels a scan that is still waiting for the train to slow down, so the event it would
-        // spawn never appears after the user asked to move.
+        // spawn never appears after the user asked to move. Without a character of its own, that
+        // event is dropped as well.
         if (playSequenceCoroutine != null)
         {
             StopCoroutine(playSequenceCoroutine);
             playSequenceCoroutine = null;
             IsDoingEvent = false;
+            if (character == null)
+                currentEvent = null;
         }
 
         if (brokenRails != null)
@@ -170,8 +178,9 @@ public class MinigameTypeJourney : BaseMinigame
             yield break;
 
         // The running character is handed over to the old slots and moves to OnOldSequenceDone, so
-        // its Out end no longer clears the new current event.
-        if (config.MultipleAnims && currentEvent != null)
+        // its Out end no longer clears the new current event. An event whose character never
+        // spawned has none to hand over.
+        if (config.MultipleAnims && currentEvent != null && character != null)
         {
             StartOutAnimation ();
             oldEvent = currentEvent;
@@ -396,6 +405,6 @@ public class MinigameTypeJourney : BaseMinigame
             DestroyOldPrefab ();
         }
         else
-            oldClip.sequence = currentEvent.OutSequence;
+            oldClip.sequence = oldEvent.OutSequence;
     }
 }

@@ -220,7 +220,7 @@ public class MinigameTypeMusic : BaseMinigame
         InputLocked = true;
 
         // The no-tag character is hidden while a tagged character plays, and shown again when that
-        // character's Out sequence ends.
+        // character's Out sequence or the curtain's close ends.
         if (noTagCharacter != null && config.HideNoTag)
             noTagCharacter.SetActive(false);
 
@@ -244,6 +244,10 @@ public class MinigameTypeMusic : BaseMinigame
     {
         if (curtainClip.sequence == config.CurtainCloseSequence)
         {
+            // As after an Out sequence, the no-tag character comes back once the tagged one is gone.
+            if (noTagCharacter != null && config.HideNoTag)
+                noTagCharacter.SetActive(true);
+
             DestroyCurrentCharacter();
 
             if (delayedOpen)

@@ -11,9 +11,11 @@ public class MiscWrapper
 	/// </summary>
 	public static string GetLocaleCode()
 	{
-		AndroidJavaClass javaLocale = new AndroidJavaClass("java/util/Locale");
-		AndroidJavaObject locale = javaLocale.CallStatic<AndroidJavaObject>("getDefault");
-		return locale.Call<string>("toString");
+		using (AndroidJavaClass javaLocale = new AndroidJavaClass("java/util/Locale"))
+		using (AndroidJavaObject locale = javaLocale.CallStatic<AndroidJavaObject>("getDefault"))
+		{
+			return locale.Call<string>("toString");
+		}
 	}
 
 	/// <summary>

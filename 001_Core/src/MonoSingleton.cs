@@ -13,8 +13,9 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // Returns null once any instance has been destroyed, so no new object is created while
-            // objects are being torn down.
+            // Returns null once the application is quitting, so no new object is created while
+            // objects are being torn down. An instance destroyed during play is found or created
+            // again.
             if (applicationIsQuitting == true) {
                 return null;
             }
@@ -35,10 +36,9 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
 
-	public void OnDestroy()
+	public void OnApplicationQuit()
 	{
-        // Set by any destroy, not just at quit, after which Instance returns null for the rest of
-        // the session.
+        // Set at quit only, after which Instance returns null for the rest of the session.
         applicationIsQuitting = true;
 	}
 }

@@ -125,9 +125,14 @@ public class PhysicalTrainController : ILEGOMoveSensorDelegate, ILEGOColorSensor
             moveSensor.UnregisterDelegate(this);
         }
 
-        // The service references are kept; commands can still reach the old services after this
-        // call.
+        // The service references go with the device, so no command reaches the old services and a
+        // later Init finds only the new hub's.
         device = null;
+        motor = null;
+        rgbLight = null;
+        colorSensor = null;
+        moveSensor = null;
+        soundPlayer = null;
     }
 
     #region COMMANDS

@@ -14,12 +14,11 @@ public class Rail : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Uses the module cached in Start, so this object must have been started before it is
-	/// destroyed.
+	/// Uses the module cached in Start; a rail destroyed before it started was never registered.
 	/// </summary>
 	private void OnDestroy()
 	{
-        if (minigameModule.CurrentMinigame != null)
+        if (minigameModule != null && minigameModule.CurrentMinigame != null)
         {
             minigameModule.CurrentMinigame.UnregisterRail(gameObject);
         }

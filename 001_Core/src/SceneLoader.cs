@@ -57,8 +57,10 @@ public class SceneLoader
             }
         }
 
-        // Every additive scene reaches 0.9 before the next one is requested. None of them
-        // activates until all are loaded.
+        // The first additive scene reaches 0.9 before the rest are requested. None of them
+        // activates until all are requested. A load held with activation blocked also holds the
+        // loads queued after it, so only the first is waited for; each later one loads once the
+        // one before it is activated below.
         List<AsyncOperation> sceneLoads = new List<AsyncOperation>();
 
         foreach (string scene in settings.additives)
@@ -67,7 +69,7 @@ public class SceneLoader
             sceneLoading.allowSceneActivation = false;
             sceneLoads.Add(sceneLoading);
 
-            while (sceneLoading.progress < 0.9f)
+            while (sceneLoads.Count == 1 && sceneLoading.progress < 0.9f)
             {
                 yield return null;
             }
@@ -92,12 +94,12 @@ public class SceneLoader
         }
 
         // Uses the name captured at the start. The active scene at this point may be a different
-        // one.
+        // one. A single scene load has already unloaded it, and then there is nothing to wait for.
         if (settings.unloadCurrentActiveScene)
         {
             AsyncOperation sceneUnloading = SceneManager.UnloadSceneAsync(currentScene);
 
-            while (!sceneUnloading.isDone)
+            while (sceneUnloading != null && !sceneUnloading.isDone)
             {
                 yield return null;
             }

@@ -121,7 +121,7 @@ public class TeacherScreen : View
         AnalyticsManager.Instance.TrackState("TermsOfUseScreen");
         // The screen is hidden while the legal menu is open and revealed when the menu closes. The
         // handler is removed before it is added so that repeated clicks do not subscribe it more
-        // than once.
+        // than once, and it removes itself once it has run.
         uiModule.HideView(typeof(TeacherScreen));
         LegoRoot.Instance.integrationHubUIService.WindowClosed -= IntegrationHubUiServiceOnWindowClosed;
         LegoRoot.Instance.integrationHubUIService.WindowClosed += IntegrationHubUiServiceOnWindowClosed;
@@ -130,6 +130,7 @@ public class TeacherScreen : View
 
     private void IntegrationHubUiServiceOnWindowClosed()
     {
+        LegoRoot.Instance.integrationHubUIService.WindowClosed -= IntegrationHubUiServiceOnWindowClosed;
         uiModule.RevealView(typeof(TeacherScreen));
     }
 

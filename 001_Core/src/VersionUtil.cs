@@ -14,7 +14,7 @@ public class VersionUtil
 	private static void LoadConfig()
 	{
 		var versionAsset = Resources.Load<TextAsset>(path);
-		var lines = versionAsset.text.Split('\n');
+		var lines = versionAsset.text.Split('\r', '\n');
 		foreach (var line in lines)
 		{
 			var field = line.Split('=');

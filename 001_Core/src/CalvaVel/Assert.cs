@@ -50,7 +50,7 @@ namespace CalvaVel
         [Conditional(Condition)]
         public static void HasFlagFormat(string flagName, string message, params object[] args)
         {
-            global::Torrotor.Framework.Diagnostics.Assert.HasFlag(flagName, message);
+            global::Torrotor.Framework.Diagnostics.Assert.HasFlag(flagName, string.Format(message, args));
         }
 
         /// <summary>

@@ -121,6 +121,7 @@ namespace ZenvaRio
                             AndroidJavaObject deviceManagerWrapper = deviceManagerWrapperClass.CallStatic<AndroidJavaObject>("getInstance");
 
                             deviceManagerWrapper.Call("setApplication", application);
+                            application.Dispose();
 
                             if (onMainThread)
                             {

@@ -18,25 +18,31 @@ namespace UnityEngine.SceneManagement
         internal static readonly List<string> loaded = new List<string> { "Launch" };
         /// <summary>Build indexes: the first scene is 0, others are numbered as they are first loaded.</summary>
         static readonly List<string> buildOrder = new List<string> { "Launch" };
+        /// <summary>Loads not yet done, in request order: each waits for those before it, as a held load holds the rest.</summary>
+        static readonly List<AsyncOperation> queue = new List<AsyncOperation>();
 
         public static Scene GetActiveScene() => new Scene { name = Engine.activeScene, buildIndex = buildOrder.IndexOf(Engine.activeScene) };
 
-        /// <summary>Progress reaches 0.9 on the next frame; the scene comes in on the frame after allowSceneActivation is true.</summary>
+        /// <summary>Progress reaches 0.9 on the next frame once the loads before it are done; the scene comes in on the
+        /// frame after allowSceneActivation is true.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
+            queue.Add(op);
             void Poll()
             {
-                op.progressField = 0.9f;
-                if (op.allowSceneActivation) { Load(sceneName, mode); op.Complete(); }
+                if (queue[0] == op) op.progressField = 0.9f;
+                if (queue[0] == op && op.allowSceneActivation) { queue.Remove(op); Load(sceneName, mode); op.Complete(); }
                 else Host.NextFrame(Poll);
             }
             Host.NextFrame(Poll);
             return op;
         }
 
+        /// <summary>Null for a scene that is not loaded.</summary>
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
+            if (!loaded.Contains(sceneName)) return null;
             var op = new AsyncOperation();
             Host.NextFrame(() =>
             {
@@ -67,6 +73,7 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             loaded.Clear(); loaded.Add("Launch");
+            queue.Clear();
             buildOrder.Clear(); buildOrder.Add("Launch");
         }
     }

@@ -43,6 +43,8 @@ namespace UnityEngine
 
         /// <summary>While false, controls are recorded but ignore the host's input.</summary>
         public static bool enabled { get; set; } = true;
+        /// <summary>Set when a control takes the host's input (a click or typed text).</summary>
+        public static bool changed { get; set; }
 
         public static bool Button(Rect position, string text, GUIStyle style) => Gui.Button(text);
         public static void Label(Rect position, string text) => Gui.Label(text);
@@ -113,6 +115,7 @@ namespace UnityEngine
             if (i < 0 || !GUI.enabled) return null;
             var hit = input[i];
             input.RemoveAt(i);
+            GUI.changed = true;
             if (!clickable) control.Value = hit.text;
             return hit;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -84,19 +85,20 @@ namespace AlleTo.DebugConsole
 					{
 						if (this.windowRect.Contains(Input.touches[i].position))
 						{
-							this.scrollPos += Vector2.up * this.scrollSpeed * Time.deltaTime * ((Input.touches[i].deltaPosition.y < 0f) ? -1f : 1f);
+							this.scrollPos += Vector2.up * this.scrollSpeed * Time.unscaledDeltaTime * ((Input.touches[i].deltaPosition.y < 0f) ? -1f : 1f);
 						}
 					}
 				}
 			}
 
 			// Opens with Ctrl or Cmd plus Shift plus D, or with four or more fingers. Both
-			// gestures stay held for many frames, so canActivate is cleared for one second to stop
-			// the console toggling every frame.
+			// gestures stay held for many frames, so canActivate is cleared for one second of real
+			// time, which also passes while the console has paused the game, to stop the console
+			// toggling every frame.
 			if (this.canActivate && ((Input.GetKey(KeyCode.D) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftCommand)) && Input.GetKey(KeyCode.LeftShift)) || Input.touches.Length >= 4))
 			{
 				this.canActivate = false;
-				base.Invoke("ResetCanActivate", 1f);
+				base.StartCoroutine(this.ResetCanActivate());
 				this.Activate();
 			}
 
@@ -122,8 +124,9 @@ namespace AlleTo.DebugConsole
 			Application.logMessageReceived -= new Application.LogCallback(HandleLog);
 		}
 
-		private void ResetCanActivate()
+		private IEnumerator ResetCanActivate()
 		{
+			yield return new WaitForSecondsRealtime(1f);
 			this.canActivate = true;
 		}
 
@@ -225,7 +228,7 @@ namespace AlleTo.DebugConsole
 			this.stackStyle.normal.textColor = (this.stackStyle.hover.textColor = Color.white);
 			this.warningStyle.fontStyle = FontStyle.Bold;
 			this.warningStyle.fontSize = ((Screen.height > 800) ? 26 : 16);
-			this.warningStyle.normal.textColor = (this.warningStyle.hover.textColor = new Color(255f, 100f, 0f));
+			this.warningStyle.normal.textColor = (this.warningStyle.hover.textColor = new Color(1f, 100f / 255f, 0f));
 			this.normalStyle.fontStyle = FontStyle.Bold;
 			this.normalStyle.fontSize = ((Screen.height > 800) ? 26 : 16);
 			this.normalStyle.normal.textColor = (this.normalStyle.hover.textColor = Color.white);
@@ -378,7 +381,13 @@ namespace AlleTo.DebugConsole
 
 			if (GUILayout.Button("Pause", this.buttonStyle, new GUILayoutOption[0]))
 			{
+				if (!this.pause)
+				{
+					this.oldTimeScale = Time.timeScale;
+				}
+
 				this.pause = !this.pause;
+				Time.timeScale = this.pause ? 0f : this.oldTimeScale;
 			}
 
 			GUILayout.EndHorizontal();
@@ -460,8 +469,8 @@ namespace AlleTo.DebugConsole
 				this.copyMode = !this.copyMode;
 			}
 
-			// Unlike NormalMode, this Pause really changes Time.timeScale. It saves the current
-			// scale and restores it on the second press.
+			// As in NormalMode, Pause really changes Time.timeScale. It saves the current scale and
+			// restores it on the second press.
 			if (GUILayout.Button("Pause", this.buttonStyle, new GUILayoutOption[0]))
 			{
 				if (this.pause)
@@ -681,6 +690,9 @@ namespace AlleTo.DebugConsole
 			// This search runs every frame and returns only active objects. Inactive roots and
 			// their children never appear in the first column.
 			this.gos = (UnityEngine.GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.GameObject));
+			// A selected object destroyed since, e.g. by a scene load, leaves the path with its
+			// children.
+			this.parents.RemoveAll(go => go == null);
 			GUILayout.Space(40f);
 			GUILayout.Label("Won't find disabled objects at root of scenes", this.warningStyle, new GUILayoutOption[0]);
 			this.scrollPos = GUILayout.BeginScrollView(this.scrollPos, new GUILayoutOption[0]);
@@ -736,6 +748,7 @@ namespace AlleTo.DebugConsole
 			GUILayout.EndScrollView();
 			if (this.parents.Count > 0)
 			{
+				GUI.changed = false;
 				GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 				GUILayout.Label("Position:", new GUILayoutOption[0]);
 				this.posX = GUILayout.TextField(this.posX, new GUILayoutOption[0]);
@@ -777,11 +790,14 @@ namespace AlleTo.DebugConsole
 				GUILayout.EndHorizontal();
 
 				GUILayout.Space(10f);
-				// The fields are written back to the selected object every frame, not only when
-				// edited. Any text that fails to parse zeroes that component at once.
-				this.SetPosition(this.parents[this.parents.Count - 1], this.posX, this.posY, this.posZ);
-				this.SetRotation(this.parents[this.parents.Count - 1], this.rotX, this.rotY, this.rotZ);
-				this.SetScale(this.parents[this.parents.Count - 1], this.localScaleX, this.localScaleY, this.localScaleZ);
+				// The fields are written back to the selected object only in a frame where one of
+				// them was edited. Any text that fails to parse zeroes that component at once.
+				if (GUI.changed)
+				{
+					this.SetPosition(this.parents[this.parents.Count - 1], this.posX, this.posY, this.posZ);
+					this.SetRotation(this.parents[this.parents.Count - 1], this.rotX, this.rotY, this.rotZ);
+					this.SetScale(this.parents[this.parents.Count - 1], this.localScaleX, this.localScaleY, this.localScaleZ);
+				}
 				GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 				if (this.parents[this.parents.Count - 1].active)
 				{
@@ -874,7 +890,8 @@ namespace AlleTo.DebugConsole
 
 		/// <summary>
 		/// Values are rounded to two decimals. Because SetPosition and the other setters write them
-		/// back every frame, selecting an object snaps its transform, e.g. 1.234 becomes 1.23.
+		/// all back once a field is edited, an edit snaps the rest of the transform, e.g. 1.234
+		/// becomes 1.23.
 		/// </summary>
 		private void SetText(GameObject go)
 		{
@@ -901,7 +918,7 @@ namespace AlleTo.DebugConsole
 			{
 				AndroidJavaObject androidJavaObject = new AndroidJavaObject("java.lang.ProcessBuilder", new object[]
 				{
-					"logcat -c"
+					new string[] { "logcat", "-c" }
 				});
 				androidJavaObject = androidJavaObject.Call<AndroidJavaObject>("redirectErrorStream", new object[]
 				{
@@ -1048,7 +1065,8 @@ namespace AlleTo.DebugConsole
 		{
 			"Logs",
 			"GameObjects",
-			"Miscs"
+			"Miscs",
+			"PlayerPrefs"
 		};
 
 		private List<UnityEngine.GameObject> parents = new List<UnityEngine.GameObject>();

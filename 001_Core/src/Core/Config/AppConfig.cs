@@ -18,8 +18,9 @@ namespace Core.Config
 
 	private void Parse(string source)
 	{
-		// Split the source string by newline into an array of strings
-		var configStrings = source.Split('\n');
+		// Split the source string by newline into an array of strings; a Windows line ending leaves
+		// an empty string, not a carriage return on the value
+		var configStrings = source.Split('\r', '\n');
 
 		// Loop through the array, the element will be always string with '='
 		// separator, therefore we have to split up the string, key on left,

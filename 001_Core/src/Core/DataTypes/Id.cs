@@ -82,8 +82,8 @@ namespace Core.DataTypes
 
 		public Id<T> Clone()
 		{
-			// Copies from the string, so a clone of a hash-only Id gets the hash of a null string.
-			return new Id<T>(id);
+			// A hash-only Id has no string to copy from, so its clone is made from the hash.
+			return id == null ? new Id<T>(hash) : new Id<T>(id);
 		}
 
 		public void OnBeforeSerialize()
@@ -93,8 +93,10 @@ namespace Core.DataTypes
 
 		public void OnAfterDeserialize()
 		{
-			// In case of using data that was saved in previous version where Hash was not set to HideInInspector
-			this.hash = this.id.GetHashCode();
+			// In case of using data that was saved in previous version where Hash was not set to HideInInspector.
+			// A hash-only Id is saved with an empty string and keeps its stored hash.
+			if (!string.IsNullOrEmpty(this.id))
+				this.hash = this.id.GetHashCode();
 		}
 	}
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace Core.DataTypes
 {
 	/// <summary>
-	/// Integer grid coordinate compared only by a hash of x and y; T keeps coordinate kinds apart.
+	/// Integer grid coordinate compared by x and y and hashed from them; T keeps coordinate kinds
+	/// apart.
 	/// </summary>
 	[Serializable]
 	public class Vector2Id<T> : IEquatable<Vector2Id<T>>
@@ -46,8 +47,8 @@ namespace Core.DataTypes
 		public bool Equals(Vector2Id<T> other)
 		{
 			if (ReferenceEquals(null, other)) return false;
-			// Two different coordinate pairs whose hashes collide compare equal.
-			return this.Hash == other.Hash;
+			// Coordinates, not hashes, since two different pairs can share a hash.
+			return this.X == other.X && this.Y == other.Y;
 		}
 
 		public override bool Equals(object obj)

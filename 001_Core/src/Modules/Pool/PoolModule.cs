@@ -186,7 +186,10 @@ namespace Modules.Pool
                 if (!createNewIfEmpty || !poolGroup[id].assetRequest.Complete)
                     return true;
 
-                UnityEngine.Object.Instantiate(poolGroup[id].assetRequest.Asset, poolGroup[id].groupParent, false);
+                // Marked with its pool like the instances made by AddToPool.
+                var poolable = UnityEngine.Object.Instantiate(poolGroup[id].assetRequest.Asset, poolGroup[id].groupParent, false).GetComponent<PooledObject>();
+                if (poolable != null)
+                    poolable.poolId = id;
             }
             return false;
         }

@@ -144,9 +144,17 @@ internal sealed class SoundModule : BaseModule, ISoundModule
         if (args == null)   
             args = new SoundArguments();
         
-        // Adds the position to the offset in place, so a reused arguments object accumulates
-        // offsets on each call.
-        args.positionOffset += position;
+        // Adds the position to the offset of a copy, so a reused arguments object keeps its own
+        // offset.
+        args = new SoundArguments
+        {
+            delayBeforeActivation = args.delayBeforeActivation,
+            duration = args.duration,
+            fadeDuration = args.fadeDuration,
+            fadeOutDuration = args.fadeOutDuration,
+            pitch = args.pitch,
+            positionOffset = args.positionOffset + position
+        };
         return PlaySound(container, soundId, args, onSoundReady);
     }
     
@@ -195,6 +203,15 @@ internal sealed class SoundModule : BaseModule, ISoundModule
             ((IAssetBundleModule)AssetBundleModule).GetAsset<AudioClip>(soundDatabase[soundId].SoundPath[random]);
         
         yield return request;
+
+        // A parent destroyed while the clip loaded took this sound with it, so its counted slot
+        // and the clip are given back.
+        if (soundObject == null)
+        {
+            soundGroups[soundId].soundCount--;
+            request.Unload();
+            yield break;
+        }
 
         // Added to the group list only when loaded, so fades and stops issued earlier skip it even
         // though it is already counted.

@@ -287,8 +287,10 @@ namespace Modules.Sound
 
         private System.Collections.IEnumerator Dispose_internal(bool isInstant)
         {
-            // Stops the timer so it cannot call Dispose again while the fade-out is running.
+            // Stops the timer so it cannot call Dispose again while the fade-out is running, and a
+            // fade-in so it cannot raise the volume against the fade-out.
             StopCoroutine("TimedPlay");
+            StopCoroutine("FadeSound");
 
             // wait init for destroyed object
             if (!isInit)
@@ -327,6 +329,9 @@ namespace Modules.Sound
                 UpdateSoundVolume();
 
                 yield return null;
+                // A sound destroyed meanwhile has released its arguments; the fade ends with it.
+                if (!isInit)
+                    yield break;
                 timer -= Time.unscaledDeltaTime;
             }
 

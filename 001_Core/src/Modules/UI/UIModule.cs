@@ -215,6 +215,9 @@ namespace Modules.UI
             viewsInTransition.Remove(type);
             outerTransitions.Remove(type);
             RemoveFromActiveViews(type);
+            // A force-closed main view leaves the main layer free for the next show.
+            if (mainView != null && mainView.GetType() == type)
+                mainView = null;
         }
 
         private IEnumerator DispatchAndroidBackButton()
@@ -402,8 +405,8 @@ namespace Modules.UI
                     return;
                 }
             }
-            else
-                outerTransitions.Add(type, CoroutineRunner.Invoke(PreloadViewAsync(type, layer, viewInfo, specialParameters)));
+
+            outerTransitions.Add(type, CoroutineRunner.Invoke(PreloadViewAsync(type, layer, viewInfo, specialParameters)));
         }
 
         private IEnumerator PreloadViewAsync(Type type, EViewLayer layer, IViewInfo viewInfo, PreloadViewParameters specialParameters)
@@ -540,7 +543,8 @@ namespace Modules.UI
             viewsInTransition.Remove(type);
             outerTransitions.Remove(type);
             // Added only after the intro ends, so the back key does not reach a view that is still
-            // animating in.
+            // animating in. A self-replace drops the entry of the instance it replaced.
+            RemoveFromActiveViews(type);
             activeViews.Add(viewToShow.Instance);
         }
 
@@ -780,7 +784,10 @@ namespace Modules.UI
                 state &= ~EViewState.Loading;
                 var newIncomingInstance = UnityEngine.Object.Instantiate(view).GetComponent<IView>();
                 // The new instance waits as incoming until Reveal promotes it, so a loaded view
-                // can be reloaded while its current instance is still shown.
+                // can be reloaded while its current instance is still shown. An earlier incoming
+                // instance that was never revealed is replaced.
+                if (this.incomingInstance != null && this.incomingInstance != instance)
+                    UnityEngine.Object.Destroy(this.incomingInstance.Visual);
                 this.incomingInstance = newIncomingInstance;
                 if (this.incomingInstance == null)
                 {
@@ -808,11 +815,12 @@ namespace Modules.UI
                         else
                         {
                             // Swap before the outro so that instance already points at the new
-                            // view while the old one animates out; the old one is then left alone
-                            // by the destroy check below.
+                            // view while the old one animates out; the old one is destroyed once
+                            // hidden, as the destroy check below skips it.
                             IView previousInstance = instance;
                             instance = incomingInstance;
                             yield return HideInstance(previousInstance, outro);
+                            UnityEngine.Object.Destroy(previousInstance.Visual);
                         }
                     }
                     // Reached when the old instance was force-hidden or was not revealed; it is

@@ -32,9 +32,9 @@ namespace Modules.UI
 
         public bool MoveNext()
         {
-            // The state is always read from layer 0 while the transition check uses the given
-            // layer; a destroyed animator ends the wait.
-            return animator != null && (animator.IsInTransition(layer) || !animator.GetCurrentAnimatorStateInfo(0).IsName(name));
+            // Both the state and the transition are read from the given layer; a destroyed
+            // animator ends the wait.
+            return animator != null && (animator.IsInTransition(layer) || !animator.GetCurrentAnimatorStateInfo(layer).IsName(name));
         }
 
         public void Reset()

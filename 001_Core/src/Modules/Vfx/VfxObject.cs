@@ -224,7 +224,10 @@ namespace Modules.Vfx
                     yield return null;
             }
 
-            DestroyVfx();
+            // A wrapper destroyed meanwhile, e.g. with its parent, has already been counted off by
+            // OnDestroy.
+            if (this != null)
+                DestroyVfx();
         }
 
         private void DestroyVfx()

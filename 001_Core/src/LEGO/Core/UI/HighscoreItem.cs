@@ -22,6 +22,8 @@ namespace LEGO.Core.UI
         
         private Score _score;
 
+        private Sprite _avatarSprite;
+
         /// <summary>
         /// Turns the object on, because pooled rows are turned off when the list is cleared.
         /// </summary>
@@ -34,9 +36,17 @@ namespace LEGO.Core.UI
             _scoreText.text = _score.Value.ToString();
         }
 
+        /// <summary>
+        /// The sprite given before was made for this row alone, so it is destroyed once replaced.
+        /// </summary>
         public void UpdateAvatar(Sprite sprite)
         {
-            _avatarImage.sprite = sprite;
+            if (_avatarSprite != null)
+            {
+                Destroy(_avatarSprite);
+            }
+
+            _avatarImage.sprite = _avatarSprite = sprite;
         }
     }
 }

@@ -13,8 +13,9 @@ namespace LEGO.Core.UI
 	public class HorizontalContainer : BaseContainer
 	{
 		/// <summary>
-		/// Places every item collapsed and records the sum of collapsed widths, which the expand
-		/// and return code uses to work out how much width is left over.
+		/// Places every item collapsed and records the sum of collapsed widths and the spacing
+		/// between them, which the expand and return code uses to work out how much width is left
+		/// over.
 		/// </summary>
 		public override void Init(List<ContainerItem> items, Canvas canvas)
 		{
@@ -33,6 +34,8 @@ namespace LEGO.Core.UI
 				
 				_collapsedTotalSize += item.collapsedSize;
 			}
+
+			_collapsedTotalSize += spacing * (_items.Count - 1);
 
 			// Walks from the last item backwards so the last item sits at x = 0. With widths 100
 			// and 80 and spacing 10, the last item is at 0 and the first at -90.
@@ -107,7 +110,7 @@ namespace LEGO.Core.UI
 				{
 					{ SizeTween.MoveKey.FINAL_SIZE, targetSize },
 					{ SizeTween.MoveKey.DURATION, instant ? 0.0f : EXPAND_DURATION },
-					{ SizeTween.MoveKey.END_ACTION, expandFinished },
+					{ SizeTween.MoveKey.END_ACTION, i == itemIndex ? expandFinished : null },
 				};
 				citem.sizeTween.StopExpanding();
 				citem.sizeTween.Move(sizeParameters);

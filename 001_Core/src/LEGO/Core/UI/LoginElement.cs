@@ -171,12 +171,13 @@ namespace LEGO.Core.UI
         {
             _loginButton.gameObject.SetActive(false);
             _registerButton.gameObject.SetActive(false);
-            // Finally restores both buttons whether or not logout succeeds.
+            // Finally restores the login button whether or not logout succeeds, and the register
+            // button only for a user who is signed out.
             _windowController.LEGOIDService.Logout()
                 .Finally(() => {
                     ToggleLoader(false);
                     _loginButton.gameObject.SetActive(true);
-                    _registerButton.gameObject.SetActive(true);
+                    _registerButton.gameObject.SetActive(!_windowController.LEGOIDService.IsAuthenticated);
                 });
         }
 

@@ -52,10 +52,10 @@ namespace LEGO.Core.UI
             _addFriendButton.onClick.AddListener(AddFriend);
 
             // The avatar arrives later; if the row is re-initialised before it does, the older
-            // fetch can still set this row's sprite.
+            // fetch is dropped.
             _windowController.AvatarService
                 .FetchAvatar(_userResultModel.PublicUserId, AvatarImageType.Head)
-                .Then(UpdateAvatarSprite);
+                .Then(avatar => { if (_userResultModel == userResultModel) UpdateAvatarSprite(avatar); });
         }
 
         private void UpdateAvatarSprite(Texture2D avatar)
@@ -70,8 +70,10 @@ namespace LEGO.Core.UI
         private void AddFriend()
         {
             _addFriendButton.interactable = false;
-            _windowController.FriendsListService.RequestFriendship(_userResultModel.PublicUserId)
-                .Then(() => _buttonIcon.sprite = _addedSprite)
+            // The added icon is shown only while the row still holds the user it was asked for.
+            UserResultModel requested = _userResultModel;
+            _windowController.FriendsListService.RequestFriendship(requested.PublicUserId)
+                .Then(() => { if (_userResultModel == requested) _buttonIcon.sprite = _addedSprite; })
                 .Catch(ex =>
                 {
                     Debug.LogWarning("Could not add friend with exception: " + ex);

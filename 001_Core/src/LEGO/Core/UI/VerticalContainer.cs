@@ -40,10 +40,12 @@ namespace LEGO.Core.UI
             {
                 citem = _items[i];
                 citem.rectTransform.pivot = new Vector2(0.5f, 0f);  // See image above, it sets the 0 on relative positions for sizes collapsed (default pivot wouldn't comply with this).
-                // Spacing is not part of this total, so the spare room worked out from it leaves
-                // spacing out.
+                // The spacing between the items is added below, so the spare room worked out from
+                // the total leaves it free.
                 _collapsedTotalSize += citem.collapsedSize;
             }
+
+            _collapsedTotalSize += spacing * (_items.Count - 1);
 
             // Defines an initial size (all items collapsed). Starts with the last item (comply with layer order as set in the inspector) in order to be comfortable with position offsets. See image above.
             float offset = 0f;
@@ -115,9 +117,9 @@ namespace LEGO.Core.UI
                 else
                 {
                     // The selected item takes its own collapsed height plus all the height the
-                    // collapsed items leave free. Example: container 500 tall, three items
-                    // collapsed at 50 each (total 150), so the selected one becomes 50 + 500 - 150
-                    // = 400.
+                    // collapsed items and the spacing leave free. Example: container 500 tall, three
+                    // items collapsed at 50 each with no spacing (total 150), so the selected one
+                    // becomes 50 + 500 - 150 = 400.
                     newSize = new Vector2(_rectTransform.rect.size.x, citem.collapsedSize + _rectTransform.rect.size.y - _collapsedTotalSize);
                     itemPosition.y += citem.collapsedSize + _rectTransform.rect.size.y - _collapsedTotalSize + spacing;
                 }
@@ -126,7 +128,7 @@ namespace LEGO.Core.UI
                 {
                     { SizeTween.MoveKey.FINAL_SIZE, newSize },
                     { SizeTween.MoveKey.DURATION, instant ? 0f : EXPAND_DURATION },
-                    { SizeTween.MoveKey.END_ACTION, expandFinished }
+                    { SizeTween.MoveKey.END_ACTION, i == selectedIndex ? expandFinished : null }
                 };
                 citem.sizeTween.StopExpanding();
                 citem.sizeTween.Move(sizeOptions);
