@@ -388,8 +388,8 @@ public class JSONSerializer
 
     /// <summary>
     /// A string stays a String node even when it looks numeric, so "5" is not turned into 5. Other
-    /// values go by their text, tried as int, then float (in the invariant culture), then bool. A long 7 gives Int, true
-    /// gives Bool, and text matching none gives null.
+    /// values go by their text, tried as int, then float (in the invariant culture), then bool. A
+    /// long 7 gives Int, true gives Bool, and text matching none gives null.
     /// </summary>
     private static JSONNode ConvertValue(object valueObject)
     {
