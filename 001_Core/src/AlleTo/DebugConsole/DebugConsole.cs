@@ -381,13 +381,7 @@ namespace AlleTo.DebugConsole
 
 			if (GUILayout.Button("Pause", this.buttonStyle, new GUILayoutOption[0]))
 			{
-				if (!this.pause)
-				{
-					this.oldTimeScale = Time.timeScale;
-				}
-
-				this.pause = !this.pause;
-				Time.timeScale = this.pause ? 0f : this.oldTimeScale;
+				this.TogglePause();
 			}
 
 			GUILayout.EndHorizontal();
@@ -469,24 +463,31 @@ namespace AlleTo.DebugConsole
 				this.copyMode = !this.copyMode;
 			}
 
-			// As in NormalMode, Pause really changes Time.timeScale. It saves the current scale and
-			// restores it on the second press.
 			if (GUILayout.Button("Pause", this.buttonStyle, new GUILayoutOption[0]))
 			{
-				if (this.pause)
-				{
-					Time.timeScale = this.oldTimeScale;
-					this.pause = false;
-				}
-				else
-				{
-					this.oldTimeScale = Time.timeScale;
-					Time.timeScale = 0f;
-					this.pause = true;
-				}
+				this.TogglePause();
 			}
 
 			GUILayout.EndHorizontal();
+		}
+
+		/// <summary>
+		/// Pause in either log view really changes Time.timeScale. It saves the current scale and
+		/// restores it on the second press.
+		/// </summary>
+		private void TogglePause()
+		{
+			if (this.pause)
+			{
+				Time.timeScale = this.oldTimeScale;
+				this.pause = false;
+			}
+			else
+			{
+				this.oldTimeScale = Time.timeScale;
+				Time.timeScale = 0f;
+				this.pause = true;
+			}
 		}
 
 		private void ShowMiscs()
