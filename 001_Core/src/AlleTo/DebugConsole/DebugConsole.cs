@@ -917,15 +917,15 @@ namespace AlleTo.DebugConsole
 		{
 			try
 			{
-				AndroidJavaObject androidJavaObject = new AndroidJavaObject("java.lang.ProcessBuilder", new object[]
+				AndroidJavaObject processBuilder = new AndroidJavaObject("java.lang.ProcessBuilder", new object[]
 				{
 					new string[] { "logcat", "-c" }
 				});
-				androidJavaObject = androidJavaObject.Call<AndroidJavaObject>("redirectErrorStream", new object[]
+				processBuilder = processBuilder.Call<AndroidJavaObject>("redirectErrorStream", new object[]
 				{
 					true
 				});
-				AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("start", new object[0]);
+				processBuilder.Call<AndroidJavaObject>("start", new object[0]);
 			}
 			catch (AndroidJavaException)
 			{
@@ -941,28 +941,28 @@ namespace AlleTo.DebugConsole
 		/// </summary>
 		private string ReadLogcat()
 		{
-			string text = string.Empty;
+			string output = string.Empty;
 			try
 			{
-				AndroidJavaClass androidJavaClass = new AndroidJavaClass("java.lang.Runtime");
-				AndroidJavaObject androidJavaObject = androidJavaClass.CallStatic<AndroidJavaObject>("getRuntime", new object[0]);
-				AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("exec", new object[]
+				AndroidJavaClass runtimeClass = new AndroidJavaClass("java.lang.Runtime");
+				AndroidJavaObject runtime = runtimeClass.CallStatic<AndroidJavaObject>("getRuntime", new object[0]);
+				AndroidJavaObject process = runtime.Call<AndroidJavaObject>("exec", new object[]
 				{
 					"logcat -d"
 				});
-				AndroidJavaObject androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getInputStream", new object[0]);
-				AndroidJavaObject androidJavaObject4 = new AndroidJavaObject("java.io.InputStreamReader", new object[]
+				AndroidJavaObject inputStream = process.Call<AndroidJavaObject>("getInputStream", new object[0]);
+				AndroidJavaObject streamReader = new AndroidJavaObject("java.io.InputStreamReader", new object[]
 				{
-					androidJavaObject3
+					inputStream
 				});
-				AndroidJavaObject androidJavaObject5 = new AndroidJavaObject("java.io.BufferedReader", new object[]
+				AndroidJavaObject reader = new AndroidJavaObject("java.io.BufferedReader", new object[]
 				{
-					androidJavaObject4
+					streamReader
 				});
-				string text2 = string.Empty;
-				while (!string.IsNullOrEmpty(text2 = androidJavaObject5.Call<string>("readLine", new object[0])))
+				string line = string.Empty;
+				while (!string.IsNullOrEmpty(line = reader.Call<string>("readLine", new object[0])))
 				{
-					text += text2;
+					output += line;
 				}
 			}
 			catch (AndroidJavaException)
@@ -974,7 +974,7 @@ namespace AlleTo.DebugConsole
 				return string.Empty;
 			}
 
-			return text;
+			return output;
 		}
 
 		/// <summary>
