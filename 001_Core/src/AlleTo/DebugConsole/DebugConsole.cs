@@ -590,7 +590,7 @@ namespace AlleTo.DebugConsole
 		/// </summary>
 		private void SendMail()
 		{
-			string text = string.Empty;
+			string logText = string.Empty;
 			if (this.selected == 0)
 			{
 				for (int i = 0; i < this.outputs.Count; i++)
@@ -603,14 +603,14 @@ namespace AlleTo.DebugConsole
 						}
 					}
 
-					text = text + this.outputs[i].Key + "\n";
-					text = text + this.stackTraces[i] + "\n\n";
+					logText = logText + this.outputs[i].Key + "\n";
+					logText = logText + this.stackTraces[i] + "\n\n";
 				}
 			}
 
-			if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(this.email))
+			if (!string.IsNullOrEmpty(logText) && !string.IsNullOrEmpty(this.email))
 			{
-				string text2 = string.Concat(new object[]
+				string deviceInfo = string.Concat(new object[]
 				{
 					"DeviceModel: ",
 					SystemInfo.deviceModel,
@@ -634,12 +634,9 @@ namespace AlleTo.DebugConsole
 					Application.systemLanguage,
 					"\n"
 				});
-				string text3 = this.EscapeURL("AppDebug - " + Application.productName);
-				string text4 = string.Empty;
-				// text4 is always empty here, so the body is always the device info plus the
-				// filtered log.
-				string text5 = this.EscapeURL(text2 + "\n----------------------------\n" + ((!string.IsNullOrEmpty(text4)) ? this.EscapeURL((text4)) : text) + "\n----------------------------\n");
-				Application.OpenURL("mailto:" + this.email + "?subject=" + text3 + "&body=" + text5);
+				string subject = this.EscapeURL("AppDebug - " + Application.productName);
+				string body = this.EscapeURL(deviceInfo + "\n----------------------------\n" + logText + "\n----------------------------\n");
+				Application.OpenURL("mailto:" + this.email + "?subject=" + subject + "&body=" + body);
 			}
 		}
 
