@@ -562,13 +562,13 @@ namespace AlleTo.DebugConsole
 			GUILayout.Label("Load Scene By Number:", new GUILayoutOption[0]);
 			// The field shows "-1" at first, and the Load button appears only for values of 0 or
 			// more.
-			string text = this.sceneToLoadInt.ToString();
+			string sceneNumberText = this.sceneToLoadInt.ToString();
 			// int.Parse throws on empty or non-numeric text. The exception is caught, that frame
 			// skips the button, and EndHorizontal below still runs, so the layout group stays
 			// balanced.
 			try
 			{
-				this.sceneToLoadInt = int.Parse(GUILayout.TextField(text, new GUILayoutOption[0]));
+				this.sceneToLoadInt = int.Parse(GUILayout.TextField(sceneNumberText, new GUILayoutOption[0]));
 				if (this.sceneToLoadInt >= 0)
 				{
 					if (GUILayout.Button("Load", this.buttonStyle, new GUILayoutOption[0]))
@@ -752,11 +752,11 @@ namespace AlleTo.DebugConsole
 				this.posX = GUILayout.TextField(this.posX, new GUILayoutOption[0]);
 				this.posY = GUILayout.TextField(this.posY, new GUILayoutOption[0]);
 				this.posZ = GUILayout.TextField(this.posZ, new GUILayoutOption[0]);
-				bool flag = this.localPos;
+				bool wasLocal = this.localPos;
 				this.localPos = GUILayout.Toggle(this.localPos, "Local?", new GUILayoutOption[0]);
 				// Switching between local and world space reloads the fields from the object, so
 				// they show values in the new space.
-				if (this.localPos != flag)
+				if (this.localPos != wasLocal)
 				{
 					this.SetText(this.parents[this.parents.Count - 1]);
 				}
@@ -767,9 +767,9 @@ namespace AlleTo.DebugConsole
 				this.rotX = GUILayout.TextField(this.rotX, new GUILayoutOption[0]);
 				this.rotY = GUILayout.TextField(this.rotY, new GUILayoutOption[0]);
 				this.rotZ = GUILayout.TextField(this.rotZ, new GUILayoutOption[0]);
-				flag = this.localRot;
+				wasLocal = this.localRot;
 				this.localRot = GUILayout.Toggle(this.localRot, "Local?", new GUILayoutOption[0]);
-				if (this.localRot != flag)
+				if (this.localRot != wasLocal)
 				{
 					this.SetText(this.parents[this.parents.Count - 1]);
 				}
@@ -872,18 +872,18 @@ namespace AlleTo.DebugConsole
 		/// </summary>
 		private static Vector3 ToVector3(string x, string y, string z)
 		{
-			Vector3 zero = Vector3.zero;
+			Vector3 vector = Vector3.zero;
 			try
 			{
-				zero.x = float.Parse(x);
-				zero.y = float.Parse(y);
-				zero.z = float.Parse(z);
+				vector.x = float.Parse(x);
+				vector.y = float.Parse(y);
+				vector.z = float.Parse(z);
 			}
 			catch (Exception)
 			{
 			}
 
-			return zero;
+			return vector;
 		}
 
 		/// <summary>
