@@ -407,8 +407,7 @@ namespace AlleTo.DebugConsole
 					}
 				}
 
-				DebugConsole debugConsole = this;
-				debugConsole.displayedString = debugConsole.displayedString + this.outputs[i].Key + "\n" + this.stackTraces[i] + "\n\n";
+				this.displayedString = this.displayedString + this.outputs[i].Key + "\n" + this.stackTraces[i] + "\n\n";
 			}
 
 			GUILayout.TextArea(this.displayedString, new GUILayoutOption[]
