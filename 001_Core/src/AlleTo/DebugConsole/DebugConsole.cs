@@ -1084,13 +1084,13 @@ namespace AlleTo.DebugConsole
 		/// Sizes are taken from Screen when the component is created and do not follow later
 		/// resolution changes.
 		/// </summary>
-		private Rect disableBtn = new Rect((float)(Screen.width - 52), 52f, 50f, 25f);
+		private Rect disableBtn = new Rect(Screen.width - 52, 52f, 50f, 25f);
 
-		private Rect moveBtn = new Rect((float)(Screen.width - 154), 52f, 100f, 25f);
+		private Rect moveBtn = new Rect(Screen.width - 154, 52f, 100f, 25f);
 
-		private Rect windowRect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+		private Rect windowRect = new Rect(0f, 0f, Screen.width, Screen.height);
 
-		private Rect defaultWindowRect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+		private Rect defaultWindowRect = new Rect(0f, 0f, Screen.width, Screen.height);
 
 		private Rect fpsRect = new Rect(0f, 0f, 200f, 40f);
 
