@@ -46,7 +46,7 @@ namespace AlleTo.DataRecorder.BackEnd
         public void Apply(Transform target)
         {
             // Values outside the enum, and LocalLocation, do nothing.
-            switch ((PropertyType)System.Enum.ToObject(typeof(PropertyType), t))
+            switch ((PropertyType)t)
             {
                 case PropertyType.Location:
                     ApplyLocation(target);
@@ -176,7 +176,7 @@ namespace AlleTo.DataRecorder.BackEnd
             // address it.
             go.SendMessage("SetIndex", i);
 
-            Recorder.Instance.AddObjectAtPosition((int)i, go, false);
+            Recorder.Instance.AddObjectAtPosition(i, go, false);
         }
 
         private void ApplyFunctionCall(Transform target)
