@@ -146,7 +146,7 @@ namespace Core.DataTypes
 		/// <summary>
 		/// Both coordinates at int.MaxValue mark an invalid square; adding to it wraps around.
 		/// </summary>
-		private static readonly SquareId invalid = new SquareId(2147483647, 2147483647);
+		private static readonly SquareId invalid = new SquareId(int.MaxValue, int.MaxValue);
 		public static SquareId Invalid { get { return SquareId.invalid; } }
 	}
 }
