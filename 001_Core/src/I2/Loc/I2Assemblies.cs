@@ -21,15 +21,10 @@ namespace I2.Loc
 
 
 
-#region IResourceManager_File
+#region IResourceManager_Bundles
 
 namespace I2.Loc
 {
-    #endregion
-
-
-    #region IResourceManager_Bundles
-
     /// <summary>
     /// Loads localized assets from asset bundles by path.
     /// </summary>
