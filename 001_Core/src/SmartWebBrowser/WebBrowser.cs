@@ -12,9 +12,9 @@ namespace SmartWebBrowser
         /// </summary>
         public static void LaunchUrl(string url)
         {
-            using (var androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                using (var activity = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+                using (var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
                     using (var builder = new AndroidJavaObject("android.support.customtabs.CustomTabsIntent$Builder"))
                     {
