@@ -41,7 +41,7 @@ namespace LEGO.Core.UI
         {
             base.Awake();
             _loginButton.onClick.AddListener(OnLoginButtonClicked);
-            _registerButton.onClick.AddListener(OnRegsiterButtonClicked);
+            _registerButton.onClick.AddListener(OnRegisterButtonClicked);
             _animator = GetComponent<Animator>();
         }
 
@@ -119,7 +119,7 @@ namespace LEGO.Core.UI
             }
         }
         
-        private void OnRegsiterButtonClicked()
+        private void OnRegisterButtonClicked()
         {
             ToggleLoader(true);
             Register();
