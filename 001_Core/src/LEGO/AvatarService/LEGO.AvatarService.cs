@@ -1,22 +1,7 @@
 #pragma warning disable 
 
-
-
 namespace LEGO.AvatarService
 {
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Size or framing of the avatar image that gets fetched.
@@ -25,20 +10,11 @@ namespace LEGO.AvatarService
     {
         Head = 0, 
 
-        
-
         BigHead = 1, 
-
-        
 
         Large = 2, 
 
-        
-
-        
     }
-
-    
 
     public interface IAvatarService
     {
@@ -48,8 +24,6 @@ namespace LEGO.AvatarService
         /// Fetches avatars for many user GUIDs in one call; the result is a sequence of textures.
         /// </summary>
         RSG.IPromise<System.Collections.Generic.IEnumerable<UnityEngine.Texture2D>> FetchAvatarBatch(string[] userGuids, AvatarImageType avatarType);
-
-        
 
         RSG.IPromise<UnityEngine.Texture2D> FetchAvatar(string userGuid, AvatarImageType avatarType);
     }

@@ -1,24 +1,7 @@
 #pragma warning disable 
 
-
-
 namespace LEGO.Core.Legal
 {
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Kinds of legal document; Unknown is the last value.
@@ -29,25 +12,14 @@ namespace LEGO.Core.Legal
 
         TermsOfUse = 0, 
 
-        
-
         Cookie = 1, 
-
-        
 
         Privacy = 2, 
 
-        
-
         Font = 3, 
-
-        
 
         Unknown = 4, 
 
-        
-
-        
     }
 }
 
@@ -55,12 +27,6 @@ namespace LEGO.Core.Legal
 namespace LEGO.Core.Boost
 {
     using Models;
-
-    
-
-    
-
-    
 
     public interface IBoostService
     {
@@ -108,12 +74,6 @@ namespace LEGO.Core.GameEvents
 {
     using Models;
 
-    
-
-    
-
-    
-
     public interface IGameEventsService
     {
         RSG.IPromise UploadGameEvent(GameEventModel model);        
@@ -124,11 +84,6 @@ namespace LEGO.Core.GameEvents
 namespace LEGO.Core.AppState
 {
     using Newtonsoft.Json.Linq;
-    
-
-    
-
-    
 
     public interface IAppStateService
     {
@@ -136,8 +91,6 @@ namespace LEGO.Core.AppState
         /// Uploads a JSON state under a name; the bool in the promise carries the outcome.
         /// </summary>
         RSG.IPromise<bool> UpdateState(string stateName, JObject json);
-        
-
 
         RSG.IPromise<AppStateModel> DownloadState(string stateName);
 
@@ -154,12 +107,6 @@ namespace LEGO.Core.AppState
 namespace LEGO.Core.Authentication
 {
 
-    
-
-    
-
-    
-
     /// <summary>
     /// Attaches credentials to HTTP requests and checks responses for authorization failures.
     /// </summary>
@@ -173,15 +120,11 @@ namespace LEGO.Core.Authentication
             get;
         }
         void UpdateAuthentication(LEGO.LEGOID.IUserProfile userProfile); 
-        
-
 
         /// <summary>
         /// Adds credentials to the request config before the request is sent.
         /// </summary>
         void AddAuthentication(LEGO.Core.Network.HTTPRequestConfig httpRequestConfig);
-        
-
 
         /// <summary>
         /// Promise-based check of a response; ReceivedUnauthorized lets listeners react when
@@ -196,24 +139,12 @@ namespace LEGO.Core.Authentication
 namespace LEGO.Core.Authentication
 {
 
-    
-
-    
-
-    
-
     public delegate void UnauthorizedReceivedEventHandler();
 }
 
 
 namespace LEGO.Core.LifeCycle
 {
-
-    
-
-    
-
-    
 
     public interface ILifeCycleService
     {
@@ -237,32 +168,12 @@ namespace LEGO.Core.LifeCycle
 namespace LEGO.Core.Network.Connectivity
 {
 
-    
-
-    
-
-    
-
     public delegate void ConnectivityChangedEventHandler(bool isConnected);
 }
 
 
 namespace LEGO.Core.Network
 {
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Tells the HTTP layer whether to handle the response body as a texture or an asset bundle
@@ -274,20 +185,11 @@ namespace LEGO.Core.Network
 
         None = 0, 
 
-        
-
         Texture = 1, 
-
-        
 
         AssetBundle = 2, 
 
-        
-
-        
     }
-
-    
 
     /// <summary>
     /// Promise-based HTTP client; authenticate and requiredAuthorizationLevel go through the
@@ -299,37 +201,23 @@ namespace LEGO.Core.Network
 
         RSG.IPromise<HTTPResponse> Request(HTTPRequestConfig config);
 
-        
-
         /// <summary>
         /// The Get and Head overloads cache by default; Post, Put and Delete take no cache flag.
         /// </summary>
         RSG.IPromise<HTTPResponse> Get(System.Uri uri, System.Collections.Generic.Dictionary<string, string> @params = null, System.Collections.Generic.Dictionary<string, string> headers = null, bool authenticate = false, int requiredAuthorizationLevel = 0, bool cache = true);
-
-        
 
         /// <summary>
         /// Accepts a raw data string and an optional WWWForm for the body.
         /// </summary>
         RSG.IPromise<HTTPResponse> Post(System.Uri uri, string data, UnityEngine.WWWForm form = null, System.Collections.Generic.Dictionary<string, string> @params = null, System.Collections.Generic.Dictionary<string, string> headers = null, bool authenticate = false, int requiredAuthorizationLevel = 0);
 
-        
-
         RSG.IPromise<HTTPResponse> Put(System.Uri uri, string data, System.Collections.Generic.Dictionary<string, string> @params = null, System.Collections.Generic.Dictionary<string, string> headers = null, bool authenticate = false, int requiredAuthorizationLevel = 0);
-
-        
 
         RSG.IPromise<HTTPResponse> Delete(System.Uri uri, System.Collections.Generic.Dictionary<string, string> @params = null, System.Collections.Generic.Dictionary<string, string> headers = null, bool authenticate = false, int requiredAuthorizationLevel = 0);
 
-        
-
         RSG.IPromise<HTTPResponse> Head(System.Uri uri, System.Collections.Generic.Dictionary<string, string> @params = null, System.Collections.Generic.Dictionary<string, string> headers = null, bool authenticate = false, int requiredAuthorizationLevel = 0, bool cache = true);
 
-        
-
         RSG.IPromise<HTTPResponse> GetTexture(System.Uri uri, System.Collections.Generic.Dictionary<string, string> @params = null, System.Collections.Generic.Dictionary<string, string> headers = null, bool authenticate = false, int requiredAuthorizationLevel = 0);
-
-        
 
         /// <summary>
         /// Unlike the other calls, params has no default, so every caller must pass it, even if
@@ -344,8 +232,6 @@ namespace LEGO.Core.Network
         void SetAuthentificationProvider(LEGO.Core.Authentication.IAuthenticationProvider authenticationProvider);
     }
 
-    
-
     /// <summary>
     /// Entry point that gives access to the HTTP and connectivity services.
     /// </summary>
@@ -355,8 +241,6 @@ namespace LEGO.Core.Network
 
         IHTTPService HTTPService { get; }
 
-        
-
         LEGO.Core.Network.Connectivity.IConnectivityService ConnectivityService { get; }
     }
 }
@@ -364,26 +248,6 @@ namespace LEGO.Core.Network
 
 namespace LEGO.Tracking
 {
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Stat modes used in game stats tracking.
@@ -394,46 +258,9 @@ namespace LEGO.Tracking
 
         Launch = 0, 
 
-        
-
         Level = 1, 
 
-        
-
-        
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Wraps the analytics SDK; cdata holds string context values sent with each call.
@@ -442,17 +269,9 @@ namespace LEGO.Tracking
     {
         void Logging(bool enable);
 
-        
-
         void SetContext();
 
-        
-
-        
-
         void CollectLifecycleData(System.Collections.Generic.Dictionary<string, string> cdata);
-
-        
 
         /// <summary>
         /// Stops lifecycle collection; pair it with CollectLifecycleData when the app pauses and
@@ -460,46 +279,10 @@ namespace LEGO.Tracking
         /// </summary>
         void PauseCollectingLifecycleData();
 
-        
-
         void TrackAction(string action, System.Collections.Generic.Dictionary<string, string> cdata);
-
-        
-
-        
 
         void TrackState(string state, System.Collections.Generic.Dictionary<string, string> cdata);
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Provides the current time through an interface so it can be replaced.
@@ -512,34 +295,6 @@ namespace LEGO.Tracking
         }
     }
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     public interface IGameStatsTracking
     {
         
@@ -551,38 +306,6 @@ namespace LEGO.Tracking
         /// </summary>
         void AddStat(int eventNumber, int count);
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     public interface INavigationTracking
     {
@@ -603,38 +326,6 @@ namespace LEGO.Tracking
         void BrowseToUrl(string url);
     }
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     public interface ISessionHandler
     {
         string GetSessionID
@@ -643,26 +334,6 @@ namespace LEGO.Tracking
         }
     }
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     /// <summary>
     /// Tracking entry points; names should go through EnforceNamingConvention before they are sent.
     /// </summary>
@@ -670,24 +341,16 @@ namespace LEGO.Tracking
     {
         void TrackAction(string actionName, System.Collections.Generic.Dictionary<string, string> dict);
 
-        
-
         void TrackNavigation(string statename, System.Collections.Generic.Dictionary<string, string> dict);
 
         void TrackCustom(System.Collections.Generic.Dictionary<string, string> dict);
 
-        
-
         void TrackCustom(string name, System.Collections.Generic.Dictionary<string, string> dict);
-
-        
 
         /// <summary>
         /// events maps an integer event number to its count, just as AddStat takes them.
         /// </summary>
         void TrackCustom(string name, System.Collections.Generic.Dictionary<string, string> dict, System.Collections.Generic.Dictionary<int, int> events);
-
-        
 
         string EnforceNamingConvention(string inputvalue);
     }
@@ -703,28 +366,8 @@ namespace LEGO.Tracking
     }
 }
 
-
-namespace LEGO.Core.Legal
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
 namespace LEGO.Core.Native
 {
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Native platform queries for the device locale and a display name for a locale.
@@ -737,98 +380,14 @@ namespace LEGO.Core.Native
     }
 }
 
-
-namespace LEGO.Core.Boost
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
-namespace LEGO.Core.GameEvents
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
-namespace LEGO.Core.AppState
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
 namespace LEGO.Core.Network
 {
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     public enum HTTPHeaderAcceptedContent 
     {
         JSON, 
         
     }
-
-    
 
     public enum HTTPHeaderRequestField 
     {
@@ -838,16 +397,12 @@ namespace LEGO.Core.Network
         
     }
 
-    
-
     public enum HTTPHeaderResponseField 
     {
         ETag, 
         LastModified, 
         
     }
-
-    
 
     /// <summary>
     /// Declaration order sets the underlying values, GET being 0; keep that order if the values are
@@ -864,26 +419,11 @@ namespace LEGO.Core.Network
         
     }
 
-    
-
-    
 }
 
 
 namespace LEGO.Core.Network.Connectivity
 {
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// IsConnected holds the last known state; CheckConnectivity runs a new check and resolves with
@@ -902,56 +442,10 @@ namespace LEGO.Core.Network.Connectivity
     }
 }
 
-
-namespace LEGO.Core.Node
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
-namespace LEGO.Core.RewardsService
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
-namespace LEGO.Core.ProductRegistration
-{
-
-    
-
-    
-
-    
-
-    
-}
-
-
 namespace LEGO.Core.ProductRegistration
 {
 
     using LEGO.Core.ProductRegistration.Models;
-
-    
-
-    
-
-    
 
     public interface IProductRegistrationService
     {
@@ -966,12 +460,6 @@ namespace LEGO.Core.RewardsService
 {
 
     using LEGO.Core.RewardsService.Models;
-
-    
-
-    
-
-    
 
     public interface IUserRewardsService
     {
@@ -988,26 +476,6 @@ namespace LEGO.Core.RewardsService
 namespace LEGO.Core.UI.ParentalGate
 {
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     /// <summary>
     /// Kind of arithmetic question the parental gate asks.
     /// </summary>
@@ -1017,50 +485,9 @@ namespace LEGO.Core.UI.ParentalGate
 
         Multiplication = 0, 
 
-        
-
         Division = 1, 
 
-        
-
-        
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Outcome of the parental gate; cancelling counts as neither parent nor child.
@@ -1071,17 +498,10 @@ namespace LEGO.Core.UI.ParentalGate
 
         IsParent = 0, 
 
-        
-
         IsChild = 1, 
-
-        
 
         UserCancelled = 2, 
 
-        
-
-        
     }
 }
 
@@ -1089,98 +509,15 @@ namespace LEGO.Core.UI.ParentalGate
 namespace LEGO.Core.Sound
 {
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     public enum SoundType 
     {
         
 
         Sfx = 0, 
 
-        
-
         Music = 1, 
 
-        
-
-        
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Global on and off switches for music and effects, applied to the audio sources registered
@@ -1200,14 +537,10 @@ namespace LEGO.Core.Sound
         
         event System.Action<bool> SfxEnabledChanged;
 
-        
-
         /// <summary>
         /// Sources must be unregistered with the same sound type they were registered with.
         /// </summary>
         void RegisterSource(UnityEngine.AudioSource audioSource, SoundType soundType);
-
-        
 
         void UnregisterSource(UnityEngine.AudioSource audioSource, SoundType soundType);
 
@@ -1223,42 +556,6 @@ namespace LEGO.Core.Sound
 namespace LEGO.Core.UI
 {
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     /// <summary>
     /// Screen corner used to place UI elements.
     /// </summary>
@@ -1268,44 +565,13 @@ namespace LEGO.Core.UI
 
         LowerLeft = 0, 
 
-        
-
         LowerRight = 1, 
-
-        
 
         UpperLeft = 2, 
 
-        
-
         UpperRight = 3, 
 
-        
-
-        
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Menu element that can be expanded into detail or shown full screen.
@@ -1325,34 +591,6 @@ namespace LEGO.Core.UI
         event System.Action FullSizeButtonClicked;
     }
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     /// <summary>
     /// Controls the integration hub's button and window; Destroy removes them, while Hide only
     /// hides them.
@@ -1363,52 +601,22 @@ namespace LEGO.Core.UI
 
         void ShowButton();
 
-        
-
         void HideButton();
-
-        
 
         void DestroyButton();
 
-        
-
-        
-
-        
-
         void ShowWindow();
-
-        
 
         void HideWindow();
 
-        
-
         void DestroyWindow();
-
-        
-
-        
-
-        
-
-        
 
         /// <summary>
         /// With a null searchText, the default, the friends window opens with no search.
         /// </summary>
         void OpenFriendsWindow(string searchText = null);
 
-        
-
-        
-
         void OpenLegalMenu();
-
-        
-
-        
 
         void SetButtonIdle(bool value);
         
@@ -1418,40 +626,6 @@ namespace LEGO.Core.UI
 
         event System.Action WindowClosed;
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     public interface IUIController
     {
@@ -1463,46 +637,11 @@ namespace LEGO.Core.UI
         void Dispose();
     }
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     /// <summary>
     /// State of a menu element; Priority ranks elements against each other.
     /// </summary>
     public interface IUIState
     {
-        
-
-        
 
         int Priority {
             get;
@@ -1523,8 +662,6 @@ namespace LEGO.Core.UI
 
         void Collapse();
     }
-
-    
 
     /// <summary>
     /// Gives menu elements access to the shared services and moves elements between expanded and
@@ -1564,8 +701,6 @@ namespace LEGO.Core.UI
         void ReturnElementFromFullscreen(MenuElement element, bool instant = false);
     }
 
-    
-
     /// <summary>
     /// How menu elements move between states: showing and hiding, or expanding and collapsing.
     /// </summary>
@@ -1574,8 +709,6 @@ namespace LEGO.Core.UI
         
 
         ShowHide = 0, 
-
-        
 
         ExpandCollapse = 1, 
 
@@ -1587,12 +720,6 @@ namespace LEGO.Core.UI
 
 namespace LEGO.FriendsList
 {
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Friend search and friendship requests; these calls take the other user's id.
@@ -1619,12 +746,6 @@ namespace LEGO.FriendsList
 namespace LEGO.Gallery
 {
 
-    
-
-    
-
-    
-
     public interface IGalleryService
     {
         
@@ -1641,26 +762,6 @@ namespace LEGO.Gallery
 namespace LEGO.Leaderboards
 {
 
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
     /// <summary>
     /// Scope of a leaderboard; its value is passed to every leaderboard query.
     /// </summary>
@@ -1670,76 +771,11 @@ namespace LEGO.Leaderboards
 
         Regional = 0, 
 
-        
-
-        
-
         Global = 1, 
-
-        
-
-        
 
         Friends = 2, 
 
-        
-
-        
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     public interface ILeaderboardService    
     {
@@ -1750,22 +786,14 @@ namespace LEGO.Leaderboards
         /// </summary>
         RSG.IPromise<System.Collections.Generic.IEnumerable<Models.Score>> GetRange(ScoreType scoreType, int from = 1, int count = 10);
 
-        
-
         RSG.IPromise<Models.Score> SubmitScore(int score, ScoreType scoreType);
 
-        
-
         RSG.IPromise<Models.Score> GetMyHighscore(ScoreType scoreType);
-
-        
 
         /// <summary>
         /// Scores near a given user; the overload without userId takes no user.
         /// </summary>
         RSG.IPromise<System.Collections.Generic.IEnumerable<Models.Score>> GetCloseRange(System.Guid userId, ScoreType scoreType);
-
-        
 
         RSG.IPromise<System.Collections.Generic.IEnumerable<Models.Score>> GetCloseRange(ScoreType scoreType);
     }
@@ -1774,26 +802,6 @@ namespace LEGO.Leaderboards
 
 namespace LEGO.LEGOID
 {
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Levels are spaced by 10, so their order can be compared numerically; EmailVerified is above
@@ -1805,52 +813,11 @@ namespace LEGO.LEGOID
 
         None = 0, 
 
-        
-
         PlayAccount = 10, 
-
-        
 
         EmailVerified = 20, 
 
-        
-
-        
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Account login flow; OnAuthenticationChanged fires when IsAuthenticated may have changed.
@@ -1861,83 +828,25 @@ namespace LEGO.LEGOID
 
         bool IsAuthenticated { get;  }
 
-        
-
         RSG.IPromise Register();
-
-        
-
-        
 
         RSG.IPromise Login();
 
-        
-
-        
-
         RSG.IPromise Logout();
-
-        
-
-        
-
-        
 
         /// <summary>
         /// Upgrades the current account to a higher AuthorizationLevel.
         /// </summary>
         RSG.IPromise Upgrade();
 
-        
-
-        
-
         event System.Action OnAuthenticationChanged;
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     public interface IProfileService
     {
         
 
         IUserProfile UserProfile { get; }
-
-        
-
-        
 
         /// <summary>
         /// Downloads the profile, which is then available through UserProfile; Clear resets it.
@@ -1947,44 +856,6 @@ namespace LEGO.LEGOID
 
         void Clear();
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Holds the access token; Refresh renews it and SetAuthData replaces it after a login.
@@ -1999,48 +870,10 @@ namespace LEGO.LEGOID
 
         bool HasActiveSession();
 
-        
-
         void Clear();
-
-        
 
         void SetAuthData(Models.AuthenticationModel authenticationModel);
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     public interface IUserProfile
     {
@@ -2053,21 +886,15 @@ namespace LEGO.LEGOID
             get;
         }
 
-        
-
         /// <summary>
         /// Compared with the authorization level that HTTP calls require.
         /// </summary>
         AuthorizationLevel AccountLevel { get; }
 
-        
-
         string UserID
         {
             get;
         }
-
-        
 
         UnityEngine.Texture2D Avatar {
             get;
@@ -2079,28 +906,6 @@ namespace LEGO.LEGOID
 
 namespace LEGO.SiCP.Logger
 {
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// Output target for log messages, limited by its LevelFilter.
@@ -2114,32 +919,8 @@ namespace LEGO.SiCP.Logger
             set;
         }
 
-        
-
         void Print(ILogMessage message);
     }
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
-
-    
 
     /// <summary>
     /// One log entry along with its source location.
@@ -2153,57 +934,41 @@ namespace LEGO.SiCP.Logger
             get;
         }
 
-        
-
         string Text
         {
             get;
         }
-
-        
 
         LogLevel Level
         {
             get;
         }
 
-        
-
         System.Exception Exception
         {
             get;
         }
-
-        
 
         System.DateTime TimeStamp
         {
             get;
         }
 
-        
-
         int LineNumber
         {
             get;
         }
-
-        
 
         string ClassName
         {
             get;
         }
 
-        
-
         string SourceDescription
         {
             get;
         }
     }
-
-    
 
     /// <summary>
     /// Ordered from most to least verbose; OFF comes last, so a filter set to OFF passes no level.
@@ -2214,32 +979,17 @@ namespace LEGO.SiCP.Logger
 
         VERBOSE, 
 
-        
-
         DEBUG, 
-
-        
 
         INFO, 
 
-        
-
         WARN, 
-
-        
 
         ERROR, 
 
-        
-
         FATAL, 
-
-        
 
         OFF, 
 
-        
-
-        
     }
 }
