@@ -47,7 +47,7 @@ public class AndroidPermissionRequest : MonoBehaviour
 		    }
 
 			//Android request "permission popup"
-			MiscWrapper.HasAndroidPermissions(permissions, "AndroidPermissionRequest", "AndroidRequestCallback");
+			MiscWrapper.RequestAndroidPermissions(permissions, "AndroidPermissionRequest", "AndroidRequestCallback");
 		}
     }
 

@@ -29,7 +29,7 @@ public class MiscWrapper
 	/// <summary>
 	/// Calls the native android request permission method with the callback gameobject and method names
 	/// </summary>
-	public static void HasAndroidPermissions(string[] permissions, string callbackObjectName, string callbackMethodName)
+	public static void RequestAndroidPermissions(string[] permissions, string callbackObjectName, string callbackMethodName)
 	{
 		// Permission names are joined with "/" into one string, so a name must not contain "/".
 		// The result comes back through UnitySendMessage to the named object and method.
