@@ -192,7 +192,7 @@ public class BluetoothConnectionModule : BaseModule, IBluetoothConnectionModule
 
     private void EnableErrorCentreButton()
     {
-        NotificationScreen view = (NotificationScreen)GameEngine.Module<IUIModule>().GetView<NotificationScreen>();
+        NotificationScreen view = GameEngine.Module<IUIModule>().GetView<NotificationScreen>();
         if (view != null)
         {
             view.ShowErrorCentreButton(true);
