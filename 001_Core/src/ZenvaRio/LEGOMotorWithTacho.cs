@@ -60,7 +60,7 @@ namespace ZenvaRio
       /// Commands here are tagged "MotorWithTacho", so this BrakeCommand and the one in LEGOMotor
       /// go out as different commands despite sharing a name.
       /// </summary>
-      protected MotorCommand(string commandID) : base("MotorWithTacho", commandID)
+      protected MotorCommand(string commandName) : base("MotorWithTacho", commandName)
       {
       }
     }
