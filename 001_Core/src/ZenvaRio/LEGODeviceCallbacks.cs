@@ -34,8 +34,8 @@ namespace ZenvaRio
             try
             {
                 logger.Verbose("LEGODevice Message: " + jsonString);
-                JSONNode m = JSONSerializer.ParseJSON(jsonString);
-                var dict = m.GetDictionary();
+                JSONNode message = JSONSerializer.ParseJSON(jsonString);
+                var dict = message.GetDictionary();
                 string messageHandler = dict["CommandHandler"].GetString();
                 string messageName = dict["CommandName"].GetString();
                 JSONNode messageBody = dict["Message"];
