@@ -132,11 +132,11 @@ public class DeviceSelectionPrompt : View
             {
                 if (bluetoothModule.DetectedDevices.ContainsKey(devices[i].GetDeviceId()))
                 {
-                    BluetoothConnectionModule.DeviceInfo device = bluetoothModule.DetectedDevices[devices[i].GetDeviceId()];
+                    BluetoothConnectionModule.DeviceInfo deviceInfo = bluetoothModule.DetectedDevices[devices[i].GetDeviceId()];
 
                     // Example: a hub detected at Time.time 10 that is neither interrogated nor
                     // connecting is removed once Time.time reaches 40.
-                    if (device.device.State != DeviceState.InterrogationFinished && device.device.State!= DeviceState.Connecting && Time.time - device.detectTime >= INTERROGATION_TIME)
+                    if (deviceInfo.device.State != DeviceState.InterrogationFinished && deviceInfo.device.State!= DeviceState.Connecting && Time.time - deviceInfo.detectTime >= INTERROGATION_TIME)
                     {
                         bluetoothModule.DetectedDevices.Remove(devices[i].GetDeviceId());
                         RefreshScrollList();
