@@ -113,7 +113,7 @@ public class DeviceSelectionButton : MonoBehaviour
                 UpdateState(DeviceSelectionPrompt.State.Connecting);
             break;
 
-            // Any other connection state leaves the icon as it is.
+            // NotConnected shows Disconnected; any other state leaves the icon as it is.
             case BluetoothConnectionModule.ConnectionState.NotConnected:
                 UpdateState(DeviceSelectionPrompt.State.Disconnected);
             break;
