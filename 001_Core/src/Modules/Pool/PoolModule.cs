@@ -83,7 +83,7 @@ namespace Modules.Pool
 
             // The request is kept on the group because later unpooling instantiates from it when
             // the group runs out.
-            groupParent.assetRequest = ((IAssetBundleModule)AssetBundleModule).GetAsset<GameObject>(config.asset);
+            groupParent.assetRequest = AssetBundleModule.GetAsset<GameObject>(config.asset);
             yield return groupParent.assetRequest;
 
             for (int i = 0; i < config.quantity; i++)

@@ -108,7 +108,7 @@ internal sealed class SoundModule : BaseModule, ISoundModule
         {
             foreach (AssetPath sound in soundData.SoundPath)
             {
-                IAssetRequest<AudioClip> soundRequest = ((IAssetBundleModule)AssetBundleModule).GetAsset<AudioClip>(sound);
+                IAssetRequest<AudioClip> soundRequest = AssetBundleModule.GetAsset<AudioClip>(sound);
                 // Waits for each clip before requesting the next, so loading is sequential.
                 yield return soundRequest;
                 preload.Add(soundRequest);
@@ -200,7 +200,7 @@ internal sealed class SoundModule : BaseModule, ISoundModule
         int random = Random.Range(0, soundDatabase[soundId].SoundPath.Length);
 
         IAssetRequest<AudioClip> request =
-            ((IAssetBundleModule)AssetBundleModule).GetAsset<AudioClip>(soundDatabase[soundId].SoundPath[random]);
+            AssetBundleModule.GetAsset<AudioClip>(soundDatabase[soundId].SoundPath[random]);
         
         yield return request;
 
