@@ -266,7 +266,7 @@ namespace Modules.UI
 
         public T GetView<T>() where T : IView
         {
-            return (T)(object)(viewDictionary[typeof(T)].Instance);
+            return (T)viewDictionary[typeof(T)].Instance;
         }
 
         public bool HasScreenOnLayer(EViewLayer layer, bool activeScreensOnly = true)
