@@ -235,8 +235,7 @@ internal sealed class SoundModule : BaseModule, ISoundModule
         if (maxInstance <= 0)
             return false;
         
-        bool isAtMaxInstance = soundGroups.ContainsKey(soundId) && soundGroups[soundId].soundCount >= maxInstance;
-        return isAtMaxInstance;
+        return soundGroups.ContainsKey(soundId) && soundGroups[soundId].soundCount >= maxInstance;
     }
 
     private void RegisterNewSoundGroup(SoundId soundId)
