@@ -35,8 +35,7 @@ namespace Modules.Cheat
             if (optionCheat != null)
             {
                 // The selected option's text is passed to the cheat as the ID.
-                string text = dropdown.options[dropdown.value].text;
-                optionCheat.Execute(text);
+                optionCheat.Execute(dropdown.options[dropdown.value].text);
             }
         }
     }
