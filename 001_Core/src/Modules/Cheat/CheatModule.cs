@@ -60,10 +60,10 @@ namespace Modules.Cheat
             }
 
             CheatCategory category = cheatCategories.Find(c => c.Id == cheat.category);
-            CheatInfo alreadyExistingChat = category.cheats.Find(x => x.name == cheat.name);
-            if (alreadyExistingChat != null)
+            CheatInfo alreadyExistingCheat = category.cheats.Find(x => x.name == cheat.name);
+            if (alreadyExistingCheat != null)
             {
-                category.cheats.Remove(alreadyExistingChat);
+                category.cheats.Remove(alreadyExistingCheat);
             }
             category.cheats.Add(cheat);
         }
@@ -96,7 +96,7 @@ namespace Modules.Cheat
         public void ToggleCheatPanel()
         {
 
-            // The panel is shown when no view is open, and closed otherwise.
+            // The panel is shown when it is not open, and closed otherwise.
             if (uiModule.GetView<CheatPrompt>() != null)
             {
                 uiModule.CloseView(typeof(CheatPrompt));

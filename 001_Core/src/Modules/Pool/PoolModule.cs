@@ -248,9 +248,9 @@ namespace Modules.Pool
         /// <param name="id">Unique Pool Id</param>
         public void RemovePool(GenericId id, bool unloadAsset)
         {
-            var children = poolGroup[id].groupParent.childCount;
+            var childCount = poolGroup[id].groupParent.childCount;
             // Walks backwards so indices stay valid while children are destroyed.
-            for (int i = children - 1; i >= 0; --i)
+            for (int i = childCount - 1; i >= 0; --i)
             {
                 UnityEngine.Object.Destroy(poolGroup[id].groupParent.GetChild(i).gameObject);
             }
