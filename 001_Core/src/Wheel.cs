@@ -200,24 +200,24 @@ public class Wheel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHan
 	{
 		isDragging = true;
 		float inputAngle = GetInputAngle(eventData);
-		float num = inputAngle - lastAngle;
+		float angleDelta = inputAngle - lastAngle;
 		Vector3 localEulerAngles = wheel.transform.localEulerAngles;
-		localEulerAngles.z += num;
+		localEulerAngles.z += angleDelta;
 		// Locked: the wheel may only turn inside the selected part, [n*step, (n+1)*step - 1], so
 		// the index cannot change.
 		if (IsWheelLocked())
 		{
-			float num2 = (float)selectedNumber * angleBetweenPart;
-			float num3 = (float)(selectedNumber + 1) * angleBetweenPart - 1f;
+			float minAngle = (float)selectedNumber * angleBetweenPart;
+			float maxAngle = (float)(selectedNumber + 1) * angleBetweenPart - 1f;
 			// A jump above 300 degrees means the angle wrapped past 0/360; clamping the raw value
 			// would snap to the wrong edge, so it goes to the edge it crossed.
-			if (Mathf.Abs(num) > 300f)
+			if (Mathf.Abs(angleDelta) > 300f)
 			{
-				localEulerAngles.z = ((num < 0f) ? num3 : num2);
+				localEulerAngles.z = ((angleDelta < 0f) ? maxAngle : minAngle);
 			}
 			else
 			{
-				localEulerAngles.z = Mathf.Clamp(localEulerAngles.z, num2, num3);
+				localEulerAngles.z = Mathf.Clamp(localEulerAngles.z, minAngle, maxAngle);
 			}
 		}
 		wheel.transform.localEulerAngles = localEulerAngles;
@@ -246,12 +246,12 @@ public class Wheel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHan
 	/// </summary>
 	private float GetInputAngle(PointerEventData eventData)
 	{
-		Vector2 vector = eventData.position - (Vector2)wheel.transform.position;
-		float num = Vector2.Angle(vector, Vector2.right);
-		if (vector.y < 0f)
+		Vector2 offset = eventData.position - (Vector2)wheel.transform.position;
+		float angle = Vector2.Angle(offset, Vector2.right);
+		if (offset.y < 0f)
 		{
-			num = 360f - num;
+			angle = 360f - angle;
 		}
-		return num;
+		return angle;
 	}
 }
