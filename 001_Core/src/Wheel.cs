@@ -115,7 +115,7 @@ public class Wheel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHan
 	{
 		this.onNumberSelect = onNumberSelect;
 		this.onNumberUnselect = onNumberUnselect;
-		angleBetweenPart = 360f / (float)partAmount;
+		angleBetweenPart = 360f / partAmount;
 		for (int i = 0; i < partAmount; i++)
 		{
 			children[i].sprite = numbersWhite[i];
@@ -207,8 +207,8 @@ public class Wheel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHan
 		// the index cannot change.
 		if (IsWheelLocked())
 		{
-			float minAngle = (float)selectedNumber * angleBetweenPart;
-			float maxAngle = (float)(selectedNumber + 1) * angleBetweenPart - 1f;
+			float minAngle = selectedNumber * angleBetweenPart;
+			float maxAngle = (selectedNumber + 1) * angleBetweenPart - 1f;
 			// A jump above 300 degrees means the angle wrapped past 0/360; clamping the raw value
 			// would snap to the wrong edge, so it goes to the edge it crossed.
 			if (Mathf.Abs(angleDelta) > 300f)
