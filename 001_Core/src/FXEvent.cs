@@ -37,7 +37,7 @@ public class FXDefinition
 		}
 
 		time = Time.time;
-		instance = (GameObject)GameObject.Instantiate( prefab, localParent );
+		instance = GameObject.Instantiate( prefab, localParent );
 		instance.transform.localScale = scale;
 		instance.transform.localPosition = position;
 		// With no explicit parent, the offset is added to the spawning object's world position,
