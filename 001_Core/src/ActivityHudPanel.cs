@@ -69,7 +69,7 @@ public class ActivityHudPanel : MonoBehaviour
         }
     }
 
-    private void OnColorTagScanned(ColorTag color1)
+    private void OnColorTagScanned(ColorTag color)
     {
         foreach (Button colorTag in colorTags)
         {
@@ -79,20 +79,20 @@ public class ActivityHudPanel : MonoBehaviour
             }
         }
 
-        int colorIndex1 = minigameModule.CurrentMinigame.GetColorIndex(color1);
+        int colorIndex = minigameModule.CurrentMinigame.GetColorIndex(color);
         // A negative index means the scanned colour is not part of this minigame; the earlier
         // highlights are left as they were.
-        if (colorIndex1 < 0)
+        if (colorIndex < 0)
             return;
 
-        HighlightColor(colorIndex1);
+        HighlightColor(colorIndex);
 
         // Hiding clears every button's interactable state, including the one just set, so only the
         // highlight object stays visible.
         HideHighlights();
-        if (colorIndex1 >= 0 && colorIndex1 < highlights.Length && highlights[colorIndex1] != null)
+        if (colorIndex >= 0 && colorIndex < highlights.Length && highlights[colorIndex] != null)
         {
-            highlights[colorIndex1].SetActive(true);
+            highlights[colorIndex].SetActive(true);
         }
     }
 
