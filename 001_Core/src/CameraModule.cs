@@ -104,8 +104,7 @@ public class CameraModule : BaseModule, ICameraModule
     public GameCamera GetCamera(string id)
     {
         // The first registered camera whose ID matches wins when IDs repeat.
-        GameCamera cam =  registeredCameras.FirstOrDefault(x => x.Id.Equals(id));
-        return cam;
+        return registeredCameras.FirstOrDefault(x => x.Id.Equals(id));
     }
     
     private Camera FindCameraWithId(string id)
