@@ -185,7 +185,7 @@ public class ActivityHudPanel : MonoBehaviour
         }
         else
         {
-            minigameModule.CurrentMinigame.OnMoveFowardClicked();
+            minigameModule.CurrentMinigame.OnMoveForwardClicked();
         }
     }
 

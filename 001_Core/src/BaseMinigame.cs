@@ -106,7 +106,7 @@ public class BaseMinigame : MonoBehaviour
     /// <summary>
     /// The train leaves, so the running event plays out.
     /// </summary>
-    public virtual void OnMoveFowardClicked()
+    public virtual void OnMoveForwardClicked()
     {
         StartOutAnimation();
         trainModule.SetSpeed(1f, false);

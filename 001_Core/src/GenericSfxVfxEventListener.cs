@@ -59,7 +59,7 @@ public class GenericSfxVfxEventListener : UnityEngine.MonoBehaviour
 		// Index 0 holds the id, so only segments from 1 on are parsed as arguments.
 		for (int i = 1; i < vfxId_args.Length; i++)	// Start at 1
 		{
-			InterpretArguement(vfxId_args[i], vfxArgs, ref vfxTransform);
+			InterpretArgument(vfxId_args[i], vfxArgs, ref vfxTransform);
 		}
 			
 		VfxModule.SpawnVfx(vfxTransform, new Core.DataTypes.GenericId(vfxId_args[0]), vfxArgs, null);
@@ -69,7 +69,7 @@ public class GenericSfxVfxEventListener : UnityEngine.MonoBehaviour
 	/// Unknown keys are ignored; a "bone" argument replaces the spawn transform with the first
 	/// same-named descendant, inactive ones included.
 	/// </summary>
-	private void InterpretArguement(string split, Modules.Vfx.VfxArguments args, ref Transform vfxTransform)
+	private void InterpretArgument(string split, Modules.Vfx.VfxArguments args, ref Transform vfxTransform)
 	{
 		string[] keyvalue = split.Split(argsStringSplit, System.StringSplitOptions.None);
 

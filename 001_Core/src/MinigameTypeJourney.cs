@@ -59,7 +59,7 @@ public class MinigameTypeJourney : BaseMinigame
         return -1;
     }
 
-    public override void OnMoveFowardClicked()
+    public override void OnMoveForwardClicked()
     {
         MoveTrain(1.0f);
     }

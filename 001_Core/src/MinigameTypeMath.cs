@@ -49,7 +49,7 @@ public class MinigameTypeMath : BaseMinigame
         OnStopClicked();
     }
 
-    public override void OnMoveFowardClicked()
+    public override void OnMoveForwardClicked()
     {
         if (IsDoingEvent || moveCoroutine != null)
             return;

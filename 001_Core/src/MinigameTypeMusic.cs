@@ -119,12 +119,12 @@ public class MinigameTypeMusic : BaseMinigame
         base.OnMoveBackwardClicked();
     }
 
-    public override void OnMoveFowardClicked()
+    public override void OnMoveForwardClicked()
     {
         if (IsDoingEvent || isAnimatingOut)
             return;
         
-        base.OnMoveFowardClicked();
+        base.OnMoveForwardClicked();
     }
 
     protected override void StartOutAnimation()
