@@ -30,23 +30,23 @@ public class ActivitySelectionBackgroundScreen : View {
     {
         // Rebuilds the list whenever the Chinese content setting changes; unsubscribed in
         // OnDestroy_Internal.
-        GameEngine.OnChangeChineseContent += PopulateActivityTypes;
+        GameEngine.OnChangeChineseContent += PopulateActivities;
 
         minigameModule = GameEngine.Module<IMinigameModule>();
         background.sprite = minigameModule.CurrentMinigameType.Background;
 
-        PopulateActivityTypes();
+        PopulateActivities();
 
         yield return null;
     }
 
     protected override void OnDestroy_Internal()
     {
-        GameEngine.OnChangeChineseContent -= PopulateActivityTypes;
+        GameEngine.OnChangeChineseContent -= PopulateActivities;
         base.OnDestroy_Internal();
     }
 
-    private void PopulateActivityTypes()
+    private void PopulateActivities()
     {
         MinigameConfig[] configs = minigameModule.CurrentMinigameType.MinigameConfigs;
 

@@ -30,7 +30,7 @@ public class ActivitySelectionScreen : View {
     protected override IEnumerator Initialize_Internal()
     {
         // Same rebuild hook as the background screen; removed in OnDestroy_Internal.
-        GameEngine.OnChangeChineseContent += PopulateActivityTypes;
+        GameEngine.OnChangeChineseContent += PopulateActivities;
 
         minigameModule = GameEngine.Module<IMinigameModule>();
         uiModule = GameEngine.Module<IUIModule>();
@@ -45,7 +45,7 @@ public class ActivitySelectionScreen : View {
         
         background.sprite = minigameModule.CurrentMinigameType.Background;
         
-        PopulateActivityTypes();
+        PopulateActivities();
 
         ActivitySelectionScreenViewInfo info = ViewInfo as ActivitySelectionScreenViewInfo;
         if(info != null) {
@@ -65,7 +65,7 @@ public class ActivitySelectionScreen : View {
 
     protected override void OnDestroy_Internal()
     {
-        GameEngine.OnChangeChineseContent -= PopulateActivityTypes;
+        GameEngine.OnChangeChineseContent -= PopulateActivities;
         base.OnDestroy_Internal();
     }
 
@@ -90,7 +90,7 @@ public class ActivitySelectionScreen : View {
         uiModule.ShowView(typeof(ActivityTypeSelectionScreen));
     }
 
-    private void PopulateActivityTypes()
+    private void PopulateActivities()
     {
         MinigameConfig[] configs = minigameModule.CurrentMinigameType.MinigameConfigs;
 
