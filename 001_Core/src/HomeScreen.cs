@@ -31,7 +31,7 @@ public class HomeScreen : View
     private bool animIntroEnded;
     private Coroutine welcomePopupCoroutine;
     private ParentalGate _parentalGate;
-    private bool parentalGate;
+    private bool parentalGateOpen;
 
     protected override IEnumerator Initialize_Internal()
     {
@@ -192,7 +192,7 @@ public class HomeScreen : View
     {
         // Clicks are ignored during a transition, before the intro ends, and while the adult gate
         // is open.
-        if (uiModule.IsTransitioning() || animIntroEnded == false || parentalGate) 
+        if (uiModule.IsTransitioning() || animIntroEnded == false || parentalGateOpen) 
         {
             return;
         }
@@ -203,13 +203,13 @@ public class HomeScreen : View
 
     public void OnClickTeacherButton()
     {
-        if (uiModule.IsTransitioning() || animIntroEnded == false || parentalGate)
+        if (uiModule.IsTransitioning() || animIntroEnded == false || parentalGateOpen)
         {
             return;
         }
         // The flag blocks repeat clicks until the gate answers. The home canvas is hidden and
         // stops taking input while the gate is shown.
-        parentalGate = true;
+        parentalGateOpen = true;
         CanvasGroup cg = GetComponent<CanvasGroup>();
         cg.interactable = false;
         cg.blocksRaycasts = false;
@@ -232,7 +232,7 @@ public class HomeScreen : View
 
         _parentalGate.Guard().Then(result =>
         {
-            parentalGate = false;
+            parentalGateOpen = false;
             if (result == Result.IsParent)
             {
                 uiModule.ShowView(typeof(TeacherScreen), EViewLayer.Prompt);
