@@ -62,26 +62,26 @@ public class CheatPrompt : View {
         for (int i = 0; i < cheats.Count; i++) {
             // Checked in order, first match wins; a subtype must come before its base type.
             // Unknown kinds fall back to the plain call row.
-            CheatBaseContent go = null;
+            CheatBaseContent cheatRow = null;
             if (cheats[i] is CallMethodCheatInfo) {
-                go = Instantiate(cheatContentCallMethodPrefab).GetComponent<CheatBaseContent>();
+                cheatRow = Instantiate(cheatContentCallMethodPrefab).GetComponent<CheatBaseContent>();
             } else if (cheats[i] is CallMethodParamCheatInfo) {
-                go = Instantiate(cheatContentCallMethodWithParamPrefab).GetComponent<CheatBaseContent>();
+                cheatRow = Instantiate(cheatContentCallMethodWithParamPrefab).GetComponent<CheatBaseContent>();
             } else if (cheats[i] is OptionDropdownQuantityCheatInfo) {
-                go = Instantiate(cheatContentMethodModifierPrefab).GetComponent<CheatBaseContent>();
+                cheatRow = Instantiate(cheatContentMethodModifierPrefab).GetComponent<CheatBaseContent>();
             } else if (cheats[i] is OptionDropdownCheatInfo) {
-                go = Instantiate(dropdownSelectionCheat).GetComponent<CheatBaseContent>();
+                cheatRow = Instantiate(dropdownSelectionCheat).GetComponent<CheatBaseContent>();
             } else {
-                go = Instantiate(cheatContentCallMethodPrefab).GetComponent<CheatBaseContent>();
+                cheatRow = Instantiate(cheatContentCallMethodPrefab).GetComponent<CheatBaseContent>();
             }
 
             // false keeps local values rather than world position, and the next lines reset scale
             // and position anyway.
-            go.transform.SetParent(cheatContent.transform, false);
-            go.gameObject.transform.localScale = Vector3.one;
-            go.gameObject.transform.localPosition = Vector3.zero;
+            cheatRow.transform.SetParent(cheatContent.transform, false);
+            cheatRow.gameObject.transform.localScale = Vector3.one;
+            cheatRow.gameObject.transform.localPosition = Vector3.zero;
 
-            go.Init(cheats[i]);
+            cheatRow.Init(cheats[i]);
         }
     }
 
