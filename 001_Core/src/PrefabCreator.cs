@@ -16,7 +16,7 @@ public class PrefabCreator : MonoBehaviour {
 		if (prefab != null) {
 			if (targetParent == null)
 				targetParent = transform;
-            GameObject go = GameObject.Instantiate (prefab, targetParent) as GameObject;
+            GameObject go = GameObject.Instantiate (prefab, targetParent);
 			go.transform.localScale = startingScale;
 			// Set after parenting, so both values are relative to targetParent.
 			go.transform.localPosition = startingPosition;

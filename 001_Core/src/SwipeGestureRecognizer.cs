@@ -34,9 +34,9 @@ public class SwipeGestureRecognizer : MonoBehaviour, IDragHandler, IEndDragHandl
 
 	public void OnEndDrag(PointerEventData eventData)
 	{
-		Vector3 dragVector = (Vector3)eventData.position - (Vector3)eventData.pressPosition;
+		Vector3 dragVector = eventData.position - eventData.pressPosition;
 		// Only direction matters; swipe length and distance are not checked.
-		dragVector = (dragVector).normalized;
+		dragVector = dragVector.normalized;
 		
 		var swipeDirection = GetSwipeDirection(dragVector);
 		
