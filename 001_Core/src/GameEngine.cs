@@ -204,8 +204,7 @@ sealed class GameEngine : IDisposable
 
 	private List<string> GetLanguageLocales()
 	{
-		var result = LocalizationManager.GetAllLanguagesCode(true, true);
-		return result;
+		return LocalizationManager.GetAllLanguagesCode(true, true);
 	}
 
 	private void SetLanguageLocale(string locale)
