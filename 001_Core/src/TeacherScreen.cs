@@ -101,11 +101,11 @@ public class TeacherScreen : View
         {
             return;
         }
-        Dictionary<string, string> teacherGuideButtonClick = new Dictionary<string, string>
+        Dictionary<string, string> blockHomeButtonClick = new Dictionary<string, string>
         {
             {"Action", "ClickBlockHomeButton"}
         };
-        AnalyticsManager.Instance.TrackCustom("TeacherScreen", teacherGuideButtonClick);
+        AnalyticsManager.Instance.TrackCustom("TeacherScreen", blockHomeButtonClick);
         uiModule.ShowView(typeof(GenericPrompt), EViewLayer.Prompt,
             new GenericPromptViewInfo("Text Strings/TeacherScreen/GuidedAccess/titleID",
                                       "Text Strings/TeacherScreen/GuidedAccess/txtID", false, true,
@@ -146,11 +146,11 @@ public class TeacherScreen : View
         saveModule.ChineseContent = !saveModule.ChineseContent;
         GameEngine.OnChangeChineseContent?.Invoke();
         
-        Dictionary<string, string> ContentPlay = new Dictionary<string, string>
+        Dictionary<string, string> toggleContent = new Dictionary<string, string>
         {
             {"Content", saveModule.ChineseContent ? "TwoTigers" : "BrotherJohn"}
         };
-        AnalyticsManager.Instance.TrackCustom("Toggle Content", ContentPlay);
+        AnalyticsManager.Instance.TrackCustom("Toggle Content", toggleContent);
         UpdateChineseContentButton();
     }
     
