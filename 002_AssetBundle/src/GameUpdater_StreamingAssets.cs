@@ -44,7 +44,7 @@ public sealed class GameUpdater_StreamingAssets : GameUpdater
 
         // Checks the parse result after storing it, so updateProcess may hold null when the code
         // is set.
-        if (versionData is VersionData == false)
+        if (versionData == null)
         {
             updateProcess.Code = GameUpdateCode.versionDataMissing;
             yield break;
