@@ -33,7 +33,7 @@ namespace Torrotor.Unity.AssetBundle
     /// </summary>
     internal class AssetBundleVariantInstance : AssetBundleInstance, IAssetBundleVariantInstance
     {
-        VariantInfo curentVariantInfo;
+        VariantInfo currentVariantInfo;
         Dictionary<string, VariantInfo> variantByName;
 
         public AssetBundleVariantInstance(DependenciesResolver getDependencies, CoroutineRunner coroutineRunner)
@@ -42,18 +42,18 @@ namespace Torrotor.Unity.AssetBundle
             variantByName = new Dictionary<string, VariantInfo>();
         }
 
-        protected override string AssetBundleUrl => curentVariantInfo.AssetBundleUrl;
+        protected override string AssetBundleUrl => currentVariantInfo.AssetBundleUrl;
 
-        protected override Hash128 Hash => curentVariantInfo.Hash;
+        protected override Hash128 Hash => currentVariantInfo.Hash;
 
         public void AddVariant(VariantInfo variantInfo)
         {
             // Dictionary.Add throws on a duplicate variant name, so each name can be registered
             // once.
             variantByName.Add(variantInfo.VariantName, variantInfo);
-            if (curentVariantInfo == null)
+            if (currentVariantInfo == null)
             {
-                curentVariantInfo = variantInfo;
+                currentVariantInfo = variantInfo;
             }
         }
 
@@ -68,7 +68,7 @@ namespace Torrotor.Unity.AssetBundle
 
             // An unknown name throws KeyNotFoundException and leaves the current variant
             // unchanged.
-            curentVariantInfo = variantByName[variantName];
+            currentVariantInfo = variantByName[variantName];
         }
     }
 }
